@@ -607,7 +607,7 @@ namespace ModbusTXandTx
                 byte PROT_R8213 = data[79];
                 this.Invoke(new MethodInvoker(() =>
                 {
-                    label_LIVOLTEKProt.ForeColor = (PROT_R8213 == 0x03) ? Color.Black :
+                    label_CYTERIAProt.ForeColor = (PROT_R8213 == 0x03) ? Color.Black :
                                                                     (PROT_R8213 == 0x01) ? Color.Green :
                                                                     Color.Black;
                 }));

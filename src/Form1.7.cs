@@ -4,7 +4,6 @@ using System.Drawing;
 using System.Runtime.InteropServices;
 using System.IO.Ports;
 using System.Text;
-using ModbusLib;
 
 namespace ModbusTXandTx
 {

@@ -1,0 +1,47 @@
+namespace ModbusTXandTx
+{
+    /// <summary>
+    /// BMU保持寄存器地址（设置处理函数转换为ushort使用）
+    /// </summary>
+    public enum DMBVolume : ushort
+    {
+        BMU_SYS_RUNNING_MODE = 0x2005,
+        BMU_ALARM_FUNCTION_SWITCH = 0x2007,
+        BMU_PROTEC_FUNCTION_SWITCH = 0x2008,
+        BMU_RE_EEPROM = 0x2017,
+        BMU_FORCE_EQUIL = 0x201D,
+        BMU_LED_TESTING = 0x2023,
+        BMU_CLEAR_LOG = 0x2024,
+        BMU_FORCED_DRY_CONTACT1 = 0x2025,
+        BMU_FORCED_DRY_CONTACT2 = 0x2026,
+        BMU_COMMUNI_PROTOCOL_VER = 0x2027,
+        BMU_CHG_OC_RETRY_COUNT = 0x2040,
+        BMU_RTDSHCO = 0x2041,
+        BMU_DSG_OC_RETRY_COUNT = 0x2042,
+        BMU_RTFSTDD = 0x2043,
+        BMU_CHG_TIMING_RECOVERY_TIME = 0x2044,
+        BMU_DSG_TIMING_RECOVERY_TIME = 0x2045,
+        BMU_CELL_VOLT_NUM = 0x2046,
+        BMU_TEMP_NUM = 0x2047,
+        BMU_CHG_CO_VOLTAGE = 0x2057,
+        BMU_PCSTYPE = 0x205B,
+        BMU_PARALLEL_ADDRE = 0x205C,
+        BMU_LED_TYPE = 0x205D,
+        BMU_FSTDPV = 0x205E,
+        BMU_FORCE_MOS = 0x205F,
+        BMU_CHG_DOWN_CURRENT_VOLT = 0x20C4,
+        BMU_SMALL_CURRENT_VALUE = 0x20C5,
+        BMU_SMALL_CURRENT_ENTER_NUM = 0x20C6,
+        BMU_DUR_SMALL_CURRENT = 0x20C7,
+        BMU_FULL_CHG_VOLT = 0x20CA,
+        BMU_FULL_CHG_CURR = 0x20CB,
+        BMU_STORAGE_TIME = 0x20D1,
+        BMU_CHG_CL_MODE = 0x20D6,
+        BMU_YJXLZYMX = 0x20DF,
+        BMU_EJXLZYMX = 0x20E0,
+        BMU_CURRENT_ZERO_RANGE = 0x20E2,
+        BMU_CLEAR_CALIBRATION_PARA = 0x20E6,
+        BMU_SHORT_CIRCUIT_PROTECTION_DELAY = 0x20EF,
+        BMU_RC_PROTECTION_DELAY = 0x20F0,
+    }
+}
