@@ -430,19 +430,17 @@ namespace ModbusTXandTx
 
         private void btnSet_PowerTempHighAlarmReDelay_Click(object sender, EventArgs e)
         {
-            // This and the next two delay writes pass 0 as the last argument, where the other
-            // delays pass 1.
-            WriteModbusAlarmProt(txtb_PowerTempHighAlarmReDelay, 41052 - 30257, data => data >= 0 && data <= 1200, 0);
+            WriteModbusAlarmProt(txtb_PowerTempHighAlarmReDelay, 41052 - 30257, data => data >= 0 && data <= 1200, 1);
         }
 
         private void btnSet_PowerTempHighProtectDelay_Click(object sender, EventArgs e)
         {
-            WriteModbusAlarmProt(txtb_PowerTempHighProtectDelay, 40027 - 30257, data => data >= 0 && data <= 1200, 0);
+            WriteModbusAlarmProt(txtb_PowerTempHighProtectDelay, 40027 - 30257, data => data >= 0 && data <= 1200, 1);
         }
 
         private void btnSet_PowerTempHighProtectReDelay_Click(object sender, EventArgs e)
         {
-            WriteModbusAlarmProt(txtb_PowerTempHighProtectReDelay, 40028 - 30257, data => data >= 0 && data <= 1200, 0);
+            WriteModbusAlarmProt(txtb_PowerTempHighProtectReDelay, 40028 - 30257, data => data >= 0 && data <= 1200, 1);
         }
 
         private void btnSet_ChgOCAlarm_Click(object sender, EventArgs e)
@@ -620,8 +618,8 @@ namespace ModbusTXandTx
                 // must be set before any row is written.
                 logFilePath = Path.Combine(folderPath, fileName); // 组合文件路径
 
-                // 创建并写入表头ensure CSV文件采用UTF-8带BOM编码生成
-                File.WriteAllText(logFilePath, "\uFEFF" + GetCsvHeader(), Encoding.UTF8);
+                // 创建并写入表头ensure CSV文件采用UTF-8带BOM编码生成（BOM只来自表头）
+                File.WriteAllText(logFilePath, GetCsvHeader(), new UTF8Encoding(false));
             }
             catch (Exception ex)
             {
@@ -637,9 +635,9 @@ namespace ModbusTXandTx
         // 停止记录数据
         private void StopLogging()
         {
-            // The message appears only when logging was active and the file is still on disk. A
-            // failed start never reaches it because isLogging was cleared.
-            if (isLogging && File.Exists(logFilePath))
+            // Runs only when an active log is stopped (a failed start cleared isLogging, so the
+            // next click starts again). The message appears when the file is still on disk.
+            if (File.Exists(logFilePath))
             {
                 MessageBox.Show("日志已保存到: " + logFilePath);
             }

@@ -44,8 +44,9 @@ namespace ModbusTXandTx
             {
                 // Column order must match GetCsvHeader exactly, since readers line values up by
                 // position; adding or moving a field means changing both. Field text is written
-                // as-is with no quoting, so a comma or newline inside any box (alarm, protect or
-                // fault text especially) shifts every later column of that row.
+                // with no quoting, so a comma inside any box shifts every later column of that
+                // row; the alarm, protect and fault lines are joined with spaces to keep the row
+                // on one line.
                 string dataLine = string.Format("{0},{1} {2},",
                     DateTime.Now.ToOADate(),
                     lab_YearMonthDayWeek.Text,
@@ -133,9 +134,9 @@ namespace ModbusTXandTx
 
                     // 告警信息
                     $"{label_CYTERIAProt.Text}," +
-                    $"{txtb_AlarmBox.Text}," +
-                    $"{txtb_ProtectBox.Text}," +
-                    $"{txtb_FaultBox.Text}\n";
+                    $"{string.Join(" ", txtb_AlarmBox.Lines).Trim()}," +
+                    $"{string.Join(" ", txtb_ProtectBox.Lines).Trim()}," +
+                    $"{string.Join(" ", txtb_FaultBox.Lines).Trim()}\n";
 
                 // AppendAllText opens, appends and closes the file on each call, so rows survive a
                 // crash between snapshots. It does not write the header; the header has to be in

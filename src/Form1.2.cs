@@ -442,28 +442,28 @@ namespace ModbusTXandTx
                 txtb_MINCellVolt.Text = (data[16] * 256 + data[17]).ToString();
                 txtb_MAXCellTempNum.Text = (data[18] * 256 + data[19]).ToString();
                 
-                // Temperatures in this block are read unsigned, unlike ParseCurrent. Raw values
-                // above 0x7FFF therefore show as large positive numbers instead of negatives.
-                double MAXCellTemp = (data[20] * 256 + data[21]) / 10.0;
+                // Temperatures and the second sampled current in this block are read signed, as in
+                // ParseCurrent, so values below zero stay negative.
+                double MAXCellTemp = (Int16)(data[20] << 8 | data[21]) / 10.0;
                 txtb_MAXCellTemp.Text = MAXCellTemp.ToString("F1");
                 
                 txtb_MINCellTempNum.Text = (data[22] * 256 + data[23]).ToString();
 
-                double MINCellTemp = (data[24] * 256 + data[25]) / 10.0;
+                double MINCellTemp = (Int16)(data[24] << 8 | data[25]) / 10.0;
                 txtb_MINCellTemp.Text = MINCellTemp.ToString("F1");
 
                 txtb_ResetNum.Text = (data[26] * 256 + data[27]).ToString();
 
-                double MosTemp = (data[28] * 256 + data[29]) / 10.0;
+                double MosTemp = (Int16)(data[28] << 8 | data[29]) / 10.0;
                 txtb_MosTemp.Text = MosTemp.ToString("F1");
 
-                double EnvTemp = (data[30] * 256 + data[31]) / 10.0;
+                double EnvTemp = (Int16)(data[30] << 8 | data[31]) / 10.0;
                 txtb_EnvTemp.Text = EnvTemp.ToString("F1");
-                double EquTemp = (data[32] * 256 + data[33]) / 10.0;
+                double EquTemp = (Int16)(data[32] << 8 | data[33]) / 10.0;
                 txtb_EquTemp.Text = EquTemp.ToString("F1");
                 txtb_FSA.Text = (data[34] * 256 + data[35]).ToString();
 
-                double SampleCurrent2 = (data[36] * 256 + data[37]) / 10.0;
+                double SampleCurrent2 = (Int16)(data[36] << 8 | data[37]) / 10.0;
                 txtb_SampleCurrent2.Text = SampleCurrent2.ToString("F1");
 
                 // Bytes 38-39, 42-45 and 48-63 are fetched but not shown. Offsets here are byte
@@ -482,7 +482,7 @@ namespace ModbusTXandTx
                 txtb_FSTV.Text = (data[70] * 256 + data[71]).ToString();
                 txtb_RealCell9Volt.Text = (data[72] * 256 + data[73]).ToString();
 
-                double ResTemp = (data[74] * 256 + data[75]) / 10.0;
+                double ResTemp = (Int16)(data[74] << 8 | data[75]) / 10.0;
                 txtb_ResTemp.Text = ResTemp.ToString("F1");
                 txtb_RealMAXCellVolt.Text = (data[76] * 256 + data[77]).ToString();
 
@@ -536,16 +536,15 @@ namespace ModbusTXandTx
             {
                 this.Invoke(new MethodInvoker(() =>
                 {
-                    // Same as the cells above: only sensor 1 is read signed. The others treat
-                    // bytes above 0x7F in the high byte as large positives, scaled by 10.
+                    // Every sensor is read signed, so a temperature below zero stays negative.
                     txtb_Cell1Temp.Text = ((Int16)(data[0] << 8 | data[1]) / 10.0).ToString("F1");
-                    txtb_Cell2Temp.Text = ((data[2] * 256 + data[3]) / 10.0).ToString("F1");
-                    txtb_Cell3Temp.Text = ((data[4] * 256 + data[5]) / 10.0).ToString("F1");
-                    txtb_Cell4Temp.Text = ((data[6] * 256 + data[7]) / 10.0).ToString("F1");
-                    txtb_Cell5Temp.Text = ((data[8] * 256 + data[9]) / 10.0).ToString("F1");
-                    txtb_Cell6Temp.Text = ((data[10] * 256 + data[11]) / 10.0).ToString("F1");
-                    txtb_Cell7Temp.Text = ((data[12] * 256 + data[13]) / 10.0).ToString("F1");
-                    txtb_Cell8Temp.Text = ((data[14] * 256 + data[15]) / 10.0).ToString("F1");
+                    txtb_Cell2Temp.Text = ((Int16)(data[2] << 8 | data[3]) / 10.0).ToString("F1");
+                    txtb_Cell3Temp.Text = ((Int16)(data[4] << 8 | data[5]) / 10.0).ToString("F1");
+                    txtb_Cell4Temp.Text = ((Int16)(data[6] << 8 | data[7]) / 10.0).ToString("F1");
+                    txtb_Cell5Temp.Text = ((Int16)(data[8] << 8 | data[9]) / 10.0).ToString("F1");
+                    txtb_Cell6Temp.Text = ((Int16)(data[10] << 8 | data[11]) / 10.0).ToString("F1");
+                    txtb_Cell7Temp.Text = ((Int16)(data[12] << 8 | data[13]) / 10.0).ToString("F1");
+                    txtb_Cell8Temp.Text = ((Int16)(data[14] << 8 | data[15]) / 10.0).ToString("F1");
                 }));
 
                 return true;
@@ -620,8 +619,7 @@ namespace ModbusTXandTx
 
         private void btn_Clear_Click(object sender, EventArgs e)
         {
-            // Only the first temperature box is cleared. The versions, clock, settings and the
-            // other seven temperatures keep their values.
+            // The versions, clock and settings keep their values.
             txtb_Cell1Volt.Text = "";
             txtb_Cell2Volt.Text = "";
             txtb_Cell3Volt.Text = "";
@@ -659,6 +657,13 @@ namespace ModbusTXandTx
             txtb_ResetNum.Text = "";
 
             txtb_Cell1Temp.Text = "";
+            txtb_Cell2Temp.Text = "";
+            txtb_Cell3Temp.Text = "";
+            txtb_Cell4Temp.Text = "";
+            txtb_Cell5Temp.Text = "";
+            txtb_Cell6Temp.Text = "";
+            txtb_Cell7Temp.Text = "";
+            txtb_Cell8Temp.Text = "";
         }
 
 

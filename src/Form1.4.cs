@@ -413,7 +413,6 @@ namespace ModbusTXandTx
 
         private void btnRead_Temp1Offset_Click(object sender, EventArgs e)
         {
-            btnRead.Enabled = false;
             // Temperature offsets use one register per channel starting at 0x2e00. Channel N is at
             // 0x2e00 + (N-1), so channel 16 is 0x2e0f.
             byte[] data = modbusRTU.ReadKeepRegisters(GetCurrentSlaveId(), 0x2e00, 1);

@@ -298,7 +298,7 @@ namespace ModbusTXandTx
             ushort faultValue = (ushort)((data[0] << 8) | data[1]);
             StringBuilder sb = new StringBuilder();
 
-            for (int i = 0; i < 14; i++)
+            for (int i = 0; i < 16; i++)
             {
                 if ((faultValue & (1 << i)) != 0)
                 {

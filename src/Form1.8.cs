@@ -505,7 +505,7 @@ namespace ModbusTXandTx
             {
                 if (!ushort.TryParse(txtb_Second.Text, out ushort second) || second < 0 || second > 60)
                 {
-                    MessageBox.Show("请输入有效日!");
+                    MessageBox.Show("请输入有效秒!");
                     return;
                 }
 
