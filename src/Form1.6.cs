@@ -309,11 +309,11 @@ namespace ModbusTXandTx
                 txtb_DsgOCAlarmDelay.Text = ((data[44] * 256 + data[45])).ToString();
                 txtb_DsgOCAlarmReDelay.Text = ((data[46] * 256 + data[47])).ToString();
 
-                // A25-A28 是UShort (索引24-27)
-                double A25 = (data[48] * 256 + data[49]) / 10.0;
+                // A25-A26 温度是Short (索引24-27)，低于零度保留符号
+                double A25 = (short)((data[48] << 8) | data[49]) / 10.0;
                 txtb_ChgHighTempAlarm.Text = A25.ToString("F1");
 
-                double A26 = (data[50] * 256 + data[51]) / 10.0;
+                double A26 = (short)((data[50] << 8) | data[51]) / 10.0;
                 txtb_ChgHighTempAlarmRe.Text = A26.ToString("F1");
                 txtb_ChgHighTempAlarmDelay.Text = ((data[52] * 256 + data[53])).ToString();
                 txtb_ChgHighTempAlarmReDelay.Text = ((data[54] * 256 + data[55])).ToString();
@@ -442,8 +442,8 @@ namespace ModbusTXandTx
                 txtb_DsgOCProtect1Delay.Text = ((data[44] * 256 + data[45])).ToString();
                 txtb_DsgOCProtect1ReDelay.Text = ((data[46] * 256 + data[47])).ToString();
 
-                txtb_ChgHighTempProtect.Text = ((data[48] * 256 + data[49]) / 10.0).ToString("F1");
-                txtb_ChgHighTempProtectRe.Text = ((data[50] * 256 + data[51]) / 10.0).ToString("F1");
+                txtb_ChgHighTempProtect.Text = ((short)((data[48] << 8) | data[49]) / 10.0).ToString("F1");
+                txtb_ChgHighTempProtectRe.Text = ((short)((data[50] << 8) | data[51]) / 10.0).ToString("F1");
                 txtb_ChgHighTempProtectDelay.Text = ((data[52] * 256 + data[53])).ToString();
                 txtb_ChgHighTempProtectReDelay.Text = ((data[54] * 256 + data[55])).ToString();
 
