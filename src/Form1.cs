@@ -2159,9 +2159,9 @@ namespace ModbusTXandTx
             int x = 10 + column * 386;
             int y = 22 + row * 28;
             Caption(group, caption, x, y + 3);
-            Place(group, box, null, x + 200, y, 80);
-            Place(group, read, "读取", x + 284, y - 1, 48, 24);
-            Place(group, set, "设置", x + 334, y - 1, 48, 24);
+            Place(group, box, null, x + 190, y, 80);
+            Place(group, read, "读取", x + 274, y - 1, 48, 24);
+            Place(group, set, "设置", x + 324, y - 1, 48, 24);
         }
 
         private void Place(Control parent, Control control, string text, int x, int y, int width, int height = 0)
