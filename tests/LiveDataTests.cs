@@ -136,6 +136,8 @@ namespace ModbusTXandTx.Tests
                 finally
                 {
                     File.Delete(path);
+                    if (!Directory.EnumerateFileSystemEntries(Path.GetDirectoryName(path)).Any())
+                        Directory.Delete(Path.GetDirectoryName(path));
                 }
             }
         }
