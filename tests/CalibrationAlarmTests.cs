@@ -12,16 +12,31 @@ namespace ModbusTXandTx.Tests
     /// </summary>
     public class CalibrationAlarmTests
     {
-        private static void Fill(App app, string format, int count, Func<int, string> value)
+        /// <summary>
+        /// Fills two rows of 16 boxes, sets them with one button, clears them, reads them back with
+        /// another: each box must hold its value again.
+        /// </summary>
+        private static void AllAtOnce(App app, string set, string setMessage, string read,
+            string format1, Func<int, string> value1, string format2, Func<int, string> value2)
         {
-            for (int i = 1; i <= count; i++)
-                app[string.Format(format, i)] = value(i);
-        }
-
-        private static void AssertBoxes(App app, string format, int count, Func<int, string> value)
-        {
-            for (int i = 1; i <= count; i++)
-                Assert.Equal(value(i), app[string.Format(format, i)]);
+            void Fill(Func<int, string> first, Func<int, string> second)
+            {
+                for (int i = 1; i <= 16; i++)
+                {
+                    app[string.Format(format1, i)] = first(i);
+                    app[string.Format(format2, i)] = second(i);
+                }
+            }
+            Fill(value1, value2);
+            app.Click(set);
+            Assert.Equal(setMessage, app.Messages.Last());
+            Fill(i => "", i => "");
+            app.Click(read);
+            for (int i = 1; i <= 16; i++)
+            {
+                Assert.Equal(value1(i), app[string.Format(format1, i)]);
+                Assert.Equal(value2(i), app[string.Format(format2, i)]);
+            }
         }
 
         [Fact]
@@ -34,17 +49,9 @@ namespace ModbusTXandTx.Tests
                 Assert.Equal("-150", app.RoundTrip("Cell16VoltOffset", "-150"));
                 Assert.Equal(new[] { "值 1005 已发送到BMU 1", "值 -150 已发送到BMU 1" }, app.Messages);
 
-                Func<int, string> factor = i => (990 + i).ToString();
-                Func<int, string> offset = i => (i % 2 == 0 ? -20 * i : 20 * i).ToString();
-                Fill(app, "txtb_Cell{0}OffsetFactor", 16, factor);
-                Fill(app, "txtb_Cell{0}VoltOffset", 16, offset);
-                app.Click("btnSet_AllVoltOffet");
-                Assert.Equal("16节电池参数写入成功", app.Messages.Last());
-                Fill(app, "txtb_Cell{0}OffsetFactor", 16, i => "");
-                Fill(app, "txtb_Cell{0}VoltOffset", 16, i => "");
-                app.Click("btnRead_AllVoltOffet");
-                AssertBoxes(app, "txtb_Cell{0}OffsetFactor", 16, factor);
-                AssertBoxes(app, "txtb_Cell{0}VoltOffset", 16, offset);
+                AllAtOnce(app, "btnSet_AllVoltOffet", "16节电池参数写入成功", "btnRead_AllVoltOffet",
+                    "txtb_Cell{0}OffsetFactor", i => (990 + i).ToString(),
+                    "txtb_Cell{0}VoltOffset", i => (i % 2 == 0 ? -20 * i : 20 * i).ToString());
             }
         }
 
@@ -57,17 +64,9 @@ namespace ModbusTXandTx.Tests
                 Assert.Equal("-25", app.RoundTrip("Temp3Offset", "-25"));
                 Assert.Equal("-7", app.RoundTrip("Line16Offset", "-7"));
 
-                Func<int, string> temp = i => (-5 * i).ToString();
-                Func<int, string> line = i => (3 * i - 25).ToString();
-                Fill(app, "txtb_Temp{0}Offset", 16, temp);
-                Fill(app, "txtb_Line{0}Offset", 16, line);
-                app.Click("btnSet_AllTempAndLineOffset");
-                Assert.Equal("所有参数写入成功！", app.Messages.Last());
-                Fill(app, "txtb_Temp{0}Offset", 16, i => "");
-                Fill(app, "txtb_Line{0}Offset", 16, i => "");
-                app.Click("btnRead_AllTempAndLineOffset");
-                AssertBoxes(app, "txtb_Temp{0}Offset", 16, temp);
-                AssertBoxes(app, "txtb_Line{0}Offset", 16, line);
+                AllAtOnce(app, "btnSet_AllTempAndLineOffset", "所有参数写入成功！", "btnRead_AllTempAndLineOffset",
+                    "txtb_Temp{0}Offset", i => (-5 * i).ToString(),
+                    "txtb_Line{0}Offset", i => (3 * i - 25).ToString());
             }
         }
 
