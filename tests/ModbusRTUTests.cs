@@ -12,6 +12,8 @@ namespace ModbusTXandTx.Tests
     /// <summary>
     /// A scripted peer on a pseudo-terminal: it keeps each request and answers with what the test
     /// makes of it, so ModbusRTU's checks can be met with replies no real slave would send.
+    /// Dispose stops its thread before closing the descriptors, so no later test's descriptor
+    /// that reuses the number is read or written by it.
     /// </summary>
     public sealed class PtyPeer : IDisposable
     {
@@ -22,11 +24,23 @@ namespace ModbusTXandTx.Tests
         [DllImport("libc")] private static extern IntPtr read(int fd, byte[] buffer, IntPtr count);
         [DllImport("libc")] private static extern IntPtr write(int fd, byte[] buffer, IntPtr count);
         [DllImport("libc")] private static extern int close(int fd);
+        [DllImport("libc")] private static extern int pipe(int[] fds);
+        [DllImport("libc", SetLastError = true)] private static extern int poll([In, Out] PollFd[] fds, UIntPtr count, int timeout);
+
+        [StructLayout(LayoutKind.Sequential)]
+        private struct PollFd
+        {
+            public int Fd;
+            public short Events;
+            public short Revents;
+        }
 
         private readonly int master = posix_openpt(2 | 0x100); // O_RDWR | O_NOCTTY
         private readonly Func<byte[], byte[]> answer;
         public readonly string Port;
-        public byte[] Request;
+        private readonly int[] stop = new int[2];
+        private readonly Thread thread;
+        public volatile byte[] Request;
 
         public PtyPeer(Func<byte[], byte[]> answer)
         {
@@ -34,15 +48,29 @@ namespace ModbusTXandTx.Tests
             grantpt(master);
             unlockpt(master);
             Port = Marshal.PtrToStringAnsi(ptsname(master));
-            new Thread(Serve) { IsBackground = true }.Start();
+            pipe(stop);
+            thread = new Thread(Serve) { IsBackground = true };
+            thread.Start();
         }
 
         private void Serve()
         {
             var buffer = new byte[512];
-            int n;
-            while ((n = (int)read(master, buffer, (IntPtr)buffer.Length)) > 0)
+            while (true)
             {
+                // Wait for a request on the master or for Dispose's byte on the stop pipe.
+                var fds = new[] { new PollFd { Fd = master, Events = 1 }, new PollFd { Fd = stop[0], Events = 1 } };
+                if (poll(fds, (UIntPtr)2, -1) < 0)
+                {
+                    if (Marshal.GetLastWin32Error() == 4) // EINTR
+                        continue;
+                    return;
+                }
+                if (fds[1].Revents != 0)
+                    return;
+                int n = (int)read(master, buffer, (IntPtr)buffer.Length);
+                if (n <= 0)
+                    return;
                 Request = buffer.Take(n).ToArray();
                 byte[] reply = answer(Request);
                 if (reply != null)
@@ -64,7 +92,11 @@ namespace ModbusTXandTx.Tests
 
         public void Dispose()
         {
+            write(stop[1], new byte[1], (IntPtr)1);
+            thread.Join();
             close(master);
+            close(stop[0]);
+            close(stop[1]);
         }
     }
 

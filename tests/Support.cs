@@ -35,7 +35,16 @@ namespace ModbusTXandTx.Tests
             process = Process.Start(info);
             process.OutputDataReceived += (s, e) => { lock (output) output.Add(e.Data); };
             process.BeginOutputReadLine();
-            App.WaitFor(() => Output.Contains("BMS stand-in on"), "stand-in did not start");
+            try
+            {
+                App.WaitFor(() => Output.Contains("BMS stand-in on"), "stand-in did not start");
+            }
+            catch
+            {
+                // The test's using never sees this object: stop the process here.
+                Dispose();
+                throw;
+            }
         }
 
         public string Output
@@ -45,7 +54,8 @@ namespace ModbusTXandTx.Tests
 
         public void Dispose()
         {
-            process.Kill();
+            if (!process.HasExited)
+                process.Kill();
             process.WaitForExit();
             File.Delete(Port);
         }
@@ -91,7 +101,16 @@ namespace ModbusTXandTx.Tests
         {
             Get<ComboBox>("cmb_SerialPort").Text = device.Port;
             Click("btn_OpenSerialPort");
-            Assert.Equal("关闭串口", Get<Button>("btn_OpenSerialPort").Text);
+            try
+            {
+                Assert.Equal("关闭串口", Get<Button>("btn_OpenSerialPort").Text);
+            }
+            catch
+            {
+                // Otherwise this form and its closer outlive the test and close the next test's forms.
+                Dispose();
+                throw;
+            }
         }
 
         public T Get<T>(string name)
