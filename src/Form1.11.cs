@@ -145,9 +145,10 @@ namespace ModbusTXandTx
             }
             catch (Exception ex)
             {
-                // Any failure, such as the file being locked by a spreadsheet, is swallowed here,
-                // so that snapshot is lost silently while later snapshots still try to append.
+                // Any failure, such as the file being locked by a spreadsheet, loses that snapshot
+                // and is shown in the status bar, while later snapshots still try to append.
                 Debug.WriteLine($"保存数据出错: {ex.Message}");
+                label_Status.Text = $"保存数据出错: {ex.Message}";
             }
         }
         #endregion

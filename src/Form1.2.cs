@@ -105,10 +105,6 @@ namespace ModbusTXandTx
 
         private void btn_OpenSerialPort_Click(object sender, EventArgs e)
         {
-            // Enables reading before the port state is checked, so the read buttons are active
-            // even when the open fails or after the port is closed.
-            btnRead.Enabled = true;
-            btn_Start.Enabled=true;
             if (cmb_SerialPort.Text == "")
             {
                 MessageBox.Show("请选择串口！");
@@ -124,6 +120,9 @@ namespace ModbusTXandTx
                 bool result = modbusRTU.Connect(cmb_SerialPort.Text, int.Parse(cmb_BaudRate.Text), Parity.None, 8, StopBits.One);
                 if (result == true)
                 {
+                    // Reading is enabled only once the port is open.
+                    btnRead.Enabled = true;
+                    btn_Start.Enabled=true;
                     cmb_SerialPort.Enabled = false;
                     cmb_BaudRate.Enabled = false;
                     btn_OpenSerialPort.BackColor = System.Drawing.Color.FromArgb(14, 218, 8);
@@ -222,6 +221,7 @@ namespace ModbusTXandTx
             // the UI until it returns, and a slow device can delay the next tick.
             UpdateProgressBar(0, "开始执行...");
             label_Status.Text = "开始执行...";
+            bool pollOk = false;
 
             this.Invoke(new MethodInvoker(() =>
             {
@@ -269,6 +269,7 @@ namespace ModbusTXandTx
 
                                     if (allSuccess)
                                     {
+                                        pollOk = true;
                                         UpdateProgressBar(100, "所有状态读取完成");
                                         label_Status.Text = "所有状态读取完成";
                                     }
@@ -321,9 +322,9 @@ namespace ModbusTXandTx
                 label_Status.Text = "基础参数读取失败";
             }
 
-            // Runs on every tick whether or not the reads succeeded, so a failed poll can log the
+            // Only a poll whose reads all succeeded is logged, so a failed poll does not log the
             // values left over from a previous one.
-            if (isLogging)
+            if (isLogging && pollOk)
             {
                 SaveCurrentData();
             }

@@ -398,9 +398,9 @@ namespace ModbusTXandTx
                         // (i = 2) starts at byte 8, with its factor in bytes 8–9 and its voltage
                         // offset in bytes 10–11.
                         int pointer = i * 4;
-                        // The factor is read as unsigned, ranging from 0 to 65535, so 0xFF 0xFE
-                        // shows as 65534.
-                        ushort offsetFactor = (ushort)((data[pointer] << 8) | data[pointer + 1]);
+                        // The factor is read signed, as in the single-cell reads, so 0xFF 0xFE
+                        // shows as -2.
+                        short offsetFactor = (short)((data[pointer] << 8) | data[pointer + 1]);
                         offsetFactorTextBoxes_Read[i].Text = (offsetFactor).ToString();
                         // The voltage offset is shown as the raw signed register value, ranging
                         // from -32768 to 32767. For example, 0xFF 0x9C shows as -100.

@@ -63,7 +63,7 @@ namespace ModbusTXandTx
         {
             try
             {
-                if (!int.TryParse(txtb_AwakMode.Text, out int value))
+                if (!int.TryParse(txtb_AwakMode.Text, out int value) || value < 0 || value > 65535)
                 {
                     MessageBox.Show("请输入整数！");
                     return;
@@ -413,7 +413,7 @@ namespace ModbusTXandTx
         {
             try
             {
-                if (!ushort.TryParse(txtb_Month.Text, out ushort month) || month < 0 || month > 12)
+                if (!ushort.TryParse(txtb_Month.Text, out ushort month) || month < 1 || month > 12)
                 {
                     MessageBox.Show("请输入有效月份!");
                     return;
@@ -431,7 +431,7 @@ namespace ModbusTXandTx
         {
             try
             {
-                if (!ushort.TryParse(txtb_Day.Text, out ushort day) || day < 0 || day > 31)
+                if (!ushort.TryParse(txtb_Day.Text, out ushort day) || day < 1 || day > 31)
                 {
                     MessageBox.Show("请输入有效日!");
                     return;
@@ -467,7 +467,7 @@ namespace ModbusTXandTx
         {
             try
             {
-                if (!ushort.TryParse(txtb_Hour.Text, out ushort hour) || hour < 0 || hour > 24)
+                if (!ushort.TryParse(txtb_Hour.Text, out ushort hour) || hour < 0 || hour > 23)
                 {
                     MessageBox.Show("请输入有效小时!");
                     return;
@@ -485,7 +485,7 @@ namespace ModbusTXandTx
         {
             try
             {
-                if (!ushort.TryParse(txtb_Minute.Text, out ushort minute) || minute < 0 || minute > 60)
+                if (!ushort.TryParse(txtb_Minute.Text, out ushort minute) || minute < 0 || minute > 59)
                 {
                     MessageBox.Show("请输入有效分钟!");
                     return;
@@ -503,7 +503,7 @@ namespace ModbusTXandTx
         {
             try
             {
-                if (!ushort.TryParse(txtb_Second.Text, out ushort second) || second < 0 || second > 60)
+                if (!ushort.TryParse(txtb_Second.Text, out ushort second) || second < 0 || second > 59)
                 {
                     MessageBox.Show("请输入有效秒!");
                     return;
@@ -663,10 +663,10 @@ namespace ModbusTXandTx
         {
             try
             {
-                // The value is a bitmask over bit0 to bit9 as listed in the prompt, checked only
-                // against 0–2000. For example, charge (bit7) plus discharge (bit8) is 128 + 256 =
-                // 384, and bit9 alone is 512.
-                if (!ushort.TryParse(txtb_ForceControl.Text, out ushort v) || v<0 || v > 2000)
+                // The value is a bitmask over bit0 to bit9 as listed in the prompt, so at most 1023.
+                // For example, charge (bit7) plus discharge (bit8) is 128 + 256 = 384, and bit9
+                // alone is 512.
+                if (!ushort.TryParse(txtb_ForceControl.Text, out ushort v) || v<0 || v > 1023)
                 {
                     MessageBox.Show("请输入有效值!\n（1：闭合；2：断开）bit0：限流（10/14A）；bit1：限流（5/7A）；bit2：干接点1；bit3：干接点2；bit4：风扇；bit5：PTC加热；bit6：进入休眠；bit7：充电；bit8：放电；bit9：预充");
                     return;
@@ -685,8 +685,8 @@ namespace ModbusTXandTx
             try
             {
                 // Bits 0 to 3 cover charge, discharge, precharge and current limit, so all four
-                // set is 15. The check admits 0–16.
-                if (!ushort.TryParse(txtb_ExternalControl.Text, out ushort v) || v < 0 || v > 16)
+                // set is 15. The check admits 0–15.
+                if (!ushort.TryParse(txtb_ExternalControl.Text, out ushort v) || v < 0 || v > 15)
                 {
                     MessageBox.Show("请输入有效值!\n（1：开启；2：关闭）bit0：充电；bit1：放电；bit2：预充；bit3：限流");
                     return;
@@ -724,8 +724,8 @@ namespace ModbusTXandTx
             try
             {
                 // Bits 0, 1 and 8 select serial port 0, serial port 1 and CAN0. All three together
-                // is 1 + 2 + 256 = 259, which the 0–260 check admits, and CAN0 alone is 256.
-                if (!ushort.TryParse(txtb_CommunicationTesting.Text, out ushort v) || v < 0 || v > 260)
+                // is 1 + 2 + 256 = 259, and CAN0 alone is 256; any other bit is refused.
+                if (!ushort.TryParse(txtb_CommunicationTesting.Text, out ushort v) || (v & ~0x0103) != 0)
                 {
                     MessageBox.Show("请输入有效值!\nbit0：串口0；bit1：串口1；bit8：CAN0");
                     return;

@@ -109,7 +109,7 @@ public partial class Form1 : Form
         try
         {
             // 验证输入值是否有效（并联地址，上限5）
-            if (!ushort.TryParse(txtb_ParallelAddre.Text, out ushort value) || value < 0 || value > 5)
+            if (!ushort.TryParse(txtb_ParallelAddre.Text, out ushort value) || value < 1 || value > 5)
             {
                 MessageBox.Show("请输入有效值!1~5");
                 return;

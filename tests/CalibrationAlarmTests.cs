@@ -45,6 +45,9 @@ namespace ModbusTXandTx.Tests
             using (var device = new StandIn())
             using (var app = new App(device))
             {
+                // The preset holds -3 in cell 8's factor: the read-all shows it signed.
+                app.Click("btnRead_AllVoltOffet");
+                Assert.Equal("-3", app["txtb_Cell8OffsetFactor"]);
                 Assert.Equal("1005", app.RoundTrip("Cell1OffsetFactor", "1005"));
                 Assert.Equal("-150", app.RoundTrip("Cell16VoltOffset", "-150"));
                 Assert.Equal(new[] { "值 1005 已发送到BMU 1", "值 -150 已发送到BMU 1" }, app.Messages);

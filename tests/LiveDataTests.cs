@@ -120,6 +120,11 @@ namespace ModbusTXandTx.Tests
                 {
                     app.Click("btn_Start");
                     App.WaitFor(() => File.ReadAllLines(path).Length >= 3, "no rows logged");
+                    // BMU2 does not answer: a failed poll logs no row.
+                    app.Get<ComboBox>("cmb_BMUSelect").SelectedIndex = 1;
+                    int rows = File.ReadAllLines(path).Length;
+                    App.WaitFor(() => app.Get<ToolStripStatusLabel>("label_Status").Text == "基础参数读取失败", "no failed poll");
+                    Assert.Equal(rows, File.ReadAllLines(path).Length);
                     app.Click("btn_Start");
                     app.Click("btn_SaveLog");
                     Assert.Equal("开始记录", app["btn_SaveLog"]);
