@@ -153,10 +153,8 @@ namespace ModbusTXandTx
             WriteModbusAlarmProt(txtb_ChgLowTempAlarm, 41037 - 30257, data => data >= -100 && data <= 100, 10);
         }
 
-        private void brnSet_ChgLowTempAlarmRe_Click(object sender, EventArgs e)
+        private void btnSet_ChgLowTempAlarmRe_Click(object sender, EventArgs e)
         {
-            // This handler is named brnSet rather than btnSet. The designer wiring refers to this
-            // exact name, so it must be changed in both places together.
             WriteModbusAlarmProt(txtb_ChgLowTempAlarmRe, 41038 - 30257, data => data >= -100 && data <= 100, 10);
         }
 

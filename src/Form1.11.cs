@@ -130,7 +130,7 @@ namespace ModbusTXandTx
                     // MOS状态
                     $"{(label_ChgMos.BackColor == Color.Green ? "开" : "关")}," +
                     $"{(label_DsgMOS.BackColor == Color.Green ? "开" : "关")}," +
-                    $"{(label_PerChgMOS.BackColor == Color.Green ? "开" : "关")}," +
+                    $"{(label_PreChgMOS.BackColor == Color.Green ? "开" : "关")}," +
 
                     // 告警信息
                     $"{label_CYTERIAProt.Text}," +

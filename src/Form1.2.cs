@@ -177,7 +177,7 @@ namespace ModbusTXandTx
                                 if (ReadVersion())
                                 {
                                     System.Threading.Thread.Sleep(50);
-                                    if (ReadMOSStatusAnd())
+                                    if (ReadMOSStatusAndProtocol())
                                     {
                                     }
                                 }
@@ -203,13 +203,13 @@ namespace ModbusTXandTx
         private void UpdateProgressBar(int value, string message, Color? color = null)
         {
             // Returns early if the controls are not yet created.
-            if (ProgressBar_Refrash == null || label_Status == null)
+            if (ProgressBar_Refresh == null || label_Status == null)
                 return;
 
             // Clamped to Minimum..Maximum because setting Value outside that range throws.
-            ProgressBar_Refrash.Value = Math.Max(ProgressBar_Refrash.Minimum, Math.Min(value, ProgressBar_Refrash.Maximum));
+            ProgressBar_Refresh.Value = Math.Max(ProgressBar_Refresh.Minimum, Math.Min(value, ProgressBar_Refresh.Maximum));
             label_Status.Text = message;
-            ProgressBar_Refrash.ForeColor = color ?? Color.DarkGreen;
+            ProgressBar_Refresh.ForeColor = color ?? Color.DarkGreen;
         }
 
         /// <summary>
@@ -225,7 +225,7 @@ namespace ModbusTXandTx
 
             this.Invoke(new MethodInvoker(() =>
             {
-                label_RefrashTime.Text = DateTime.Now.ToString("yyyy年MM月dd日-HH：mm：ss");
+                label_RefreshTime.Text = DateTime.Now.ToString("yyyy年MM月dd日-HH：mm：ss");
             }));
 
             if (ReadBasicPara())
@@ -253,7 +253,7 @@ namespace ModbusTXandTx
                                 UpdateProgressBar(70, "读取版本号完成");
                                 label_Status.Text = "读取版本号完成";
 
-                                if (ReadMOSStatusAnd())
+                                if (ReadMOSStatusAndProtocol())
                                 {
                                     UpdateProgressBar(84, "MOS状态读取完成");
                                     label_Status.Text = "MOS状态读取完成";
@@ -371,10 +371,10 @@ namespace ModbusTXandTx
             return currentRaw / 10.0;
         }
 
-        private double LowTemp(byte[] data, int startIndex = 0)
+        private double ParseTemp(byte[] data, int startIndex = 0)
         {
-            Int16 lowTempRaw = (Int16)(data[startIndex] << 8 | data[startIndex + 1]);
-            return lowTempRaw / 10.0;
+            Int16 tempRaw = (Int16)(data[startIndex] << 8 | data[startIndex + 1]);
+            return tempRaw / 10.0;
         }
 
         private bool ReadBasicPara()
@@ -578,7 +578,7 @@ namespace ModbusTXandTx
 
         }
 
-        private bool ReadMOSStatusAnd()
+        private bool ReadMOSStatusAndProtocol()
         {
             // Uses the same 0x28 register count as ReadBasicPara, so the 80-byte check matches.
             // Changing the count means changing the length check and the data[79] index together.
@@ -598,17 +598,17 @@ namespace ModbusTXandTx
                 {
                     label_ChgMos.BackColor = isChargeOn ? Color.Green : Color.Transparent;
                     label_DsgMOS.BackColor = isDischargeOn ? Color.Green : Color.Transparent;
-                    label_PerChgMOS.BackColor = isPrechargeOn ? Color.Green : Color.Transparent;
+                    label_PreChgMOS.BackColor = isPrechargeOn ? Color.Green : Color.Transparent;
                 }));
 
 
                 // Last byte of the 80, which is the low byte of the final register in the block.
                 // Only 0x01 turns the label green; 0x03 and every other value give black.
-                byte PROT_R8213 = data[79];
+                byte protocolVer = data[79];
                 this.Invoke(new MethodInvoker(() =>
                 {
-                    label_CYTERIAProt.ForeColor = (PROT_R8213 == 0x03) ? Color.Black :
-                                                                    (PROT_R8213 == 0x01) ? Color.Green :
+                    label_CYTERIAProt.ForeColor = (protocolVer == 0x03) ? Color.Black :
+                                                                    (protocolVer == 0x01) ? Color.Green :
                                                                     Color.Black;
                 }));
 

@@ -98,7 +98,7 @@ namespace ModbusTXandTx
             }
         }
 
-        private void brnRead_Week_Click(object sender, EventArgs e)
+        private void btnRead_Week_Click(object sender, EventArgs e)
         {
             // 0x20EB lies between day (0x20EA) and hour (0x20EC) in the clock block.
             byte[] data = modbusRTU.ReadKeepRegisters(GetCurrentSlaveId(), (ushort)0x20EB, 0x0001);
@@ -113,7 +113,7 @@ namespace ModbusTXandTx
             }
         }
 
-        private void brnRead_Hour_Click(object sender, EventArgs e)
+        private void btnRead_Hour_Click(object sender, EventArgs e)
         {
             byte[] data = modbusRTU.ReadKeepRegisters(GetCurrentSlaveId(), (ushort)0x20EC, 0x0001);
 

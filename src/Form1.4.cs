@@ -365,7 +365,7 @@ namespace ModbusTXandTx
         }
 
         //一次性读全部电压偏置
-        private void btnRead_AllVoltOffet_Click(object sender, EventArgs e)
+        private void btnRead_AllVoltOffset_Click(object sender, EventArgs e)
         {
             // 32 registers from 0x2400 cover the factor and voltage offset of all 16 cells in one
             // request. They arrive in the same interleaved order the single-cell reads use.

@@ -27,10 +27,9 @@ namespace ModbusTXandTx
 
             if (data != null && data.Length == 2)
             {
-                // Every temperature threshold and recovery point in this file goes through LowTemp
-                // with offset 0, including the high-temperature ones. Changing LowTemp changes
-                // every temperature value shown here.
-                double DsgLowTempAlarmRe = LowTemp(data, 0);
+                // Every temperature threshold and recovery point in this file goes through ParseTemp
+                // with offset 0. Changing ParseTemp changes every temperature value shown here.
+                double DsgLowTempAlarmRe = ParseTemp(data, 0);
 
                 this.Invoke(new MethodInvoker(() =>
                 {
@@ -97,9 +96,9 @@ namespace ModbusTXandTx
 
             if (data != null && data.Length == 2)
             {
-                // This goes through the same LowTemp conversion as the alarm value above, so both
+                // This goes through the same ParseTemp conversion as the alarm value above, so both
                 // show on the same scale.
-                double DsgLowTempProtect = LowTemp(data, 0);
+                double DsgLowTempProtect = ParseTemp(data, 0);
 
                 this.Invoke(new MethodInvoker(() =>
                 {
@@ -119,7 +118,7 @@ namespace ModbusTXandTx
 
             if (data != null && data.Length == 2)
             {
-                double DsgLowTempProtectRe = LowTemp(data, 0);
+                double DsgLowTempProtectRe = ParseTemp(data, 0);
 
                 this.Invoke(new MethodInvoker(() =>
                 {
@@ -347,14 +346,14 @@ namespace ModbusTXandTx
         {
             byte slaveId = GetCurrentSlaveId();
             // The cell temperature alarm group starts at 0x2A4C. Its threshold and recovery point
-            // use LowTemp, and its delays are raw.
+            // use ParseTemp, and its delays are raw.
             ushort addr = 0x2A4C; // 10828
 
             byte[] data = modbusRTU.ReadKeepRegisters(slaveId, addr, 1);
 
             if (data != null && data.Length == 2)
             {
-                double CLTempHighAlarm = LowTemp(data, 0);
+                double CLTempHighAlarm = ParseTemp(data, 0);
 
                 this.Invoke(new MethodInvoker(() =>
                 {
@@ -374,7 +373,7 @@ namespace ModbusTXandTx
 
             if (data != null && data.Length == 2)
             {
-                double CLTempHighAlarmRe = LowTemp(data, 0);
+                double CLTempHighAlarmRe = ParseTemp(data, 0);
 
                 this.Invoke(new MethodInvoker(() =>
                 {
@@ -434,7 +433,7 @@ namespace ModbusTXandTx
 
             if (data != null && data.Length == 2)
             {
-                double CLTempHighProtect = LowTemp(data, 0);
+                double CLTempHighProtect = ParseTemp(data, 0);
 
                 this.Invoke(new MethodInvoker(() =>
                 {
@@ -454,7 +453,7 @@ namespace ModbusTXandTx
 
             if (data != null && data.Length == 2)
             {
-                double CLTempHighProtectRe = LowTemp(data, 0);
+                double CLTempHighProtectRe = ParseTemp(data, 0);
 
                 this.Invoke(new MethodInvoker(() =>
                 {
@@ -515,7 +514,7 @@ namespace ModbusTXandTx
 
             if (data != null && data.Length == 2)
             {
-                double EnvirTempHighAlarm = LowTemp(data, 0);
+                double EnvirTempHighAlarm = ParseTemp(data, 0);
 
                 this.Invoke(new MethodInvoker(() =>
                 {
@@ -535,7 +534,7 @@ namespace ModbusTXandTx
 
             if (data != null && data.Length == 2)
             {
-                double EnvirTempHighAlarmRe = LowTemp(data, 0);
+                double EnvirTempHighAlarmRe = ParseTemp(data, 0);
 
                 this.Invoke(new MethodInvoker(() =>
                 {
@@ -595,7 +594,7 @@ namespace ModbusTXandTx
 
             if (data != null && data.Length == 2)
             {
-                double EnvirTempHighProtect = LowTemp(data, 0);
+                double EnvirTempHighProtect = ParseTemp(data, 0);
 
                 this.Invoke(new MethodInvoker(() =>
                 {
@@ -615,7 +614,7 @@ namespace ModbusTXandTx
 
             if (data != null && data.Length == 2)
             {
-                double EnvirTempHighProtectRe = LowTemp(data, 0);
+                double EnvirTempHighProtectRe = ParseTemp(data, 0);
 
                 this.Invoke(new MethodInvoker(() =>
                 {
@@ -668,7 +667,7 @@ namespace ModbusTXandTx
         private void btnRead_EnvirTempLowAlarm_Click(object sender, EventArgs e)
         {
             byte slaveId = GetCurrentSlaveId();
-            // The ambient low alarm uses the same LowTemp conversion as the ambient high alarm at
+            // The ambient low alarm uses the same ParseTemp conversion as the ambient high alarm at
             // 0x2A2C.
             ushort addr = 0x2A30; // 10800
 
@@ -676,7 +675,7 @@ namespace ModbusTXandTx
 
             if (data != null && data.Length == 2)
             {
-                double EnvirTempLowAlarm = LowTemp(data, 0);
+                double EnvirTempLowAlarm = ParseTemp(data, 0);
 
                 this.Invoke(new MethodInvoker(() =>
                 {
@@ -696,7 +695,7 @@ namespace ModbusTXandTx
 
             if (data != null && data.Length == 2)
             {
-                double EnvirTempLowAlarmRe = LowTemp(data, 0);
+                double EnvirTempLowAlarmRe = ParseTemp(data, 0);
 
                 this.Invoke(new MethodInvoker(() =>
                 {
@@ -756,7 +755,7 @@ namespace ModbusTXandTx
 
             if (data != null && data.Length == 2)
             {
-                double EnvirTempLowProtect = LowTemp(data, 0);
+                double EnvirTempLowProtect = ParseTemp(data, 0);
 
                 this.Invoke(new MethodInvoker(() =>
                 {
@@ -776,7 +775,7 @@ namespace ModbusTXandTx
 
             if (data != null && data.Length == 2)
             {
-                double EnvirTempLowProtectRe = LowTemp(data, 0);
+                double EnvirTempLowProtectRe = ParseTemp(data, 0);
 
                 this.Invoke(new MethodInvoker(() =>
                 {
@@ -837,7 +836,7 @@ namespace ModbusTXandTx
 
             if (data != null && data.Length == 2)
             {
-                double PowerTempHighAlarm = LowTemp(data, 0);
+                double PowerTempHighAlarm = ParseTemp(data, 0);
 
                 this.Invoke(new MethodInvoker(() =>
                 {
@@ -857,7 +856,7 @@ namespace ModbusTXandTx
 
             if (data != null && data.Length == 2)
             {
-                double PowerTempHighAlarmRe = LowTemp(data, 0);
+                double PowerTempHighAlarmRe = ParseTemp(data, 0);
 
                 this.Invoke(new MethodInvoker(() =>
                 {
@@ -919,7 +918,7 @@ namespace ModbusTXandTx
 
             if (data != null && data.Length == 2)
             {
-                double PowerTempHighProtect = LowTemp(data, 0);
+                double PowerTempHighProtect = ParseTemp(data, 0);
 
                 this.Invoke(new MethodInvoker(() =>
                 {
@@ -939,7 +938,7 @@ namespace ModbusTXandTx
 
             if (data != null && data.Length == 2)
             {
-                double PowerTempHighProtectRe = LowTemp(data, 0);
+                double PowerTempHighProtectRe = ParseTemp(data, 0);
 
                 this.Invoke(new MethodInvoker(() =>
                 {

@@ -414,10 +414,10 @@ namespace ModbusTXandTx
                 txtb_CellOverVoltProtectReDelay.Text = ((data[6] * 256 + data[7])).ToString();
 
                 // P5-P8 是UShort (索引4-7)
-                txtb_TotalOverVoltPortect.Text = ((data[8] * 256 + data[9]) / 10.0).ToString("F1");
-                txtb_TotalOverVoltPortectRe.Text = ((data[10] * 256 + data[11]) / 10.0).ToString("F1");
-                txtb_TotalOverVoltPortectDelay.Text = ((data[12] * 256 + data[13])).ToString();
-                txtb_TotalOverVoltPortectReDelay.Text = ((data[14] * 256 + data[15])).ToString();
+                txtb_TotalOverVoltProtect.Text = ((data[8] * 256 + data[9]) / 10.0).ToString("F1");
+                txtb_TotalOverVoltProtectRe.Text = ((data[10] * 256 + data[11]) / 10.0).ToString("F1");
+                txtb_TotalOverVoltProtectDelay.Text = ((data[12] * 256 + data[13])).ToString();
+                txtb_TotalOverVoltProtectReDelay.Text = ((data[14] * 256 + data[15])).ToString();
 
 
                 txtb_ChgOCProtect1.Text = ((data[16] * 256 + data[17]) / 10.0).ToString("F1");
@@ -536,29 +536,29 @@ namespace ModbusTXandTx
         private void btnRead_AllMasterConfig_Click(object sender, EventArgs e)
         {
             // 读取上位机配置 (40个寄存器，每个寄存器是2字节，共80字节)
-            var readMasterConfigData1 = modbusRTU.ReadKeepRegisters(GetCurrentSlaveId(), 8192, 40);
-            if (readMasterConfigData1 != null && readMasterConfigData1.Length == 80)
+            var regData1 = modbusRTU.ReadKeepRegisters(GetCurrentSlaveId(), 8192, 40);
+            if (regData1 != null && regData1.Length == 80)
             {
-                ConfigData1(readMasterConfigData1);
+                ParseConfigData1(regData1);
                 // 33 registers must come back as 66 bytes. The range ends at register 8288.
                 var regData2 = modbusRTU.ReadKeepRegisters(GetCurrentSlaveId(), 8256, 33);
                 if (regData2 != null && regData2.Length == 66)
                 {
-                    ConfigData2(regData2);
+                    ParseConfigData2(regData2);
                     // 62 registers must come back as 124 bytes, covering registers 8386 through
                     // 8447.
                     var regData3 = modbusRTU.ReadKeepRegisters(GetCurrentSlaveId(), 8386, 62);
                     if (regData3 != null && regData3.Length == 124)
                     {
-                        ConfigData3(regData3);
+                        ParseConfigData3(regData3);
                         var regData4 = modbusRTU.ReadKeepRegisters(GetCurrentSlaveId(), 8628, 2);
                         if (regData4 != null && regData4.Length == 4)
                         {
-                            ConfigData4(regData4);
+                            ParseConfigData4(regData4);
                             // PerformClick runs the other read handler at once, on this thread,
                             // before the next line runs. Any message that handler shows appears
                             // before the final one here.
-                            btnRead_AllVoltOffet.PerformClick();
+                            btnRead_AllVoltOffset.PerformClick();
                             // This blocks the UI thread for 100 ms between the two follow-up
                             // reads, which keeps their requests apart on the serial link.
                             Thread.Sleep(100);
@@ -593,7 +593,7 @@ namespace ModbusTXandTx
         /// register 8231, the last one in the block. Bytes 4-7, 18-45, 48-53 and 60-61 are not
         /// displayed.
         /// </summary>
-        private void ConfigData1(byte[] data)
+        private void ParseConfigData1(byte[] data)
         {
             this.Invoke(new MethodInvoker(() =>
             {
@@ -627,7 +627,7 @@ namespace ModbusTXandTx
         /// Byte 2k is register 8256+k. For example, data[46] is register 8279. The block holds 66
         /// bytes, but only bytes up to 65 are shown here.
         /// </summary>
-        private void ConfigData2(byte[] data)
+        private void ParseConfigData2(byte[] data)
         {
             this.Invoke(new MethodInvoker(() =>
             {

@@ -11,7 +11,7 @@ namespace ModbusTXandTx
     public partial class Form1 : Form
     {
         // 解析配置寄存器数据（PACK参数部分）
-        private void ConfigData3(byte[] data)
+        private void ParseConfigData3(byte[] data)
         {
             this.Invoke(new MethodInvoker(() =>
             {
@@ -87,7 +87,7 @@ namespace ModbusTXandTx
             }));
         }
         // 解析配置寄存器数据（SET部分）
-        private void ConfigData4(byte[] data)
+        private void ParseConfigData4(byte[] data)
         {
             this.Invoke(new MethodInvoker(() =>
             {
@@ -246,7 +246,7 @@ namespace ModbusTXandTx
         private void ParseAlarm(byte[] data, bool isFirstRegister, ref bool hasAlarm)
         {
             ushort alarmValue = (ushort)((data[0] << 8) | data[1]);
-            StringBuilder faultMessage = new StringBuilder();
+            StringBuilder alarmMessage = new StringBuilder();
 
             for (int i = 0; i < 16; i++)
             {
@@ -255,7 +255,7 @@ namespace ModbusTXandTx
                     string desc = GetAlarmDescription(i, isFirstRegister);
                     if (!string.IsNullOrEmpty(desc))
                     {
-                        faultMessage.AppendLine(desc);
+                        alarmMessage.AppendLine(desc);
                         hasAlarm = true;
                     }
                 }
@@ -263,7 +263,7 @@ namespace ModbusTXandTx
 
             this.Invoke(new MethodInvoker(() =>
             {
-                txtb_AlarmBox.AppendText(faultMessage.ToString());
+                txtb_AlarmBox.AppendText(alarmMessage.ToString());
             }));
         }
 
@@ -467,7 +467,7 @@ namespace ModbusTXandTx
             toolTip1.SetToolTip(btnSet_ForceMOS, "bit0：充电MOS；bit1：放电MOS；bit2：限流MOS；bit3：预充MOS；bit4：脱扣器");
             toolTip1.SetToolTip(btnSet_ForcedDryContact1, "1：闭合；0：断开");
             toolTip1.SetToolTip(btnSet_ForcedDryContact2, "1：闭合；0：断开");
-            toolTip1.SetToolTip(brnSet_CommuniProtocolVer, "1：TELNOTIX_V1_4\n2：CYTERIA_1_5");
+            toolTip1.SetToolTip(btnSet_CommuniProtocolVer, "1：TELNOTIX_V1_4\n2：CYTERIA_1_5");
             toolTip1.SetToolTip(btnSet_AlarmFunctionSwitch, "bit0~bit7：单体过压、系统过压、充电过流、单体欠压、系统欠压、放电过流、充电温度过高、充电温度过低\nbit8~bit15：SOC过低、充电过流、功率温度过高、环境温度过高、环境温度过低、放电过流、放电温度过高、放电温度过低\n复位生效");
             toolTip1.SetToolTip(btnSet_ProtecFunctionSwitch, "bit0~bit7：单体过压、系统过压、充电过流、单体欠压、系统欠压、放电过流、充电温度过高、充电温度过低\nbit8~bit15：SOC过低、充电过流、功率温度过高、环境温度过高、环境温度过低、放电过流、放电温度过高、放电温度过低\n复位生效");
             toolTip1.SetToolTip(btnSet_ReEeprom, "1：复位校准值\n2：复位参数\n复位生效");

@@ -115,7 +115,7 @@ namespace ModbusTXandTx
                 MessageBox.Show("设置失败：" + ex.Message, "错误");
             }
         }
-        private void brnSet_SysSOC_Click(object sender, EventArgs e)
+        private void btnSet_SysSOC_Click(object sender, EventArgs e)
         {
             try
             {
@@ -427,7 +427,7 @@ namespace ModbusTXandTx
                 MessageBox.Show("设置失败：" + ex.Message, "错误");
             }
         }
-        private void brnSet_Day_Click(object sender, EventArgs e)
+        private void btnSet_Day_Click(object sender, EventArgs e)
         {
             try
             {
@@ -463,7 +463,7 @@ namespace ModbusTXandTx
                 MessageBox.Show("设置失败：" + ex.Message, "错误");
             }
         }
-        private void brnSet_Hour_Click(object sender, EventArgs e)
+        private void btnSet_Hour_Click(object sender, EventArgs e)
         {
             try
             {

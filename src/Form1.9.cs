@@ -304,7 +304,7 @@ namespace ModbusTXandTx {
         /// starting at 9216. Every box is checked first, and any invalid entry cancels the whole
         /// write.
         /// </summary>
-        private void btnSet_AllVoltOffet_Click(object sender, EventArgs e) {
+        private void btnSet_AllVoltOffset_Click(object sender, EventArgs e) {
             try {
                 ushort[] registers = new ushort[32];
                 string errorMessages = "";
@@ -955,18 +955,18 @@ namespace ModbusTXandTx {
             );
         }
 
-        private void btnSet_TotalOverVoltPortect_Click(object sender, EventArgs e) {
+        private void btnSet_TotalOverVoltProtect_Click(object sender, EventArgs e) {
             WriteModbusAlarmProt(
-                txtb_TotalOverVoltPortect,
+                txtb_TotalOverVoltProtect,
                 9732,
                 data => data >= 0 && data <= 5000,
                 10
             );
         }
 
-        private void btnSet_TotalOverVoltPortectRe_Click(object sender, EventArgs e) {
+        private void btnSet_TotalOverVoltProtectRe_Click(object sender, EventArgs e) {
             WriteModbusAlarmProt(
-                txtb_TotalOverVoltPortectRe,
+                txtb_TotalOverVoltProtectRe,
                 9733,
                 data => data >= 0 && data <= 5000,
                 10
@@ -992,17 +992,17 @@ namespace ModbusTXandTx {
             );
         }
 
-        private void btnSet_TotalOverVoltPortectDelay_Click(object sender, EventArgs e) {
+        private void btnSet_TotalOverVoltProtectDelay_Click(object sender, EventArgs e) {
             WriteModbusAlarmProt(
-                txtb_TotalOverVoltPortectDelay,
+                txtb_TotalOverVoltProtectDelay,
                 9734,
                 data => data >= 0 && data <= 5000
             );
         }
 
-        private void btnSet_TotalOverVoltPortectReDelay_Click(object sender, EventArgs e) {
+        private void btnSet_TotalOverVoltProtectReDelay_Click(object sender, EventArgs e) {
             WriteModbusAlarmProt(
-                txtb_TotalOverVoltPortectReDelay,
+                txtb_TotalOverVoltProtectReDelay,
                 9735,
                 data => data >= 0 && data <= 5000
             );

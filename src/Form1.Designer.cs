@@ -171,7 +171,7 @@ public partial class Form1 : Form
         }
     }
 
-    private void brnSet_FSTDPV_Click(object sender, EventArgs e)
+    private void btnSet_FSTDPV_Click(object sender, EventArgs e)
     {
         try
         {
@@ -315,7 +315,7 @@ public partial class Form1 : Form
         }
     }
 
-    private void brnSet_CommuniProtocolVer_Click(object sender, EventArgs e)
+    private void btnSet_CommuniProtocolVer_Click(object sender, EventArgs e)
     {
         try
         {

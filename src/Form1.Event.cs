@@ -54,14 +54,14 @@ namespace ModbusTXandTx
         private void btnRead_AllTempAndLineOffset_Click(object sender, EventArgs e)
         {
             // 读取温度偏置值
-            byte[] Alldata11 = modbusRTU.ReadKeepRegisters(GetCurrentSlaveId(), 0x2E00, 16);
+            byte[] tempOffsetData = modbusRTU.ReadKeepRegisters(GetCurrentSlaveId(), 0x2E00, 16);
             // Sixteen registers at two bytes each make 32 bytes. Any other length, or null, leaves
             // the temperature boxes unchanged, so no partial block is ever shown.
-            if (Alldata11 != null && Alldata11.Length == 32)
+            if (tempOffsetData != null && tempOffsetData.Length == 32)
             {
                 // The range 1..16 must match the register count of 16 requested above. Widening
                 // one without the other would index past the 32-byte buffer.
-                UpdateTextBoxes(Alldata11, "txtb_Temp", 1, 16);
+                UpdateTextBoxes(tempOffsetData, "txtb_Temp", 1, 16);
             }
 
             // The calling thread pauses for half a second between the two bus requests, so the
@@ -69,14 +69,14 @@ namespace ModbusTXandTx
             System.Threading.Thread.Sleep(500);
 
             // 读取采样线偏置值
-            byte[] Alldata12 = modbusRTU.ReadKeepRegisters(GetCurrentSlaveId(), 0x2F00, 16);
+            byte[] lineOffsetData = modbusRTU.ReadKeepRegisters(GetCurrentSlaveId(), 0x2F00, 16);
             // The same 32-byte rule applies to the sampling-line block. A short or missing reply
             // leaves the line offset boxes untouched.
-            if (Alldata12 != null && Alldata12.Length == 32)
+            if (lineOffsetData != null && lineOffsetData.Length == 32)
             {
                 // The line offsets fill the boxes named "txtb_Line1Offset" through
                 // "txtb_Line16Offset".
-                UpdateTextBoxes(Alldata12, "txtb_Line", 1, 16);
+                UpdateTextBoxes(lineOffsetData, "txtb_Line", 1, 16);
             }
         }
         #endregion
@@ -400,22 +400,22 @@ namespace ModbusTXandTx
             }
         }
 
-        private void btnRead_TotalOverVoltPortect_Click(object sender, EventArgs e)
+        private void btnRead_TotalOverVoltProtect_Click(object sender, EventArgs e)
         {
             byte[] data = modbusRTU.ReadKeepRegisters(
                 GetCurrentSlaveId(), 0x2604, 1);
 
             if (data != null && data.Length == 2)
             {
-                double TotalOverVoltPortect = (short)((data[0] << 8) | data[1]) / 10.0;
+                double TotalOverVoltProtect = (short)((data[0] << 8) | data[1]) / 10.0;
                 Invoke((MethodInvoker)(() =>
                 {
-                    txtb_TotalOverVoltPortect.Text = TotalOverVoltPortect.ToString("F1");
+                    txtb_TotalOverVoltProtect.Text = TotalOverVoltProtect.ToString("F1");
                 }));
             }
         }
 
-        private void btnRead_TotalOverVoltPortectRe_Click(object sender, EventArgs e)
+        private void btnRead_TotalOverVoltProtectRe_Click(object sender, EventArgs e)
         {
             byte[] data = modbusRTU.ReadKeepRegisters(
                 GetCurrentSlaveId(), 0x2605, 1);
@@ -427,12 +427,12 @@ namespace ModbusTXandTx
                     // The scaling here is done inside the UI callback rather than before it, but
                     // the result is the same tenths conversion. For example, 5700 displays as
                     // 570.0.
-                    txtb_TotalOverVoltPortectRe.Text = (((short)((data[0] << 8) | data[1])) / 10.0).ToString("F1");
+                    txtb_TotalOverVoltProtectRe.Text = (((short)((data[0] << 8) | data[1])) / 10.0).ToString("F1");
                 }));
             }
         }
 
-        private void btnRead_TotalOverVoltPortectDelay_Click(object sender, EventArgs e)
+        private void btnRead_TotalOverVoltProtectDelay_Click(object sender, EventArgs e)
         {
             byte[] data = modbusRTU.ReadKeepRegisters(
                 GetCurrentSlaveId(), 0x2606, 1);
@@ -441,12 +441,12 @@ namespace ModbusTXandTx
             {
                 Invoke((MethodInvoker)(() =>
                 {
-                    txtb_TotalOverVoltPortectDelay.Text = ((short)((data[0] << 8) | data[1])).ToString();
+                    txtb_TotalOverVoltProtectDelay.Text = ((short)((data[0] << 8) | data[1])).ToString();
                 }));
             }
         }
 
-        private void btnRead_TotalOverVoltPortectReDelay_Click(object sender, EventArgs e)
+        private void btnRead_TotalOverVoltProtectReDelay_Click(object sender, EventArgs e)
         {
             byte[] data = modbusRTU.ReadKeepRegisters(
                 GetCurrentSlaveId(), 0x2607, 1);
@@ -455,7 +455,7 @@ namespace ModbusTXandTx
             {
                 Invoke((MethodInvoker)(() =>
                 {
-                    txtb_TotalOverVoltPortectReDelay.Text = ((short)((data[0] << 8) | data[1])).ToString();
+                    txtb_TotalOverVoltProtectReDelay.Text = ((short)((data[0] << 8) | data[1])).ToString();
                 }));
             }
         }
@@ -723,9 +723,9 @@ namespace ModbusTXandTx
 
             if (data != null && data.Length == 2)
             {
-                // The conversion of the two bytes starting at offset 0 is left to LowTemp. The
+                // The conversion of the two bytes starting at offset 0 is left to ParseTemp. The
                 // caller only formats the returned value to one decimal place.
-                double ChgLowTempAlarm = LowTemp(data, 0);
+                double ChgLowTempAlarm = ParseTemp(data, 0);
                 Invoke((MethodInvoker)(() =>
                 {
                     txtb_ChgLowTempAlarm.Text = ChgLowTempAlarm.ToString("F1");
@@ -740,7 +740,7 @@ namespace ModbusTXandTx
 
             if (data != null && data.Length == 2)
             {
-                double ChgLowTempAlarmRe = LowTemp(data, 0);
+                double ChgLowTempAlarmRe = ParseTemp(data, 0);
                 Invoke((MethodInvoker)(() =>
                 {
                     txtb_ChgLowTempAlarmRe.Text = ChgLowTempAlarmRe.ToString("F1");
@@ -783,7 +783,7 @@ namespace ModbusTXandTx
 
             if (data != null && data.Length == 2)
             {
-                double ChgLowTempProtect = LowTemp(data, 0);
+                double ChgLowTempProtect = ParseTemp(data, 0);
                 Invoke((MethodInvoker)(() =>
                 {
                     txtb_ChgLowTempProtect.Text = ChgLowTempProtect.ToString("F1");
@@ -798,7 +798,7 @@ namespace ModbusTXandTx
 
             if (data != null && data.Length == 2)
             {
-                double ChgLowTempProtectRe = LowTemp(data, 0);
+                double ChgLowTempProtectRe = ParseTemp(data, 0);
                 Invoke((MethodInvoker)(() =>
                 {
                     txtb_ChgLowTempProtectRe.Text = ChgLowTempProtectRe.ToString("F1");
@@ -847,10 +847,9 @@ namespace ModbusTXandTx
 
             if (data != null && data.Length == 2)
             {
-                // This value is converted through LowTemp, the same conversion the low-temperature
-                // handlers use, instead of dividing by ten inline as the charge high-temperature
-                // handlers do.
-                double DsgHighTempAlarm = LowTemp(data, 0);
+                // This value is converted through ParseTemp instead of dividing by ten inline as the
+                // charge high-temperature handlers do.
+                double DsgHighTempAlarm = ParseTemp(data, 0);
                 Invoke((MethodInvoker)(() =>
                 {
                     txtb_DsgHighTempAlarm.Text = DsgHighTempAlarm.ToString("F1");
@@ -865,7 +864,7 @@ namespace ModbusTXandTx
 
             if (data != null && data.Length == 2)
             {
-                double DsgHighTempAlarmRe = LowTemp(data, 0);
+                double DsgHighTempAlarmRe = ParseTemp(data, 0);
                 Invoke((MethodInvoker)(() =>
                 {
                     txtb_DsgHighTempAlarmRe.Text = DsgHighTempAlarmRe.ToString("F1");
@@ -910,7 +909,7 @@ namespace ModbusTXandTx
 
             if (data != null && data.Length == 2)
             {
-                double DsgHighTempProtect = LowTemp(data, 0);
+                double DsgHighTempProtect = ParseTemp(data, 0);
                 Invoke((MethodInvoker)(() =>
                 {
                     txtb_DsgHighTempProtect.Text = DsgHighTempProtect.ToString("F1");
@@ -925,7 +924,7 @@ namespace ModbusTXandTx
 
             if (data != null && data.Length == 2)
             {
-                double DsgHighTempProtectRe = LowTemp(data, 0);
+                double DsgHighTempProtectRe = ParseTemp(data, 0);
                 Invoke((MethodInvoker)(() =>
                 {
                     txtb_DsgHighTempProtectRe.Text = DsgHighTempProtectRe.ToString("F1");
@@ -972,9 +971,9 @@ namespace ModbusTXandTx
 
             if (data != null && data.Length == 2)
             {
-                // The discharge low-temperature alarm is at 0x2A3C and uses the same LowTemp
+                // The discharge low-temperature alarm is at 0x2A3C and uses the same ParseTemp
                 // conversion as the other temperature thresholds.
-                double DsgLowTempAlarm = LowTemp(data, 0);
+                double DsgLowTempAlarm = ParseTemp(data, 0);
                 Invoke((MethodInvoker)(() =>
                 {
                     txtb_DsgLowTempAlarm.Text = DsgLowTempAlarm.ToString("F1");

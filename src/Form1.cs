@@ -32,10 +32,10 @@ namespace ModbusTXandTx
             this.btn_Clear = new Button { Name = "btn_Clear" };
             this.btn_SaveLog = new Button { Name = "btn_SaveLog" };
             this.btnRead_AllMasterConfig = new Button { Name = "btnRead_AllMasterConfig" };
-            this.btnRead_AllVoltOffet = new Button { Name = "btnRead_AllVoltOffet" };
+            this.btnRead_AllVoltOffset = new Button { Name = "btnRead_AllVoltOffset" };
             this.btnRead_AllTempAndLineOffset = new Button { Name = "btnRead_AllTempAndLineOffset" };
             this.btnRead_AllAlarmAndProtectPara = new Button { Name = "btnRead_AllAlarmAndProtectPara" };
-            this.label_RefrashTime = new Label { Name = "label_RefrashTime" };
+            this.label_RefreshTime = new Label { Name = "label_RefreshTime" };
             this.tabControl1 = new TabControl { Name = "tabControl1" };
             this.tabPage1 = new TabPage { Name = "tabPage1" };
             this.tabPage2 = new TabPage { Name = "tabPage2" };
@@ -120,7 +120,7 @@ namespace ModbusTXandTx
             this.groupBox9 = new GroupBox { Name = "groupBox9" };
             this.label_ChgMos = new Label { Name = "label_ChgMos" };
             this.label_DsgMOS = new Label { Name = "label_DsgMOS" };
-            this.label_PerChgMOS = new Label { Name = "label_PerChgMOS" };
+            this.label_PreChgMOS = new Label { Name = "label_PreChgMOS" };
             this.label_EffChg = new Label { Name = "label_EffChg" };
             this.label_EffDsg = new Label { Name = "label_EffDsg" };
             this.label_CYTERIAProt = new Label { Name = "label_CYTERIAProt" };
@@ -144,13 +144,13 @@ namespace ModbusTXandTx
             this.btnSet_Month = new Button { Name = "btnSet_Month" };
             this.txtb_Day = new TextBox { Name = "txtb_Day" };
             this.btnRead_Day = new Button { Name = "btnRead_Day" };
-            this.brnSet_Day = new Button { Name = "brnSet_Day" };
+            this.btnSet_Day = new Button { Name = "btnSet_Day" };
             this.txtb_Week = new TextBox { Name = "txtb_Week" };
-            this.brnRead_Week = new Button { Name = "brnRead_Week" };
+            this.btnRead_Week = new Button { Name = "btnRead_Week" };
             this.btnSet_Week = new Button { Name = "btnSet_Week" };
             this.txtb_Hour = new TextBox { Name = "txtb_Hour" };
-            this.brnRead_Hour = new Button { Name = "brnRead_Hour" };
-            this.brnSet_Hour = new Button { Name = "brnSet_Hour" };
+            this.btnRead_Hour = new Button { Name = "btnRead_Hour" };
+            this.btnSet_Hour = new Button { Name = "btnSet_Hour" };
             this.txtb_Minute = new TextBox { Name = "txtb_Minute" };
             this.btnRead_Minute = new Button { Name = "btnRead_Minute" };
             this.btnSet_Minute = new Button { Name = "btnSet_Minute" };
@@ -167,7 +167,7 @@ namespace ModbusTXandTx
             this.btnSet_SysTotalCapacity = new Button { Name = "btnSet_SysTotalCapacity" };
             this.txtb_SysSOC = new TextBox { Name = "txtb_SysSOC" };
             this.btnRead_SysSOC = new Button { Name = "btnRead_SysSOC" };
-            this.brnSet_SysSOC = new Button { Name = "brnSet_SysSOC" };
+            this.btnSet_SysSOC = new Button { Name = "btnSet_SysSOC" };
             this.txtb_SysTotalDsgCapacity = new TextBox { Name = "txtb_SysTotalDsgCapacity" };
             this.btnRead_SysTotalDsgCapacity = new Button { Name = "btnRead_SysTotalDsgCapacity" };
             this.btnSet_SysTotalDsgCapacity = new Button { Name = "btnSet_SysTotalDsgCapacity" };
@@ -294,7 +294,7 @@ namespace ModbusTXandTx
             this.btnSet_ForcedDryContact2 = new Button { Name = "btnSet_ForcedDryContact2" };
             this.txtb_CommuniProtocolVer = new TextBox { Name = "txtb_CommuniProtocolVer" };
             this.btnRead_CommuniProtocolVer = new Button { Name = "btnRead_CommuniProtocolVer" };
-            this.brnSet_CommuniProtocolVer = new Button { Name = "brnSet_CommuniProtocolVer" };
+            this.btnSet_CommuniProtocolVer = new Button { Name = "btnSet_CommuniProtocolVer" };
             this.groupBox16 = new GroupBox { Name = "groupBox16" };
             this.txtb_AlarmFunctionSwitch = new TextBox { Name = "txtb_AlarmFunctionSwitch" };
             this.btnRead_AlarmFunctionSwitch = new Button { Name = "btnRead_AlarmFunctionSwitch" };
@@ -484,7 +484,7 @@ namespace ModbusTXandTx
             this.txtb_Cell16VoltOffset = new TextBox { Name = "txtb_Cell16VoltOffset" };
             this.btnRead_Cell16VoltOffset = new Button { Name = "btnRead_Cell16VoltOffset" };
             this.btnSet_Cell16VoltOffset = new Button { Name = "btnSet_Cell16VoltOffset" };
-            this.btnSet_AllVoltOffet = new Button { Name = "btnSet_AllVoltOffet" };
+            this.btnSet_AllVoltOffset = new Button { Name = "btnSet_AllVoltOffset" };
             this.groupBox22 = new GroupBox { Name = "groupBox22" };
             this.txtb_Temp1Offset = new TextBox { Name = "txtb_Temp1Offset" };
             this.btnRead_Temp1Offset = new Button { Name = "btnRead_Temp1Offset" };
@@ -647,18 +647,18 @@ namespace ModbusTXandTx
             this.txtb_TotalOverVoltAlarmReDelay = new TextBox { Name = "txtb_TotalOverVoltAlarmReDelay" };
             this.btnRead_TotalOverVoltAlarmReDelay = new Button { Name = "btnRead_TotalOverVoltAlarmReDelay" };
             this.btnSet_TotalOverVoltAlarmReDelay = new Button { Name = "btnSet_TotalOverVoltAlarmReDelay" };
-            this.txtb_TotalOverVoltPortect = new TextBox { Name = "txtb_TotalOverVoltPortect" };
-            this.btnRead_TotalOverVoltPortect = new Button { Name = "btnRead_TotalOverVoltPortect" };
-            this.btnSet_TotalOverVoltPortect = new Button { Name = "btnSet_TotalOverVoltPortect" };
-            this.txtb_TotalOverVoltPortectRe = new TextBox { Name = "txtb_TotalOverVoltPortectRe" };
-            this.btnRead_TotalOverVoltPortectRe = new Button { Name = "btnRead_TotalOverVoltPortectRe" };
-            this.btnSet_TotalOverVoltPortectRe = new Button { Name = "btnSet_TotalOverVoltPortectRe" };
-            this.txtb_TotalOverVoltPortectDelay = new TextBox { Name = "txtb_TotalOverVoltPortectDelay" };
-            this.btnRead_TotalOverVoltPortectDelay = new Button { Name = "btnRead_TotalOverVoltPortectDelay" };
-            this.btnSet_TotalOverVoltPortectDelay = new Button { Name = "btnSet_TotalOverVoltPortectDelay" };
-            this.txtb_TotalOverVoltPortectReDelay = new TextBox { Name = "txtb_TotalOverVoltPortectReDelay" };
-            this.btnRead_TotalOverVoltPortectReDelay = new Button { Name = "btnRead_TotalOverVoltPortectReDelay" };
-            this.btnSet_TotalOverVoltPortectReDelay = new Button { Name = "btnSet_TotalOverVoltPortectReDelay" };
+            this.txtb_TotalOverVoltProtect = new TextBox { Name = "txtb_TotalOverVoltProtect" };
+            this.btnRead_TotalOverVoltProtect = new Button { Name = "btnRead_TotalOverVoltProtect" };
+            this.btnSet_TotalOverVoltProtect = new Button { Name = "btnSet_TotalOverVoltProtect" };
+            this.txtb_TotalOverVoltProtectRe = new TextBox { Name = "txtb_TotalOverVoltProtectRe" };
+            this.btnRead_TotalOverVoltProtectRe = new Button { Name = "btnRead_TotalOverVoltProtectRe" };
+            this.btnSet_TotalOverVoltProtectRe = new Button { Name = "btnSet_TotalOverVoltProtectRe" };
+            this.txtb_TotalOverVoltProtectDelay = new TextBox { Name = "txtb_TotalOverVoltProtectDelay" };
+            this.btnRead_TotalOverVoltProtectDelay = new Button { Name = "btnRead_TotalOverVoltProtectDelay" };
+            this.btnSet_TotalOverVoltProtectDelay = new Button { Name = "btnSet_TotalOverVoltProtectDelay" };
+            this.txtb_TotalOverVoltProtectReDelay = new TextBox { Name = "txtb_TotalOverVoltProtectReDelay" };
+            this.btnRead_TotalOverVoltProtectReDelay = new Button { Name = "btnRead_TotalOverVoltProtectReDelay" };
+            this.btnSet_TotalOverVoltProtectReDelay = new Button { Name = "btnSet_TotalOverVoltProtectReDelay" };
             this.groupBox28 = new GroupBox { Name = "groupBox28" };
             this.txtb_TotalUnderVoltAlarm = new TextBox { Name = "txtb_TotalUnderVoltAlarm" };
             this.btnRead_TotalUnderVoltAlarm = new Button { Name = "btnRead_TotalUnderVoltAlarm" };
@@ -740,7 +740,7 @@ namespace ModbusTXandTx
             this.btnSet_ChgLowTempAlarm = new Button { Name = "btnSet_ChgLowTempAlarm" };
             this.txtb_ChgLowTempAlarmRe = new TextBox { Name = "txtb_ChgLowTempAlarmRe" };
             this.btnRead_ChgLowTempAlarmRe = new Button { Name = "btnRead_ChgLowTempAlarmRe" };
-            this.brnSet_ChgLowTempAlarmRe = new Button { Name = "brnSet_ChgLowTempAlarmRe" };
+            this.btnSet_ChgLowTempAlarmRe = new Button { Name = "btnSet_ChgLowTempAlarmRe" };
             this.txtb_ChgLowTempAlarmDelay = new TextBox { Name = "txtb_ChgLowTempAlarmDelay" };
             this.btnRead_ChgLowTempAlarmDelay = new Button { Name = "btnRead_ChgLowTempAlarmDelay" };
             this.btnSet_ChgLowTempAlarmDelay = new Button { Name = "btnSet_ChgLowTempAlarmDelay" };
@@ -999,7 +999,7 @@ namespace ModbusTXandTx
             this.RTB_help = new RichTextBox { Name = "RTB_help" };
             this.statusStrip1 = new StatusStrip { Name = "statusStrip1" };
             this.label_Status = new ToolStripStatusLabel { Name = "label_Status" };
-            this.ProgressBar_Refrash = new ToolStripProgressBar { Name = "ProgressBar_Refrash" };
+            this.ProgressBar_Refresh = new ToolStripProgressBar { Name = "ProgressBar_Refresh" };
             this.statusStrip1.SuspendLayout();
             this.SuspendLayout();
             //
@@ -1019,11 +1019,11 @@ namespace ModbusTXandTx
             this.Place(this, this.btn_Clear, "清除", 836, 6, 70);
             this.Place(this, this.btn_SaveLog, "开始记录", 914, 6, 80);
             this.Place(this, this.btnRead_AllMasterConfig, "读取全部配置", 8, 38, 130);
-            this.Place(this, this.btnRead_AllVoltOffet, "读取全部电压校准", 146, 38, 130);
+            this.Place(this, this.btnRead_AllVoltOffset, "读取全部电压校准", 146, 38, 130);
             this.Place(this, this.btnRead_AllTempAndLineOffset, "读取全部温度/采样线偏移", 284, 38, 170);
             this.Place(this, this.btnRead_AllAlarmAndProtectPara, "读取全部告警保护参数", 462, 38, 150);
             this.Caption(this, "刷新时间：", 636, 42);
-            this.Place(this, this.label_RefrashTime, "--", 706, 42, 220);
+            this.Place(this, this.label_RefreshTime, "--", 706, 42, 220);
 
             //
             // 实时数据
@@ -1152,7 +1152,7 @@ namespace ModbusTXandTx
             this.PlaceGroup(this.tabPage1, this.groupBox9, "MOS状态", 8, 354, 650, 120);
             this.Place(this.groupBox9, this.label_ChgMos, "充电MOS", 10, 26, 96);
             this.Place(this.groupBox9, this.label_DsgMOS, "放电MOS", 114, 26, 96);
-            this.Place(this.groupBox9, this.label_PerChgMOS, "预充MOS", 218, 26, 96);
+            this.Place(this.groupBox9, this.label_PreChgMOS, "预充MOS", 218, 26, 96);
             this.Place(this.groupBox9, this.label_EffChg, "充电", 322, 26, 96);
             this.Place(this.groupBox9, this.label_EffDsg, "放电", 426, 26, 96);
             this.Place(this.groupBox9, this.label_CYTERIAProt, "协议", 530, 26, 96);
@@ -1174,16 +1174,16 @@ namespace ModbusTXandTx
             this.PlaceGroup(this.tabPage6, this.groupBox10, "RTC时间", 8, 8, 392, 262);
             this.PlaceRow(this.groupBox10, 0, 0, "Year", this.txtb_Year, this.btnRead_Year, this.btnSet_Year);
             this.PlaceRow(this.groupBox10, 0, 1, "Month", this.txtb_Month, this.btnRead_Month, this.btnSet_Month);
-            this.PlaceRow(this.groupBox10, 0, 2, "Day", this.txtb_Day, this.btnRead_Day, this.brnSet_Day);
-            this.PlaceRow(this.groupBox10, 0, 3, "Week", this.txtb_Week, this.brnRead_Week, this.btnSet_Week);
-            this.PlaceRow(this.groupBox10, 0, 4, "Hour", this.txtb_Hour, this.brnRead_Hour, this.brnSet_Hour);
+            this.PlaceRow(this.groupBox10, 0, 2, "Day", this.txtb_Day, this.btnRead_Day, this.btnSet_Day);
+            this.PlaceRow(this.groupBox10, 0, 3, "Week", this.txtb_Week, this.btnRead_Week, this.btnSet_Week);
+            this.PlaceRow(this.groupBox10, 0, 4, "Hour", this.txtb_Hour, this.btnRead_Hour, this.btnSet_Hour);
             this.PlaceRow(this.groupBox10, 0, 5, "Minute", this.txtb_Minute, this.btnRead_Minute, this.btnSet_Minute);
             this.PlaceRow(this.groupBox10, 0, 6, "Second", this.txtb_Second, this.btnRead_Second, this.btnSet_Second);
             this.Place(this.groupBox10, this.btnSet_RTCSysTime, "同步电脑时间", 200, 222, 160, 28);
             this.PlaceGroup(this.tabPage6, this.groupBox11, "容量与SOC", 8, 276, 392, 170);
             this.PlaceRow(this.groupBox11, 0, 0, "SysNominalTotalCapacity", this.txtb_SysNominalTotalCapacity, this.btnRead_SysNominalTotalCapacity, this.btnSet_SysNominalTotalCapacity);
             this.PlaceRow(this.groupBox11, 0, 1, "SysTotalCapacity", this.txtb_SysTotalCapacity, this.btnRead_SysTotalCapacity, this.btnSet_SysTotalCapacity);
-            this.PlaceRow(this.groupBox11, 0, 2, "SysSOC", this.txtb_SysSOC, this.btnRead_SysSOC, this.brnSet_SysSOC);
+            this.PlaceRow(this.groupBox11, 0, 2, "SysSOC", this.txtb_SysSOC, this.btnRead_SysSOC, this.btnSet_SysSOC);
             this.PlaceRow(this.groupBox11, 0, 3, "SysTotalDsgCapacity", this.txtb_SysTotalDsgCapacity, this.btnRead_SysTotalDsgCapacity, this.btnSet_SysTotalDsgCapacity);
             this.PlaceRow(this.groupBox11, 0, 4, "SysTotalChgCapacity", this.txtb_SysTotalChgCapacity, this.btnRead_SysTotalChgCapacity, this.btnSet_SysTotalChgCapacity);
             this.PlaceGroup(this.tabPage6, this.groupBox12, "休眠与唤醒", 408, 8, 392, 226);
@@ -1228,7 +1228,7 @@ namespace ModbusTXandTx
             this.PlaceRow(this.groupBox15, 1, 5, "ForceMOS", this.txtb_ForceMOS, this.btnRead_ForceMOS, this.btnSet_ForceMOS);
             this.PlaceRow(this.groupBox15, 1, 6, "ForcedDryContact1", this.txtb_ForcedDryContact1, this.btnRead_ForcedDryContact1, this.btnSet_ForcedDryContact1);
             this.PlaceRow(this.groupBox15, 1, 7, "ForcedDryContact2", this.txtb_ForcedDryContact2, this.btnRead_ForcedDryContact2, this.btnSet_ForcedDryContact2);
-            this.PlaceRow(this.groupBox15, 1, 8, "CommuniProtocolVer", this.txtb_CommuniProtocolVer, this.btnRead_CommuniProtocolVer, this.brnSet_CommuniProtocolVer);
+            this.PlaceRow(this.groupBox15, 1, 8, "CommuniProtocolVer", this.txtb_CommuniProtocolVer, this.btnRead_CommuniProtocolVer, this.btnSet_CommuniProtocolVer);
             this.PlaceGroup(this.tabPage8, this.groupBox16, "主控配置", 8, 8, 392, 198);
             this.PlaceRow(this.groupBox16, 0, 0, "AlarmFunctionSwitch", this.txtb_AlarmFunctionSwitch, this.btnRead_AlarmFunctionSwitch, this.btnSet_AlarmFunctionSwitch);
             this.PlaceRow(this.groupBox16, 0, 1, "ProtecFunctionSwitch", this.txtb_ProtecFunctionSwitch, this.btnRead_ProtecFunctionSwitch, this.btnSet_ProtecFunctionSwitch);
@@ -1300,7 +1300,7 @@ namespace ModbusTXandTx
             this.PlaceRow(this.groupBox21, 1, 13, "Cell14VoltOffset", this.txtb_Cell14VoltOffset, this.btnRead_Cell14VoltOffset, this.btnSet_Cell14VoltOffset);
             this.PlaceRow(this.groupBox21, 1, 14, "Cell15VoltOffset", this.txtb_Cell15VoltOffset, this.btnRead_Cell15VoltOffset, this.btnSet_Cell15VoltOffset);
             this.PlaceRow(this.groupBox21, 1, 15, "Cell16VoltOffset", this.txtb_Cell16VoltOffset, this.btnRead_Cell16VoltOffset, this.btnSet_Cell16VoltOffset);
-            this.Place(this.groupBox21, this.btnSet_AllVoltOffet, "设置全部电压校准", 10, 478, 160, 28);
+            this.Place(this.groupBox21, this.btnSet_AllVoltOffset, "设置全部电压校准", 10, 478, 160, 28);
             this.PlaceGroup(this.tabPage10, this.groupBox22, "温度偏移", 796, 8, 392, 254);
             this.PlaceRow(this.groupBox22, 0, 0, "Temp1Offset", this.txtb_Temp1Offset, this.btnRead_Temp1Offset, this.btnSet_Temp1Offset);
             this.PlaceRow(this.groupBox22, 0, 1, "Temp2Offset", this.txtb_Temp2Offset, this.btnRead_Temp2Offset, this.btnSet_Temp2Offset);
@@ -1363,10 +1363,10 @@ namespace ModbusTXandTx
             this.PlaceRow(this.groupBox27, 0, 1, "TotalOverVoltAlarmRe", this.txtb_TotalOverVoltAlarmRe, this.btnRead_TotalOverVoltAlarmRe, this.btnSet_TotalOverVoltAlarmRe);
             this.PlaceRow(this.groupBox27, 0, 2, "TotalOverVoltAlarmDelay", this.txtb_TotalOverVoltAlarmDelay, this.btnRead_TotalOverVoltAlarmDelay, this.btnSet_TotalOverVoltAlarmDelay);
             this.PlaceRow(this.groupBox27, 0, 3, "TotalOverVoltAlarmReDelay", this.txtb_TotalOverVoltAlarmReDelay, this.btnRead_TotalOverVoltAlarmReDelay, this.btnSet_TotalOverVoltAlarmReDelay);
-            this.PlaceRow(this.groupBox27, 0, 4, "TotalOverVoltPortect", this.txtb_TotalOverVoltPortect, this.btnRead_TotalOverVoltPortect, this.btnSet_TotalOverVoltPortect);
-            this.PlaceRow(this.groupBox27, 0, 5, "TotalOverVoltPortectRe", this.txtb_TotalOverVoltPortectRe, this.btnRead_TotalOverVoltPortectRe, this.btnSet_TotalOverVoltPortectRe);
-            this.PlaceRow(this.groupBox27, 0, 6, "TotalOverVoltPortectDelay", this.txtb_TotalOverVoltPortectDelay, this.btnRead_TotalOverVoltPortectDelay, this.btnSet_TotalOverVoltPortectDelay);
-            this.PlaceRow(this.groupBox27, 0, 7, "TotalOverVoltPortectReDelay", this.txtb_TotalOverVoltPortectReDelay, this.btnRead_TotalOverVoltPortectReDelay, this.btnSet_TotalOverVoltPortectReDelay);
+            this.PlaceRow(this.groupBox27, 0, 4, "TotalOverVoltPortect", this.txtb_TotalOverVoltProtect, this.btnRead_TotalOverVoltProtect, this.btnSet_TotalOverVoltProtect);
+            this.PlaceRow(this.groupBox27, 0, 5, "TotalOverVoltPortectRe", this.txtb_TotalOverVoltProtectRe, this.btnRead_TotalOverVoltProtectRe, this.btnSet_TotalOverVoltProtectRe);
+            this.PlaceRow(this.groupBox27, 0, 6, "TotalOverVoltPortectDelay", this.txtb_TotalOverVoltProtectDelay, this.btnRead_TotalOverVoltProtectDelay, this.btnSet_TotalOverVoltProtectDelay);
+            this.PlaceRow(this.groupBox27, 0, 7, "TotalOverVoltPortectReDelay", this.txtb_TotalOverVoltProtectReDelay, this.btnRead_TotalOverVoltProtectReDelay, this.btnSet_TotalOverVoltProtectReDelay);
             this.PlaceGroup(this.tabPage11, this.groupBox28, "总压欠压", 408, 278, 392, 254);
             this.PlaceRow(this.groupBox28, 0, 0, "TotalUnderVoltAlarm", this.txtb_TotalUnderVoltAlarm, this.btnRead_TotalUnderVoltAlarm, this.btnSet_TotalUnderVoltAlarm);
             this.PlaceRow(this.groupBox28, 0, 1, "TotalUnderVoltAlarmRe", this.txtb_TotalUnderVoltAlarmRe, this.btnRead_TotalUnderVoltAlarmRe, this.btnSet_TotalUnderVoltAlarmRe);
@@ -1396,7 +1396,7 @@ namespace ModbusTXandTx
             this.PlaceRow(this.groupBox30, 0, 7, "DsgHighTempProtectReDelay", this.txtb_DsgHighTempProtectReDelay, this.btnRead_DsgHighTempProtectReDelay, this.btnSet_DsgHighTempProtectReDelay);
             this.PlaceGroup(this.tabPage12, this.groupBox31, "充电低温", 8, 278, 392, 254);
             this.PlaceRow(this.groupBox31, 0, 0, "ChgLowTempAlarm", this.txtb_ChgLowTempAlarm, this.btnRead_ChgLowTempAlarm, this.btnSet_ChgLowTempAlarm);
-            this.PlaceRow(this.groupBox31, 0, 1, "ChgLowTempAlarmRe", this.txtb_ChgLowTempAlarmRe, this.btnRead_ChgLowTempAlarmRe, this.brnSet_ChgLowTempAlarmRe);
+            this.PlaceRow(this.groupBox31, 0, 1, "ChgLowTempAlarmRe", this.txtb_ChgLowTempAlarmRe, this.btnRead_ChgLowTempAlarmRe, this.btnSet_ChgLowTempAlarmRe);
             this.PlaceRow(this.groupBox31, 0, 2, "ChgLowTempAlarmDelay", this.txtb_ChgLowTempAlarmDelay, this.btnRead_ChgLowTempAlarmDelay, this.btnSet_ChgLowTempAlarmDelay);
             this.PlaceRow(this.groupBox31, 0, 3, "ChgLowTempAlarmReDelay", this.txtb_ChgLowTempAlarmReDelay, this.btnRead_ChgLowTempAlarmReDelay, this.btnSet_ChgLowTempAlarmReDelay);
             this.PlaceRow(this.groupBox31, 0, 4, "ChgLowTempProtect", this.txtb_ChgLowTempProtect, this.btnRead_ChgLowTempProtect, this.btnSet_ChgLowTempProtect);
@@ -1533,7 +1533,7 @@ namespace ModbusTXandTx
             //
             this.label_ChgMos.BorderStyle = BorderStyle.FixedSingle;
             this.label_DsgMOS.BorderStyle = BorderStyle.FixedSingle;
-            this.label_PerChgMOS.BorderStyle = BorderStyle.FixedSingle;
+            this.label_PreChgMOS.BorderStyle = BorderStyle.FixedSingle;
             this.label_EffChg.BorderStyle = BorderStyle.FixedSingle;
             this.label_EffDsg.BorderStyle = BorderStyle.FixedSingle;
             this.label_CYTERIAProt.BorderStyle = BorderStyle.FixedSingle;
@@ -1544,7 +1544,7 @@ namespace ModbusTXandTx
             this.txtb_FaultBox.Multiline = true;
             this.txtb_FaultBox.ScrollBars = ScrollBars.Vertical;
             this.label_Status.Text = "就绪";
-            this.statusStrip1.Items.AddRange(new ToolStripItem[] { this.label_Status, this.ProgressBar_Refrash });
+            this.statusStrip1.Items.AddRange(new ToolStripItem[] { this.label_Status, this.ProgressBar_Refresh });
             //
             // 事件
             //
@@ -1556,7 +1556,7 @@ namespace ModbusTXandTx
             this.btn_Clear.Click += new System.EventHandler(this.btn_Clear_Click);
             this.btn_SaveLog.Click += new System.EventHandler(this.btn_SaveLog_Click);
             this.btnRead_AllMasterConfig.Click += new System.EventHandler(this.btnRead_AllMasterConfig_Click);
-            this.btnRead_AllVoltOffet.Click += new System.EventHandler(this.btnRead_AllVoltOffet_Click);
+            this.btnRead_AllVoltOffset.Click += new System.EventHandler(this.btnRead_AllVoltOffset_Click);
             this.btnRead_AllTempAndLineOffset.Click += new System.EventHandler(this.btnRead_AllTempAndLineOffset_Click);
             this.btnRead_AllAlarmAndProtectPara.Click += new System.EventHandler(this.btnRead_AllAlarmAndProtectPara_Click);
             this.btn_ForcedChgMOS.Click += new System.EventHandler(this.btn_ForcedChgMOS_Click);
@@ -1569,11 +1569,11 @@ namespace ModbusTXandTx
             this.btnRead_Month.Click += new System.EventHandler(this.btnRead_Month_Click);
             this.btnSet_Month.Click += new System.EventHandler(this.btnSet_Month_Click);
             this.btnRead_Day.Click += new System.EventHandler(this.btnRead_Day_Click);
-            this.brnSet_Day.Click += new System.EventHandler(this.brnSet_Day_Click);
-            this.brnRead_Week.Click += new System.EventHandler(this.brnRead_Week_Click);
+            this.btnSet_Day.Click += new System.EventHandler(this.btnSet_Day_Click);
+            this.btnRead_Week.Click += new System.EventHandler(this.btnRead_Week_Click);
             this.btnSet_Week.Click += new System.EventHandler(this.btnSet_Week_Click);
-            this.brnRead_Hour.Click += new System.EventHandler(this.brnRead_Hour_Click);
-            this.brnSet_Hour.Click += new System.EventHandler(this.brnSet_Hour_Click);
+            this.btnRead_Hour.Click += new System.EventHandler(this.btnRead_Hour_Click);
+            this.btnSet_Hour.Click += new System.EventHandler(this.btnSet_Hour_Click);
             this.btnRead_Minute.Click += new System.EventHandler(this.btnRead_Minute_Click);
             this.btnSet_Minute.Click += new System.EventHandler(this.btnSet_Minute_Click);
             this.btnRead_Second.Click += new System.EventHandler(this.btnRead_Second_Click);
@@ -1584,7 +1584,7 @@ namespace ModbusTXandTx
             this.btnRead_SysTotalCapacity.Click += new System.EventHandler(this.btnRead_SysTotalCapacity_Click);
             this.btnSet_SysTotalCapacity.Click += new System.EventHandler(this.btnSet_SysTotalCapacity_Click);
             this.btnRead_SysSOC.Click += new System.EventHandler(this.btnRead_SysSOC_Click);
-            this.brnSet_SysSOC.Click += new System.EventHandler(this.brnSet_SysSOC_Click);
+            this.btnSet_SysSOC.Click += new System.EventHandler(this.btnSet_SysSOC_Click);
             this.btnRead_SysTotalDsgCapacity.Click += new System.EventHandler(this.btnRead_SysTotalDsgCapacity_Click);
             this.btnSet_SysTotalDsgCapacity.Click += new System.EventHandler(this.btnSet_SysTotalDsgCapacity_Click);
             this.btnRead_SysTotalChgCapacity.Click += new System.EventHandler(this.btnRead_SysTotalChgCapacity_Click);
@@ -1658,7 +1658,7 @@ namespace ModbusTXandTx
             this.btnRead_LEDType.Click += new System.EventHandler(this.btnRead_LEDType_Click);
             this.btnSet_LEDType.Click += new System.EventHandler(this.btnSet_LEDType_Click);
             this.btnRead_FSTDPV.Click += new System.EventHandler(this.btnRead_FSTDPV_Click);
-            this.btnSet_FSTDPV.Click += new System.EventHandler(this.brnSet_FSTDPV_Click);
+            this.btnSet_FSTDPV.Click += new System.EventHandler(this.btnSet_FSTDPV_Click);
             this.btnRead_ForceMOS.Click += new System.EventHandler(this.btnRead_ForceMOS_Click);
             this.btnSet_ForceMOS.Click += new System.EventHandler(this.btnSet_ForceMOS_Click);
             this.btnRead_ForcedDryContact1.Click += new System.EventHandler(this.btnRead_ForcedDryContact1_Click);
@@ -1666,7 +1666,7 @@ namespace ModbusTXandTx
             this.btnRead_ForcedDryContact2.Click += new System.EventHandler(this.btnRead_ForcedDryContact2_Click);
             this.btnSet_ForcedDryContact2.Click += new System.EventHandler(this.btnSet_ForcedDryContact2_Click);
             this.btnRead_CommuniProtocolVer.Click += new System.EventHandler(this.btnRead_CommuniProtocolVer_Click);
-            this.brnSet_CommuniProtocolVer.Click += new System.EventHandler(this.brnSet_CommuniProtocolVer_Click);
+            this.btnSet_CommuniProtocolVer.Click += new System.EventHandler(this.btnSet_CommuniProtocolVer_Click);
             this.btnRead_AlarmFunctionSwitch.Click += new System.EventHandler(this.btnRead_AlarmFunctionSwitch_Click);
             this.btnSet_AlarmFunctionSwitch.Click += new System.EventHandler(this.btnSet_AlarmFunctionSwitch_Click);
             this.btnRead_ProtecFunctionSwitch.Click += new System.EventHandler(this.btnRead_ProtecFunctionSwitch_Click);
@@ -1789,7 +1789,7 @@ namespace ModbusTXandTx
             this.btnSet_Cell15VoltOffset.Click += new System.EventHandler(this.btnSet_Cell15VoltOffset_Click);
             this.btnRead_Cell16VoltOffset.Click += new System.EventHandler(this.btnRead_Cell16VoltOffset_Click);
             this.btnSet_Cell16VoltOffset.Click += new System.EventHandler(this.btnSet_Cell16VoltOffset_Click);
-            this.btnSet_AllVoltOffet.Click += new System.EventHandler(this.btnSet_AllVoltOffet_Click);
+            this.btnSet_AllVoltOffset.Click += new System.EventHandler(this.btnSet_AllVoltOffset_Click);
             this.btnRead_Temp1Offset.Click += new System.EventHandler(this.btnRead_Temp1Offset_Click);
             this.btnSet_Temp1Offset.Click += new System.EventHandler(this.btnSet_Temp1Offset_Click);
             this.btnRead_Temp2Offset.Click += new System.EventHandler(this.btnRead_Temp2Offset_Click);
@@ -1895,14 +1895,14 @@ namespace ModbusTXandTx
             this.btnSet_TotalOverVoltAlarmDelay.Click += new System.EventHandler(this.btnSet_TotalOverVoltAlarmDelay_Click);
             this.btnRead_TotalOverVoltAlarmReDelay.Click += new System.EventHandler(this.btnRead_TotalOverVoltAlarmReDelay_Click);
             this.btnSet_TotalOverVoltAlarmReDelay.Click += new System.EventHandler(this.btnSet_TotalOverVoltAlarmReDelay_Click);
-            this.btnRead_TotalOverVoltPortect.Click += new System.EventHandler(this.btnRead_TotalOverVoltPortect_Click);
-            this.btnSet_TotalOverVoltPortect.Click += new System.EventHandler(this.btnSet_TotalOverVoltPortect_Click);
-            this.btnRead_TotalOverVoltPortectRe.Click += new System.EventHandler(this.btnRead_TotalOverVoltPortectRe_Click);
-            this.btnSet_TotalOverVoltPortectRe.Click += new System.EventHandler(this.btnSet_TotalOverVoltPortectRe_Click);
-            this.btnRead_TotalOverVoltPortectDelay.Click += new System.EventHandler(this.btnRead_TotalOverVoltPortectDelay_Click);
-            this.btnSet_TotalOverVoltPortectDelay.Click += new System.EventHandler(this.btnSet_TotalOverVoltPortectDelay_Click);
-            this.btnRead_TotalOverVoltPortectReDelay.Click += new System.EventHandler(this.btnRead_TotalOverVoltPortectReDelay_Click);
-            this.btnSet_TotalOverVoltPortectReDelay.Click += new System.EventHandler(this.btnSet_TotalOverVoltPortectReDelay_Click);
+            this.btnRead_TotalOverVoltProtect.Click += new System.EventHandler(this.btnRead_TotalOverVoltProtect_Click);
+            this.btnSet_TotalOverVoltProtect.Click += new System.EventHandler(this.btnSet_TotalOverVoltProtect_Click);
+            this.btnRead_TotalOverVoltProtectRe.Click += new System.EventHandler(this.btnRead_TotalOverVoltProtectRe_Click);
+            this.btnSet_TotalOverVoltProtectRe.Click += new System.EventHandler(this.btnSet_TotalOverVoltProtectRe_Click);
+            this.btnRead_TotalOverVoltProtectDelay.Click += new System.EventHandler(this.btnRead_TotalOverVoltProtectDelay_Click);
+            this.btnSet_TotalOverVoltProtectDelay.Click += new System.EventHandler(this.btnSet_TotalOverVoltProtectDelay_Click);
+            this.btnRead_TotalOverVoltProtectReDelay.Click += new System.EventHandler(this.btnRead_TotalOverVoltProtectReDelay_Click);
+            this.btnSet_TotalOverVoltProtectReDelay.Click += new System.EventHandler(this.btnSet_TotalOverVoltProtectReDelay_Click);
             this.btnRead_TotalUnderVoltAlarm.Click += new System.EventHandler(this.btnRead_TotalUnderVoltAlarm_Click);
             this.btnSet_TotalUnderVoltAlarm.Click += new System.EventHandler(this.btnSet_TotalUnderVoltAlarm_Click);
             this.btnRead_TotalUnderVoltAlarmRe.Click += new System.EventHandler(this.btnRead_TotalUnderVoltAlarmRe_Click);
@@ -1954,7 +1954,7 @@ namespace ModbusTXandTx
             this.btnRead_ChgLowTempAlarm.Click += new System.EventHandler(this.btnRead_ChgLowTempAlarm_Click);
             this.btnSet_ChgLowTempAlarm.Click += new System.EventHandler(this.btnSet_ChgLowTempAlarm_Click);
             this.btnRead_ChgLowTempAlarmRe.Click += new System.EventHandler(this.btnRead_ChgLowTempAlarmRe_Click);
-            this.brnSet_ChgLowTempAlarmRe.Click += new System.EventHandler(this.brnSet_ChgLowTempAlarmRe_Click);
+            this.btnSet_ChgLowTempAlarmRe.Click += new System.EventHandler(this.btnSet_ChgLowTempAlarmRe_Click);
             this.btnRead_ChgLowTempAlarmDelay.Click += new System.EventHandler(this.btnRead_ChgLowTempAlarmDelay_Click);
             this.btnSet_ChgLowTempAlarmDelay.Click += new System.EventHandler(this.btnSet_ChgLowTempAlarmDelay_Click);
             this.btnRead_ChgLowTempAlarmReDelay.Click += new System.EventHandler(this.btnRead_ChgLowTempAlarmReDelay_Click);
@@ -2381,7 +2381,7 @@ namespace ModbusTXandTx
         private System.Windows.Forms.GroupBox groupBox9;
         private System.Windows.Forms.Label label_CYTERIAProt;
         private System.Windows.Forms.Label label_DsgMOS;
-        private System.Windows.Forms.Label label_PerChgMOS;
+        private System.Windows.Forms.Label label_PreChgMOS;
         private System.Windows.Forms.Label label112;
         private System.Windows.Forms.Label label_EffDsg;
         private System.Windows.Forms.Label label_EffChg;
@@ -2407,8 +2407,8 @@ namespace ModbusTXandTx
         private System.Windows.Forms.TextBox txtb_Month;
         private System.Windows.Forms.Label label105;
         private System.Windows.Forms.Button btnSet_Week;
-        private System.Windows.Forms.Button brnSet_Day;
-        private System.Windows.Forms.Button brnRead_Week;
+        private System.Windows.Forms.Button btnSet_Day;
+        private System.Windows.Forms.Button btnRead_Week;
         private System.Windows.Forms.Button btnRead_Day;
         private System.Windows.Forms.TextBox txtb_Week;
         private System.Windows.Forms.TextBox txtb_Day;
@@ -2416,10 +2416,10 @@ namespace ModbusTXandTx
         private System.Windows.Forms.Label label107;
         private System.Windows.Forms.Button btnSet_Minute;
         private System.Windows.Forms.Button btnSet_Second;
-        private System.Windows.Forms.Button brnSet_Hour;
+        private System.Windows.Forms.Button btnSet_Hour;
         private System.Windows.Forms.Button btnRead_Minute;
         private System.Windows.Forms.Button btnRead_Second;
-        private System.Windows.Forms.Button brnRead_Hour;
+        private System.Windows.Forms.Button btnRead_Hour;
         private System.Windows.Forms.TextBox txtb_Minute;
         private System.Windows.Forms.TextBox txtb_Second;
         private System.Windows.Forms.TextBox txtb_Hour;
@@ -2433,7 +2433,7 @@ namespace ModbusTXandTx
         private System.Windows.Forms.Button btnSet_SysTotalCapacity;
         private System.Windows.Forms.Label label119;
         private System.Windows.Forms.Label label120;
-        private System.Windows.Forms.Button brnSet_SysSOC;
+        private System.Windows.Forms.Button btnSet_SysSOC;
         private System.Windows.Forms.Label label121;
         private System.Windows.Forms.Button btnSet_SysTotalChgCapacity;
         private System.Windows.Forms.Button btnSet_SysNominalTotalCapacity;
@@ -2616,7 +2616,7 @@ namespace ModbusTXandTx
         private System.Windows.Forms.Label label180;
         private System.Windows.Forms.Label label179;
         private System.Windows.Forms.Label label178;
-        private System.Windows.Forms.Button brnSet_CommuniProtocolVer;
+        private System.Windows.Forms.Button btnSet_CommuniProtocolVer;
         private System.Windows.Forms.Button btnSet_FSTDPV;
         private System.Windows.Forms.Button btnSet_ForcedDryContact2;
         private System.Windows.Forms.Label label177;
@@ -3129,16 +3129,16 @@ namespace ModbusTXandTx
         private System.Windows.Forms.GroupBox groupBox47;
         private System.Windows.Forms.RichTextBox RTB_help;
         private System.Windows.Forms.Label label_ChgMos;
-        private System.Windows.Forms.Button btnRead_AllVoltOffet;
+        private System.Windows.Forms.Button btnRead_AllVoltOffset;
         private System.Windows.Forms.Button btnRead_AllTempAndLineOffset;
         private System.Windows.Forms.Label label106;
-        private System.Windows.Forms.Label label_RefrashTime;
+        private System.Windows.Forms.Label label_RefreshTime;
         private System.Windows.Forms.GroupBox groupBox48;
         private System.Windows.Forms.PictureBox pictureBox1;
         private System.Windows.Forms.StatusStrip statusStrip1;
         private System.Windows.Forms.ToolStripStatusLabel toolStripStatusLabel1;
         private System.Windows.Forms.ToolStripStatusLabel toolStripStatusLabel2;
-        private System.Windows.Forms.ToolStripProgressBar ProgressBar_Refrash;
+        private System.Windows.Forms.ToolStripProgressBar ProgressBar_Refresh;
         private System.Windows.Forms.ToolStripStatusLabel label_Status;
         private System.Windows.Forms.ProgressBar ProgressBar_SOC;
         private System.Windows.Forms.TabControl tabControl3;
@@ -3235,7 +3235,7 @@ namespace ModbusTXandTx
         private System.Windows.Forms.Label label398;
         private System.Windows.Forms.Label label399;
         private System.Windows.Forms.Button btnSet_TotalOverVoltAlarmReDelay;
-        private System.Windows.Forms.Button btnSet_TotalOverVoltPortectRe;
+        private System.Windows.Forms.Button btnSet_TotalOverVoltProtectRe;
         private System.Windows.Forms.TextBox txtb_TotalOverVoltAlarm;
         private System.Windows.Forms.Label label400;
         private System.Windows.Forms.Button btnSet_TotalOverVoltAlarmRe;
@@ -3243,29 +3243,29 @@ namespace ModbusTXandTx
         private System.Windows.Forms.Label label402;
         private System.Windows.Forms.Label label403;
         private System.Windows.Forms.Label label404;
-        private System.Windows.Forms.Button btnSet_TotalOverVoltPortect;
+        private System.Windows.Forms.Button btnSet_TotalOverVoltProtect;
         private System.Windows.Forms.Label label405;
-        private System.Windows.Forms.Button btnSet_TotalOverVoltPortectReDelay;
-        private System.Windows.Forms.Button btnSet_TotalOverVoltPortectDelay;
+        private System.Windows.Forms.Button btnSet_TotalOverVoltProtectReDelay;
+        private System.Windows.Forms.Button btnSet_TotalOverVoltProtectDelay;
         private System.Windows.Forms.Button btnSet_TotalOverVoltAlarmDelay;
         private System.Windows.Forms.Button btnSet_TotalOverVoltAlarm;
         private System.Windows.Forms.Button btnRead_TotalOverVoltAlarmReDelay;
-        private System.Windows.Forms.Button btnRead_TotalOverVoltPortectRe;
-        private System.Windows.Forms.TextBox txtb_TotalOverVoltPortectReDelay;
-        private System.Windows.Forms.TextBox txtb_TotalOverVoltPortectDelay;
+        private System.Windows.Forms.Button btnRead_TotalOverVoltProtectRe;
+        private System.Windows.Forms.TextBox txtb_TotalOverVoltProtectReDelay;
+        private System.Windows.Forms.TextBox txtb_TotalOverVoltProtectDelay;
         private System.Windows.Forms.TextBox txtb_TotalOverVoltAlarmDelay;
         private System.Windows.Forms.Label label406;
         private System.Windows.Forms.Label label407;
         private System.Windows.Forms.Button btnRead_TotalOverVoltAlarmRe;
-        private System.Windows.Forms.TextBox txtb_TotalOverVoltPortect;
-        private System.Windows.Forms.Button btnRead_TotalOverVoltPortectReDelay;
-        private System.Windows.Forms.Button btnRead_TotalOverVoltPortect;
-        private System.Windows.Forms.Button btnRead_TotalOverVoltPortectDelay;
+        private System.Windows.Forms.TextBox txtb_TotalOverVoltProtect;
+        private System.Windows.Forms.Button btnRead_TotalOverVoltProtectReDelay;
+        private System.Windows.Forms.Button btnRead_TotalOverVoltProtect;
+        private System.Windows.Forms.Button btnRead_TotalOverVoltProtectDelay;
         private System.Windows.Forms.TextBox txtb_TotalOverVoltAlarmRe;
         private System.Windows.Forms.Button btnRead_TotalOverVoltAlarmDelay;
         private System.Windows.Forms.TextBox txtb_TotalOverVoltAlarmReDelay;
         private System.Windows.Forms.Button btnRead_TotalOverVoltAlarm;
-        private System.Windows.Forms.TextBox txtb_TotalOverVoltPortectRe;
+        private System.Windows.Forms.TextBox txtb_TotalOverVoltProtectRe;
         private System.Windows.Forms.GroupBox groupBox26;
         private System.Windows.Forms.Label label376;
         private System.Windows.Forms.Label label377;
@@ -3444,7 +3444,7 @@ namespace ModbusTXandTx
         private System.Windows.Forms.Button btnSet_ChgLowTempProtectRe;
         private System.Windows.Forms.TextBox txtb_ChgLowTempAlarm;
         private System.Windows.Forms.Label label464;
-        private System.Windows.Forms.Button brnSet_ChgLowTempAlarmRe;
+        private System.Windows.Forms.Button btnSet_ChgLowTempAlarmRe;
         private System.Windows.Forms.Label label465;
         private System.Windows.Forms.Label label466;
         private System.Windows.Forms.Label label467;
@@ -3929,7 +3929,7 @@ namespace ModbusTXandTx
         /// </summary>
         private ToolTip toolTip1;
         private Label label648;
-        private Button btnSet_AllVoltOffet;
+        private Button btnSet_AllVoltOffset;
         private Button btnSet_AllTempAndLineOffset;
         /// <summary>
         /// This text box belongs with the other PowerTempHigh controls in groupBox39, even though

@@ -46,13 +46,13 @@ namespace ModbusTXandTx.Tests
             using (var app = new App(device))
             {
                 // The preset holds -3 in cell 8's factor: the read-all shows it signed.
-                app.Click("btnRead_AllVoltOffet");
+                app.Click("btnRead_AllVoltOffset");
                 Assert.Equal("-3", app["txtb_Cell8OffsetFactor"]);
                 Assert.Equal("1005", app.RoundTrip("Cell1OffsetFactor", "1005"));
                 Assert.Equal("-150", app.RoundTrip("Cell16VoltOffset", "-150"));
                 Assert.Equal(new[] { "值 1005 已发送到BMU 1", "值 -150 已发送到BMU 1" }, app.Messages);
 
-                AllAtOnce(app, "btnSet_AllVoltOffet", "16节电池参数写入成功", "btnRead_AllVoltOffet",
+                AllAtOnce(app, "btnSet_AllVoltOffset", "16节电池参数写入成功", "btnRead_AllVoltOffset",
                     "txtb_Cell{0}OffsetFactor", i => (990 + i).ToString(),
                     "txtb_Cell{0}VoltOffset", i => (i % 2 == 0 ? -20 * i : 20 * i).ToString());
             }

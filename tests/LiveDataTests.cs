@@ -60,7 +60,7 @@ namespace ModbusTXandTx.Tests
                 Assert.Equal("1.2.3.4", app["txtb_SoftwareVer"]);
                 Assert.Equal("1.0.1.5", app["txtb_BootVer"]);
                 Assert.Equal(Color.Green, app.Get<Label>("label_ChgMos").BackColor);
-                Assert.Equal(Color.Transparent, app.Get<Label>("label_PerChgMOS").BackColor);
+                Assert.Equal(Color.Transparent, app.Get<Label>("label_PreChgMOS").BackColor);
                 Assert.Equal(Color.Green, app.Get<Label>("label_CYTERIAProt").ForeColor);
                 Assert.True(app.Get<Button>("btnRead").Enabled);
             }
@@ -81,8 +81,8 @@ namespace ModbusTXandTx.Tests
                 Assert.Equal("开始读取", app["btn_Start"]);
                 Assert.False(app.Get<Timer>("ReadTimer").Enabled);
 
-                Assert.Equal(100, app.Get<ToolStripProgressBar>("ProgressBar_Refrash").Value);
-                Assert.Matches(@"^\d{4}年\d\d月\d\d日-\d\d：\d\d：\d\d$", app["label_RefrashTime"]);
+                Assert.Equal(100, app.Get<ToolStripProgressBar>("ProgressBar_Refresh").Value);
+                Assert.Matches(@"^\d{4}年\d\d月\d\d日-\d\d：\d\d：\d\d$", app["label_RefreshTime"]);
                 Assert.Equal("[告警]单体过压", app["txtb_AlarmBox"].Trim());
                 Assert.Equal(Color.LightYellow, app.Get<TextBox>("txtb_AlarmBox").BackColor);
                 Assert.NotEqual("", app["txtb_ProtectBox"].Trim());

@@ -24,9 +24,9 @@ namespace ModbusTXandTx.Tests
             using (var app = new App(device))
             {
                 Check(app, "Year", "2031");
-                Check(app, "Day", "17", set: "brnSet_Day");
-                Check(app, "Week", "3", read: "brnRead_Week");
-                Check(app, "Hour", "8", "brnSet_Hour", "brnRead_Hour");
+                Check(app, "Day", "17", set: "btnSet_Day");
+                Check(app, "Week", "3", read: "btnRead_Week");
+                Check(app, "Hour", "8", "btnSet_Hour", "btnRead_Hour");
                 Check(app, "Second", "42");
 
                 app.Click("btnSet_RTCSysTime");
@@ -50,7 +50,7 @@ namespace ModbusTXandTx.Tests
             {
                 Check(app, "SysNominalTotalCapacity", "100");
                 Check(app, "SysTotalCapacity", "95");
-                Check(app, "SysSOC", "555", set: "brnSet_SysSOC");
+                Check(app, "SysSOC", "555", set: "btnSet_SysSOC");
                 Assert.EndsWith("请重启电池以保证SOC=显示SOC！", app.Messages.Last());
                 Check(app, "SysTotalDsgCapacity", "1234");
                 Check(app, "SysTotalChgCapacity", "2345");
@@ -105,7 +105,7 @@ namespace ModbusTXandTx.Tests
                 Check(app, "FSTDPV", "250");
                 Check(app, "ForceMOS", "16");
                 Check(app, "ForcedDryContact1", "1");
-                Check(app, "CommuniProtocolVer", "2", set: "brnSet_CommuniProtocolVer");
+                Check(app, "CommuniProtocolVer", "2", set: "btnSet_CommuniProtocolVer");
             }
         }
 
