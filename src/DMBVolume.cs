@@ -1,7 +1,7 @@
 namespace ModbusTXandTx
 {
     /// <summary>
-    /// BMU保持寄存器地址（设置处理函数转换为ushort使用）
+    /// BMU保持寄存器地址（读取和设置处理函数转换为ushort使用）
     /// </summary>
     public enum DMBVolume : ushort
     {

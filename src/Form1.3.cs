@@ -41,7 +41,7 @@ namespace ModbusTXandTx
         {
             // 0x20FF is the register right after 0x20FE. Each box shows its own register as a
             // separate signed 16-bit number, and nothing here joins the two into one value.
-            byte[] data = modbusRTU.ReadKeepRegisters(GetCurrentSlaveId(), (ushort)0x20FF, 0x0001);
+            byte[] data = modbusRTU.ReadKeepRegisters(GetCurrentSlaveId(), 0x20FF, 0x0001);
 
             if (data != null && data.Length == 2)
             {
@@ -59,7 +59,7 @@ namespace ModbusTXandTx
         /// </summary>
         private void btnRead_Year_Click(object sender, EventArgs e)
         {
-            byte[] data = modbusRTU.ReadKeepRegisters(GetCurrentSlaveId(), (ushort)0x20E8, 0x0001);
+            byte[] data = modbusRTU.ReadKeepRegisters(GetCurrentSlaveId(), 0x20E8, 0x0001);
 
             if (data != null && data.Length == 2)
             {
@@ -74,7 +74,7 @@ namespace ModbusTXandTx
 
         private void btnRead_Month_Click(object sender, EventArgs e)
         {
-            byte[] data = modbusRTU.ReadKeepRegisters(GetCurrentSlaveId(), (ushort)0x20E9, 0x0001);
+            byte[] data = modbusRTU.ReadKeepRegisters(GetCurrentSlaveId(), 0x20E9, 0x0001);
 
             if (data != null && data.Length == 2)
             {
@@ -87,7 +87,7 @@ namespace ModbusTXandTx
 
         private void btnRead_Day_Click(object sender, EventArgs e)
         {
-            byte[] data = modbusRTU.ReadKeepRegisters(GetCurrentSlaveId(), (ushort)0x20EA, 0x0001);
+            byte[] data = modbusRTU.ReadKeepRegisters(GetCurrentSlaveId(), 0x20EA, 0x0001);
 
             if (data != null && data.Length == 2)
             {
@@ -101,7 +101,7 @@ namespace ModbusTXandTx
         private void btnRead_Week_Click(object sender, EventArgs e)
         {
             // 0x20EB lies between day (0x20EA) and hour (0x20EC) in the clock block.
-            byte[] data = modbusRTU.ReadKeepRegisters(GetCurrentSlaveId(), (ushort)0x20EB, 0x0001);
+            byte[] data = modbusRTU.ReadKeepRegisters(GetCurrentSlaveId(), 0x20EB, 0x0001);
 
             if (data != null && data.Length == 2)
             {
@@ -115,7 +115,7 @@ namespace ModbusTXandTx
 
         private void btnRead_Hour_Click(object sender, EventArgs e)
         {
-            byte[] data = modbusRTU.ReadKeepRegisters(GetCurrentSlaveId(), (ushort)0x20EC, 0x0001);
+            byte[] data = modbusRTU.ReadKeepRegisters(GetCurrentSlaveId(), 0x20EC, 0x0001);
 
             if (data != null && data.Length == 2)
             {
@@ -129,7 +129,7 @@ namespace ModbusTXandTx
 
         private void btnRead_Minute_Click(object sender, EventArgs e)
         {
-            byte[] data = modbusRTU.ReadKeepRegisters(GetCurrentSlaveId(), (ushort)0x20ED, 0x0001);
+            byte[] data = modbusRTU.ReadKeepRegisters(GetCurrentSlaveId(), 0x20ED, 0x0001);
 
             if (data != null && data.Length == 2)
             {
@@ -143,7 +143,7 @@ namespace ModbusTXandTx
 
         private void btnRead_Second_Click(object sender, EventArgs e)
         {
-            byte[] data = modbusRTU.ReadKeepRegisters(GetCurrentSlaveId(), (ushort)0x20EE, 0x0001);
+            byte[] data = modbusRTU.ReadKeepRegisters(GetCurrentSlaveId(), 0x20EE, 0x0001);
 
             if (data != null && data.Length == 2)
             {
@@ -159,7 +159,7 @@ namespace ModbusTXandTx
         {
             // The calibration factor at 0x20C2 and the offset at 0x20C3 are both shown as raw
             // register numbers; no scale is applied here.
-            byte[] data = modbusRTU.ReadKeepRegisters(GetCurrentSlaveId(), (ushort)0x20C2, 0x0001);
+            byte[] data = modbusRTU.ReadKeepRegisters(GetCurrentSlaveId(), 0x20C2, 0x0001);
 
             if (data != null && data.Length == 2)
             {
@@ -172,7 +172,7 @@ namespace ModbusTXandTx
 
         private void btnRead_CurrentCalibrationOffset_Click(object sender, EventArgs e)
         {
-            byte[] data = modbusRTU.ReadKeepRegisters(GetCurrentSlaveId(), (ushort)0x20C3, 0x0001);
+            byte[] data = modbusRTU.ReadKeepRegisters(GetCurrentSlaveId(), 0x20C3, 0x0001);
 
             if (data != null && data.Length == 2)
             {
@@ -191,7 +191,7 @@ namespace ModbusTXandTx
 
         private void btnRead_SysReStart_Click(object sender, EventArgs e)
         {
-            byte[] data = modbusRTU.ReadKeepRegisters(GetCurrentSlaveId(), (ushort)0x2004, 0x0001);
+            byte[] data = modbusRTU.ReadKeepRegisters(GetCurrentSlaveId(), 0x2004, 0x0001);
 
             if (data != null && data.Length == 2)
             {
@@ -206,7 +206,7 @@ namespace ModbusTXandTx
         private void btnRead_MOSStatu_Click(object sender, EventArgs e)
         {
             // Shown in decimal as a signed value; 0xFFFF appears as -1, not 65535.
-            byte[] data = modbusRTU.ReadKeepRegisters(GetCurrentSlaveId(), (ushort)0x2001, 0x0001);
+            byte[] data = modbusRTU.ReadKeepRegisters(GetCurrentSlaveId(), 0x2001, 0x0001);
 
             if (data != null && data.Length == 2)
             {
@@ -220,7 +220,7 @@ namespace ModbusTXandTx
 
         private void btnRead_ThrottlingStatus_Click(object sender, EventArgs e)
         {
-            byte[] data = modbusRTU.ReadKeepRegisters(GetCurrentSlaveId(), (ushort)0x2006, 0x0001);
+            byte[] data = modbusRTU.ReadKeepRegisters(GetCurrentSlaveId(), 0x2006, 0x0001);
 
             if (data != null && data.Length == 2)
             {
@@ -234,7 +234,7 @@ namespace ModbusTXandTx
 
         private void btnRead_BuzzerAlarmEnableSwitch_Click(object sender, EventArgs e)
         {
-            byte[] data = modbusRTU.ReadKeepRegisters(GetCurrentSlaveId(), (ushort)0x2000, 0x0001);
+            byte[] data = modbusRTU.ReadKeepRegisters(GetCurrentSlaveId(), 0x2000, 0x0001);
 
             if (data != null && data.Length == 2)
             {
@@ -248,7 +248,7 @@ namespace ModbusTXandTx
 
         private void btnRead_EnterSleepingFunc_Click(object sender, EventArgs e)
         {
-            byte[] data = modbusRTU.ReadKeepRegisters(GetCurrentSlaveId(), (ushort)0x201F, 0x0001);
+            byte[] data = modbusRTU.ReadKeepRegisters(GetCurrentSlaveId(), 0x201F, 0x0001);
 
             if (data != null && data.Length == 2)
             {
@@ -262,7 +262,7 @@ namespace ModbusTXandTx
 
         private void btnRead_ForceControl_Click(object sender, EventArgs e)
         {
-            byte[] data = modbusRTU.ReadKeepRegisters(GetCurrentSlaveId(), (ushort)0x201C, 0x0001);
+            byte[] data = modbusRTU.ReadKeepRegisters(GetCurrentSlaveId(), 0x201C, 0x0001);
 
             if (data != null && data.Length == 2)
             {
@@ -276,7 +276,7 @@ namespace ModbusTXandTx
 
         private void btnRead_ExternalControl_Click(object sender, EventArgs e)
         {
-            byte[] data = modbusRTU.ReadKeepRegisters(GetCurrentSlaveId(), (ushort)0x2020, 0x0001);
+            byte[] data = modbusRTU.ReadKeepRegisters(GetCurrentSlaveId(), 0x2020, 0x0001);
 
             if (data != null && data.Length == 2)
             {
@@ -290,7 +290,7 @@ namespace ModbusTXandTx
 
         private void btnRead_ParallelChgState_Click(object sender, EventArgs e)
         {
-            byte[] data = modbusRTU.ReadKeepRegisters(GetCurrentSlaveId(), (ushort)0x2021, 0x0001);
+            byte[] data = modbusRTU.ReadKeepRegisters(GetCurrentSlaveId(), 0x2021, 0x0001);
 
             if (data != null && data.Length == 2)
             {
@@ -304,7 +304,7 @@ namespace ModbusTXandTx
 
         private void btnRead_CommunicationTesting_Click(object sender, EventArgs e)
         {
-            byte[] data = modbusRTU.ReadKeepRegisters(GetCurrentSlaveId(), (ushort)0x2022, 0x0001);
+            byte[] data = modbusRTU.ReadKeepRegisters(GetCurrentSlaveId(), 0x2022, 0x0001);
 
             if (data != null && data.Length == 2)
             {
@@ -318,7 +318,7 @@ namespace ModbusTXandTx
 
         private void btnRead_LEDTesting_Click(object sender, EventArgs e)
         {
-            byte[] data = modbusRTU.ReadKeepRegisters(GetCurrentSlaveId(), (ushort)0x2023, 0x0001);
+            byte[] data = modbusRTU.ReadKeepRegisters(GetCurrentSlaveId(), (ushort)DMBVolume.BMU_LED_TESTING, 0x0001);
 
             if (data != null && data.Length == 2)
             {
@@ -332,7 +332,7 @@ namespace ModbusTXandTx
 
         private void btnRead_ClearLog_Click(object sender, EventArgs e)
         {
-            byte[] data = modbusRTU.ReadKeepRegisters(GetCurrentSlaveId(), (ushort)0x2024, 0x0001);
+            byte[] data = modbusRTU.ReadKeepRegisters(GetCurrentSlaveId(), (ushort)DMBVolume.BMU_CLEAR_LOG, 0x0001);
 
             if (data != null && data.Length == 2)
             {
@@ -346,7 +346,7 @@ namespace ModbusTXandTx
 
         private void btnRead_ForceEquil_Click(object sender, EventArgs e)
         {
-            byte[] data = modbusRTU.ReadKeepRegisters(GetCurrentSlaveId(), (ushort)0x201D, 0x0001);
+            byte[] data = modbusRTU.ReadKeepRegisters(GetCurrentSlaveId(), (ushort)DMBVolume.BMU_FORCE_EQUIL, 0x0001);
 
             if (data != null && data.Length == 2)
             {
@@ -360,7 +360,7 @@ namespace ModbusTXandTx
 
         private void btnRead_ParallelAddre_Click(object sender, EventArgs e)
         {
-            byte[] data = modbusRTU.ReadKeepRegisters(GetCurrentSlaveId(), (ushort)0x205C, 0x0001);
+            byte[] data = modbusRTU.ReadKeepRegisters(GetCurrentSlaveId(), (ushort)DMBVolume.BMU_PARALLEL_ADDRE, 0x0001);
 
             if (data != null && data.Length == 2)
             {
@@ -374,7 +374,7 @@ namespace ModbusTXandTx
 
         private void btnRead_LEDType_Click(object sender, EventArgs e)
         {
-            byte[] data = modbusRTU.ReadKeepRegisters(GetCurrentSlaveId(), (ushort)0x205D, 0x0001);
+            byte[] data = modbusRTU.ReadKeepRegisters(GetCurrentSlaveId(), (ushort)DMBVolume.BMU_LED_TYPE, 0x0001);
 
             if (data != null && data.Length == 2)
             {
@@ -388,7 +388,7 @@ namespace ModbusTXandTx
 
         private void btnRead_FSTDPV_Click(object sender, EventArgs e)
         {
-            byte[] data = modbusRTU.ReadKeepRegisters(GetCurrentSlaveId(), (ushort)0x205E, 0x0001);
+            byte[] data = modbusRTU.ReadKeepRegisters(GetCurrentSlaveId(), (ushort)DMBVolume.BMU_FSTDPV, 0x0001);
 
             if (data != null && data.Length == 2)
             {
@@ -402,7 +402,7 @@ namespace ModbusTXandTx
 
         private void btnRead_ForceMOS_Click(object sender, EventArgs e)
         {
-            byte[] data = modbusRTU.ReadKeepRegisters(GetCurrentSlaveId(), (ushort)0x205F, 0x0001);
+            byte[] data = modbusRTU.ReadKeepRegisters(GetCurrentSlaveId(), (ushort)DMBVolume.BMU_FORCE_MOS, 0x0001);
 
             if (data != null && data.Length == 2)
             {
@@ -416,7 +416,7 @@ namespace ModbusTXandTx
 
         private void btnRead_ForcedDryContact1_Click(object sender, EventArgs e)
         {
-            byte[] data = modbusRTU.ReadKeepRegisters(GetCurrentSlaveId(), (ushort)0x2025, 0x0001);
+            byte[] data = modbusRTU.ReadKeepRegisters(GetCurrentSlaveId(), (ushort)DMBVolume.BMU_FORCED_DRY_CONTACT1, 0x0001);
 
             if (data != null && data.Length == 2)
             {
@@ -430,7 +430,7 @@ namespace ModbusTXandTx
 
         private void btnRead_ForcedDryContact2_Click(object sender, EventArgs e)
         {
-            byte[] data = modbusRTU.ReadKeepRegisters(GetCurrentSlaveId(), (ushort)0x2026, 0x0001);
+            byte[] data = modbusRTU.ReadKeepRegisters(GetCurrentSlaveId(), (ushort)DMBVolume.BMU_FORCED_DRY_CONTACT2, 0x0001);
 
             if (data != null && data.Length == 2)
             {
@@ -444,7 +444,7 @@ namespace ModbusTXandTx
 
         private void btnRead_CommuniProtocolVer_Click(object sender, EventArgs e)
         {
-            byte[] data = modbusRTU.ReadKeepRegisters(GetCurrentSlaveId(), (ushort)0x2027, 0x0001);
+            byte[] data = modbusRTU.ReadKeepRegisters(GetCurrentSlaveId(), (ushort)DMBVolume.BMU_COMMUNI_PROTOCOL_VER, 0x0001);
 
             if (data != null && data.Length == 2)
             {
@@ -458,7 +458,7 @@ namespace ModbusTXandTx
 
         private void btnRead_AlarmFunctionSwitch_Click(object sender, EventArgs e)
         {
-            byte[] data = modbusRTU.ReadKeepRegisters(GetCurrentSlaveId(), (ushort)(0x2007), 0x0001);
+            byte[] data = modbusRTU.ReadKeepRegisters(GetCurrentSlaveId(), (ushort)DMBVolume.BMU_ALARM_FUNCTION_SWITCH, 0x0001);
 
             if (data != null && data.Length == 2)
             {
@@ -475,7 +475,7 @@ namespace ModbusTXandTx
 
         private void btnRead_ProtecFunctionSwitch_Click(object sender, EventArgs e)
         {
-            byte[] data = modbusRTU.ReadKeepRegisters(GetCurrentSlaveId(), (ushort)(0x2008), 0x0001);
+            byte[] data = modbusRTU.ReadKeepRegisters(GetCurrentSlaveId(), (ushort)DMBVolume.BMU_PROTEC_FUNCTION_SWITCH, 0x0001);
 
             if (data != null && data.Length == 2)
             {
@@ -490,7 +490,7 @@ namespace ModbusTXandTx
 
         private void btnRead_ReEeprom_Click(object sender, EventArgs e)
         {
-            byte[] data = modbusRTU.ReadKeepRegisters(GetCurrentSlaveId(), (ushort)(0x2017), 0x0001);
+            byte[] data = modbusRTU.ReadKeepRegisters(GetCurrentSlaveId(), (ushort)DMBVolume.BMU_RE_EEPROM, 0x0001);
 
             if (data != null && data.Length == 2)
             {
@@ -504,7 +504,7 @@ namespace ModbusTXandTx
 
         private void btnRead_SysRunningMode_Click(object sender, EventArgs e)
         {
-            byte[] data = modbusRTU.ReadKeepRegisters(GetCurrentSlaveId(), (ushort)(0x2005), 0x0001);
+            byte[] data = modbusRTU.ReadKeepRegisters(GetCurrentSlaveId(), (ushort)DMBVolume.BMU_SYS_RUNNING_MODE, 0x0001);
 
             if (data != null && data.Length == 2)
             {
@@ -520,7 +520,7 @@ namespace ModbusTXandTx
         {
             // The cell count at 0x2046 and the temperature count at 0x2047 are plain counts shown
             // as stored.
-            byte[] data = modbusRTU.ReadKeepRegisters(GetCurrentSlaveId(), (ushort)(0x2046), 0x0001);
+            byte[] data = modbusRTU.ReadKeepRegisters(GetCurrentSlaveId(), (ushort)DMBVolume.BMU_CELL_VOLT_NUM, 0x0001);
 
             if (data != null && data.Length == 2)
             {
@@ -534,7 +534,7 @@ namespace ModbusTXandTx
 
         private void btnRead_TempNum_Click(object sender, EventArgs e)
         {
-            byte[] data = modbusRTU.ReadKeepRegisters(GetCurrentSlaveId(), (ushort)(0x2047), 0x0001);
+            byte[] data = modbusRTU.ReadKeepRegisters(GetCurrentSlaveId(), (ushort)DMBVolume.BMU_TEMP_NUM, 0x0001);
 
             if (data != null && data.Length == 2)
             {
@@ -548,7 +548,7 @@ namespace ModbusTXandTx
 
         private void btnRead_ChgCLMode_Click(object sender, EventArgs e)
         {
-            byte[] data = modbusRTU.ReadKeepRegisters(GetCurrentSlaveId(), (ushort)(0x20D6), 0x0001);
+            byte[] data = modbusRTU.ReadKeepRegisters(GetCurrentSlaveId(), (ushort)DMBVolume.BMU_CHG_CL_MODE, 0x0001);
 
             if (data != null && data.Length == 2)
             {
@@ -562,7 +562,7 @@ namespace ModbusTXandTx
 
         private void btnRead_YJXLZYMX_Click(object sender, EventArgs e)
         {
-            byte[] data = modbusRTU.ReadKeepRegisters(GetCurrentSlaveId(), (ushort)(0x20DF), 0x0001);
+            byte[] data = modbusRTU.ReadKeepRegisters(GetCurrentSlaveId(), (ushort)DMBVolume.BMU_YJXLZYMX, 0x0001);
 
             if (data != null && data.Length == 2)
             {
@@ -576,7 +576,7 @@ namespace ModbusTXandTx
 
         private void btnRead_EJXLZYMX_Click(object sender, EventArgs e)
         {
-            byte[] data = modbusRTU.ReadKeepRegisters(GetCurrentSlaveId(), (ushort)(0x20E0), 0x0001);
+            byte[] data = modbusRTU.ReadKeepRegisters(GetCurrentSlaveId(), (ushort)DMBVolume.BMU_EJXLZYMX, 0x0001);
 
             if (data != null && data.Length == 2)
             {
@@ -591,7 +591,7 @@ namespace ModbusTXandTx
         private void btnRead_StorageTime_Click(object sender, EventArgs e)
         {
             // Shown as the raw register number; no time unit is applied here.
-            byte[] data = modbusRTU.ReadKeepRegisters(GetCurrentSlaveId(), (ushort)(0x20D1), 0x0001);
+            byte[] data = modbusRTU.ReadKeepRegisters(GetCurrentSlaveId(), (ushort)DMBVolume.BMU_STORAGE_TIME, 0x0001);
 
             if (data != null && data.Length == 2)
             {
@@ -607,7 +607,7 @@ namespace ModbusTXandTx
         {
             // The full-charge voltage at 0x20CA and current at 0x20CB are adjacent registers, each
             // shown raw.
-            byte[] data = modbusRTU.ReadKeepRegisters(GetCurrentSlaveId(), (ushort)(0x20CA), 0x0001);
+            byte[] data = modbusRTU.ReadKeepRegisters(GetCurrentSlaveId(), (ushort)DMBVolume.BMU_FULL_CHG_VOLT, 0x0001);
 
             if (data != null && data.Length == 2)
             {
@@ -621,7 +621,7 @@ namespace ModbusTXandTx
 
         private void btnRead_FullChgCurr_Click(object sender, EventArgs e)
         {
-            byte[] data = modbusRTU.ReadKeepRegisters(GetCurrentSlaveId(), (ushort)(0x20CB), 0x0001);
+            byte[] data = modbusRTU.ReadKeepRegisters(GetCurrentSlaveId(), (ushort)DMBVolume.BMU_FULL_CHG_CURR, 0x0001);
 
             if (data != null && data.Length == 2)
             {
@@ -637,7 +637,7 @@ namespace ModbusTXandTx
         {
             // The charge retry count is at 0x2040 and the discharge retry count at 0x2042, two
             // registers apart.
-            byte[] data = modbusRTU.ReadKeepRegisters(GetCurrentSlaveId(), (ushort)(0x2040), 0x0001);
+            byte[] data = modbusRTU.ReadKeepRegisters(GetCurrentSlaveId(), (ushort)DMBVolume.BMU_CHG_OC_RETRY_COUNT, 0x0001);
 
             if (data != null && data.Length == 2)
             {
@@ -651,7 +651,7 @@ namespace ModbusTXandTx
 
         private void btnRead_RTDSHCO_Click(object sender, EventArgs e)
         {
-            byte[] data = modbusRTU.ReadKeepRegisters(GetCurrentSlaveId(), (ushort)(0x2041), 0x0001);
+            byte[] data = modbusRTU.ReadKeepRegisters(GetCurrentSlaveId(), (ushort)DMBVolume.BMU_RTDSHCO, 0x0001);
 
             if (data != null && data.Length == 2)
             {
@@ -665,7 +665,7 @@ namespace ModbusTXandTx
 
         private void btnRead_DsgOCRetryCount_Click(object sender, EventArgs e)
         {
-            byte[] data = modbusRTU.ReadKeepRegisters(GetCurrentSlaveId(), (ushort)(0x2042), 0x0001);
+            byte[] data = modbusRTU.ReadKeepRegisters(GetCurrentSlaveId(), (ushort)DMBVolume.BMU_DSG_OC_RETRY_COUNT, 0x0001);
 
             if (data != null && data.Length == 2)
             {
@@ -679,7 +679,7 @@ namespace ModbusTXandTx
 
         private void btnRead_RTFSTDD_Click(object sender, EventArgs e)
         {
-            byte[] data = modbusRTU.ReadKeepRegisters(GetCurrentSlaveId(), (ushort)(0x2043), 0x0001);
+            byte[] data = modbusRTU.ReadKeepRegisters(GetCurrentSlaveId(), (ushort)DMBVolume.BMU_RTFSTDD, 0x0001);
 
             if (data != null && data.Length == 2)
             {
@@ -695,7 +695,7 @@ namespace ModbusTXandTx
         {
             // The raw register number is shown with no unit conversion; the discharge counterpart
             // is at 0x2045.
-            byte[] data = modbusRTU.ReadKeepRegisters(GetCurrentSlaveId(), (ushort)(0x2044), 0x0001);
+            byte[] data = modbusRTU.ReadKeepRegisters(GetCurrentSlaveId(), (ushort)DMBVolume.BMU_CHG_TIMING_RECOVERY_TIME, 0x0001);
 
             if (data != null && data.Length == 2)
             {
@@ -709,7 +709,7 @@ namespace ModbusTXandTx
 
         private void btnRead_DsgTimingRecoveryTime_Click(object sender, EventArgs e)
         {
-            byte[] data = modbusRTU.ReadKeepRegisters(GetCurrentSlaveId(), (ushort)(0x2045), 0x0001);
+            byte[] data = modbusRTU.ReadKeepRegisters(GetCurrentSlaveId(), (ushort)DMBVolume.BMU_DSG_TIMING_RECOVERY_TIME, 0x0001);
 
             if (data != null && data.Length == 2)
             {
@@ -723,7 +723,7 @@ namespace ModbusTXandTx
 
         private void btnRead_ChgCOVoltage_Click(object sender, EventArgs e)
         {
-            byte[] data = modbusRTU.ReadKeepRegisters(GetCurrentSlaveId(), (ushort)(0x2057), 0x0001);
+            byte[] data = modbusRTU.ReadKeepRegisters(GetCurrentSlaveId(), (ushort)DMBVolume.BMU_CHG_CO_VOLTAGE, 0x0001);
 
             if (data != null && data.Length == 2)
             {
@@ -739,7 +739,7 @@ namespace ModbusTXandTx
         {
             // The small-current value, entry count and duration occupy consecutive registers
             // 0x20C5 to 0x20C7, each read separately.
-            byte[] data = modbusRTU.ReadKeepRegisters(GetCurrentSlaveId(), (ushort)(0x20C5), 0x0001);
+            byte[] data = modbusRTU.ReadKeepRegisters(GetCurrentSlaveId(), (ushort)DMBVolume.BMU_SMALL_CURRENT_VALUE, 0x0001);
 
             if (data != null && data.Length == 2)
             {
@@ -753,7 +753,7 @@ namespace ModbusTXandTx
 
         private void btnRead_SmallCurrentEnterNum_Click(object sender, EventArgs e)
         {
-            byte[] data = modbusRTU.ReadKeepRegisters(GetCurrentSlaveId(), (ushort)(0x20C6), 0x0001);
+            byte[] data = modbusRTU.ReadKeepRegisters(GetCurrentSlaveId(), (ushort)DMBVolume.BMU_SMALL_CURRENT_ENTER_NUM, 0x0001);
 
             if (data != null && data.Length == 2)
             {
@@ -767,7 +767,7 @@ namespace ModbusTXandTx
 
         private void btnRead_DurSmallCurrent_Click(object sender, EventArgs e)
         {
-            byte[] data = modbusRTU.ReadKeepRegisters(GetCurrentSlaveId(), (ushort)(0x20C7), 0x0001);
+            byte[] data = modbusRTU.ReadKeepRegisters(GetCurrentSlaveId(), (ushort)DMBVolume.BMU_DUR_SMALL_CURRENT, 0x0001);
 
             if (data != null && data.Length == 2)
             {
@@ -781,7 +781,7 @@ namespace ModbusTXandTx
 
         private void btnRead_PCSType_Click(object sender, EventArgs e)
         {
-            byte[] data = modbusRTU.ReadKeepRegisters(GetCurrentSlaveId(), (ushort)(0x205B), 0x0001);
+            byte[] data = modbusRTU.ReadKeepRegisters(GetCurrentSlaveId(), (ushort)DMBVolume.BMU_PCSTYPE, 0x0001);
             if (data != null && data.Length == 2)
             {
                 this.Invoke(new MethodInvoker(() =>
@@ -794,7 +794,7 @@ namespace ModbusTXandTx
 
         private void btnRead_ChgDownCurrentVolt_Click(object sender, EventArgs e)
         {
-            byte[] data = modbusRTU.ReadKeepRegisters(GetCurrentSlaveId(), (ushort)(0x20C4), 0x0001);
+            byte[] data = modbusRTU.ReadKeepRegisters(GetCurrentSlaveId(), (ushort)DMBVolume.BMU_CHG_DOWN_CURRENT_VOLT, 0x0001);
             if (data != null && data.Length == 2)
             {
                 this.Invoke(new MethodInvoker(() =>
@@ -808,7 +808,7 @@ namespace ModbusTXandTx
         private void btnRead_ShortCircuitProtectionDelay_Click(object sender, EventArgs e)
         {
             // The delay is shown as the raw register number; no time unit is applied here.
-            byte[] data = modbusRTU.ReadKeepRegisters(GetCurrentSlaveId(), (ushort)(0x20EF), 0x0001);
+            byte[] data = modbusRTU.ReadKeepRegisters(GetCurrentSlaveId(), (ushort)DMBVolume.BMU_SHORT_CIRCUIT_PROTECTION_DELAY, 0x0001);
             if (data != null && data.Length == 2)
             {
                 this.Invoke(new MethodInvoker(() =>
@@ -822,7 +822,7 @@ namespace ModbusTXandTx
         private void btnRead_RCProtectionDelay_Click(object sender, EventArgs e)
         {
             // The delay is shown as the raw register number, like the short-circuit delay above.
-            byte[] data = modbusRTU.ReadKeepRegisters(GetCurrentSlaveId(), (ushort)(0x20F0), 0x0001);
+            byte[] data = modbusRTU.ReadKeepRegisters(GetCurrentSlaveId(), (ushort)DMBVolume.BMU_RC_PROTECTION_DELAY, 0x0001);
             if (data != null && data.Length == 2)
             {
                 this.Invoke(new MethodInvoker(() =>
@@ -837,7 +837,7 @@ namespace ModbusTXandTx
         {
             // Values of 0x8000 and above appear negative here, like every register decoded through
             // the short cast.
-            byte[] data = modbusRTU.ReadKeepRegisters(GetCurrentSlaveId(), (ushort)(0x20E2), 0x0001);
+            byte[] data = modbusRTU.ReadKeepRegisters(GetCurrentSlaveId(), (ushort)DMBVolume.BMU_CURRENT_ZERO_RANGE, 0x0001);
             if (data != null && data.Length == 2)
             {
                 this.Invoke(new MethodInvoker(() =>
@@ -850,7 +850,7 @@ namespace ModbusTXandTx
 
         private void btnRead_ClearCalibrationPara_Click(object sender, EventArgs e)
         {
-            byte[] data = modbusRTU.ReadKeepRegisters(GetCurrentSlaveId(), (ushort)(0x20E6), 0x0001);
+            byte[] data = modbusRTU.ReadKeepRegisters(GetCurrentSlaveId(), (ushort)DMBVolume.BMU_CLEAR_CALIBRATION_PARA, 0x0001);
             if (data != null && data.Length == 2)
             {
                 this.Invoke(new MethodInvoker(() =>
@@ -863,7 +863,7 @@ namespace ModbusTXandTx
 
         private void btnRead_FactoryMode_Click(object sender, EventArgs e)
         {
-            byte[] data = modbusRTU.ReadKeepRegisters(GetCurrentSlaveId(), (ushort)(0x201B), 0x0001);
+            byte[] data = modbusRTU.ReadKeepRegisters(GetCurrentSlaveId(), 0x201B, 0x0001);
             if (data != null && data.Length == 2)
             {
                 this.Invoke(new MethodInvoker(() =>
@@ -894,7 +894,7 @@ namespace ModbusTXandTx
             // Per-cell registers come in pairs: the factor of cell N is at 0x2400 + 2 × (N − 1)
             // and its offset is at the next address, so cell 3 uses 0x2404 and 0x2405. Keep this
             // stepping when adding cells, or a box will show a neighbouring cell's value.
-            byte[] data = modbusRTU.ReadKeepRegisters(GetCurrentSlaveId(), (ushort)(0x2400), 0x0001);
+            byte[] data = modbusRTU.ReadKeepRegisters(GetCurrentSlaveId(), 0x2400, 0x0001);
             if (data != null && data.Length == 2)
             {
                 this.Invoke(new MethodInvoker(() =>
@@ -909,7 +909,7 @@ namespace ModbusTXandTx
         private void btnRead_Cell1VoltOffset_Click(object sender, EventArgs e)
         {
             // Offset of cell 1, the address right after its factor at 0x2400.
-            byte[] data = modbusRTU.ReadKeepRegisters(GetCurrentSlaveId(), (ushort)(0x2401), 0x0001);
+            byte[] data = modbusRTU.ReadKeepRegisters(GetCurrentSlaveId(), 0x2401, 0x0001);
             if (data != null && data.Length == 2)
             {
 
@@ -931,7 +931,7 @@ namespace ModbusTXandTx
         // 单体2电压偏置系数
         private void btnRead_Cell2OffsetFactor_Click(object sender, EventArgs e)
         {
-            byte[] data = modbusRTU.ReadKeepRegisters(GetCurrentSlaveId(), (ushort)(0x2402), 0x0001);
+            byte[] data = modbusRTU.ReadKeepRegisters(GetCurrentSlaveId(), 0x2402, 0x0001);
             if (data != null && data.Length == 2)
             {
                 this.Invoke(new MethodInvoker(() =>
@@ -945,7 +945,7 @@ namespace ModbusTXandTx
         private void btnRead_Cell2VoltOffset_Click(object sender, EventArgs e)
         {
             // Offset of cell 2, paired with the factor at 0x2402.
-            byte[] data = modbusRTU.ReadKeepRegisters(GetCurrentSlaveId(), (ushort)(0x2403), 0x0001);
+            byte[] data = modbusRTU.ReadKeepRegisters(GetCurrentSlaveId(), 0x2403, 0x0001);
             if (data != null && data.Length == 2)
             {
 
@@ -962,7 +962,7 @@ namespace ModbusTXandTx
 
         private void btnRead_Cell3OffsetFactor_Click(object sender, EventArgs e)
         {
-            byte[] data = modbusRTU.ReadKeepRegisters(GetCurrentSlaveId(), (ushort)(0x2404), 0x0001);
+            byte[] data = modbusRTU.ReadKeepRegisters(GetCurrentSlaveId(), 0x2404, 0x0001);
             if (data != null && data.Length == 2)
             {
                 this.Invoke(new MethodInvoker(() =>
@@ -976,7 +976,7 @@ namespace ModbusTXandTx
         private void btnRead_Cell3VoltOffset_Click(object sender, EventArgs e)
         {
             // Offset of cell 3, paired with the factor at 0x2404.
-            byte[] data = modbusRTU.ReadKeepRegisters(GetCurrentSlaveId(), (ushort)(0x2405), 0x0001);
+            byte[] data = modbusRTU.ReadKeepRegisters(GetCurrentSlaveId(), 0x2405, 0x0001);
             if (data != null && data.Length == 2)
             {
 
@@ -993,7 +993,7 @@ namespace ModbusTXandTx
         private void btnRead_Cell4OffsetFactor_Click(object sender, EventArgs e)
         {
             // Factor of cell 4, following the 0x2400 + 2 × (N − 1) stepping.
-            byte[] data = modbusRTU.ReadKeepRegisters(GetCurrentSlaveId(), (ushort)(0x2406), 0x0001);
+            byte[] data = modbusRTU.ReadKeepRegisters(GetCurrentSlaveId(), 0x2406, 0x0001);
             if (data != null && data.Length == 2)
             {
                 this.Invoke(new MethodInvoker(() =>

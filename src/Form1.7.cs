@@ -623,7 +623,7 @@ namespace ModbusTXandTx
             {
                 bool success = modbusRTU.WriteKeepRegisters(
                     GetCurrentSlaveId(),
-                    0x205F,
+                    (ushort)DMBVolume.BMU_FORCE_MOS,
                     new ushort[] { 1 });
 
                 MessageBox.Show(success ? "强制控制命令发送成功" : "发送失败", "操作结果",
@@ -643,7 +643,7 @@ namespace ModbusTXandTx
             {
                 bool success = modbusRTU.WriteKeepRegisters(
                     GetCurrentSlaveId(),
-                    0x205F,
+                    (ushort)DMBVolume.BMU_FORCE_MOS,
                     new ushort[] { 2 });
 
                 MessageBox.Show(success ? "强制控制命令发送成功" : "发送失败", "操作结果",
@@ -663,7 +663,7 @@ namespace ModbusTXandTx
             {
                 bool success = modbusRTU.WriteKeepRegisters(
                     GetCurrentSlaveId(),
-                    0x205F,
+                    (ushort)DMBVolume.BMU_FORCE_MOS,
                     new ushort[] { 3 });
 
                 MessageBox.Show(success ? "强制控制命令发送成功" : "发送失败", "操作结果",
@@ -683,7 +683,7 @@ namespace ModbusTXandTx
             {
                 bool success = modbusRTU.WriteKeepRegisters(
                     GetCurrentSlaveId(),
-                    0x205F,
+                    (ushort)DMBVolume.BMU_FORCE_MOS,
                     new ushort[] { 0 });
 
                 MessageBox.Show(success ? "强制控制命令发送成功" : "发送失败", "操作结果",
