@@ -118,7 +118,7 @@ namespace ModbusTXandTx
                 // The baud text goes through int.Parse, so a non-numeric entry throws here. The
                 // frame is fixed at 8 data bits, no parity and one stop bit.
                 bool result = modbusRTU.Connect(cmb_SerialPort.Text, int.Parse(cmb_BaudRate.Text), Parity.None, 8, StopBits.One);
-                if (result == true)
+                if (result)
                 {
                     // Reading is enabled only once the port is open.
                     btnRead.Enabled = true;
@@ -177,9 +177,7 @@ namespace ModbusTXandTx
                                 if (ReadVersion())
                                 {
                                     System.Threading.Thread.Sleep(50);
-                                    if (ReadMOSStatusAndProtocol())
-                                    {
-                                    }
+                                    ReadMOSStatusAndProtocol();
                                 }
                             }
                         }

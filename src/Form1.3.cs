@@ -176,14 +176,9 @@ namespace ModbusTXandTx
 
             if (data != null && data.Length == 2)
             {
-                // The value is decoded before Invoke, so the delegate only formats it. The other
-                // handlers decode inside the delegate; because Invoke waits for the delegate, the
-                // text is the same either way.
-                short value = (short)((data[0] << 8) | data[1]);
-
                 this.Invoke(new MethodInvoker(() =>
                 {
-                    txtb_CurrentCalibrationOffset.Text = value.ToString();
+                    txtb_CurrentCalibrationOffset.Text = ((short)((data[0] << 8) | data[1])).ToString();
 
                 }));
             }

@@ -401,11 +401,11 @@ namespace ModbusTXandTx
                         // The factor is read signed, as in the single-cell reads, so 0xFF 0xFE
                         // shows as -2.
                         short offsetFactor = (short)((data[pointer] << 8) | data[pointer + 1]);
-                        offsetFactorTextBoxes_Read[i].Text = (offsetFactor).ToString();
+                        offsetFactorTextBoxes_Read[i].Text = offsetFactor.ToString();
                         // The voltage offset is shown as the raw signed register value, ranging
                         // from -32768 to 32767. For example, 0xFF 0x9C shows as -100.
                         short voltOffset = (short)((data[pointer + 2] << 8) | data[pointer + 3]);
-                        voltOffsetTextBoxes_Read[i].Text = (voltOffset).ToString();
+                        voltOffsetTextBoxes_Read[i].Text = voltOffset.ToString();
                     }
                 }));
             }

@@ -1002,11 +1002,8 @@ namespace ModbusTXandTx
             // so a failed read looks like a stale value, not an error.
             if (data != null && data.Length == 2)
             {
-                // 原始值（带符号整数）
-                short raw = (short)((data[0] << 8) | data[1]);
-
                 // 按文档：值 / 10
-                double ChgOCAlarm = raw / 10.0;
+                double ChgOCAlarm = (short)((data[0] << 8) | data[1]) / 10.0;
 
                 // Invoke runs the delegate on the thread that owns the form. When the click
                 // handler is already on that thread, it runs inline before Invoke returns.
@@ -1031,8 +1028,7 @@ namespace ModbusTXandTx
 
             if (data != null && data.Length == 2)
             {
-                short raw = (short)((data[0] << 8) | data[1]);
-                double ChgOCAlarmRe = raw / 10.0;
+                double ChgOCAlarmRe = (short)((data[0] << 8) | data[1]) / 10.0;
 
                 this.Invoke(new MethodInvoker(() =>
                 {
@@ -1053,8 +1049,7 @@ namespace ModbusTXandTx
             {
                 // Current delays are not scaled. The short is widened to int unchanged, so a
                 // negative word stays negative.
-                short raw = (short)((data[0] << 8) | data[1]);
-                int ChgOCAlarmDelay = raw;
+                int ChgOCAlarmDelay = (short)((data[0] << 8) | data[1]);
 
                 this.Invoke(new MethodInvoker(() =>
                 {
@@ -1074,8 +1069,7 @@ namespace ModbusTXandTx
             if (data != null && data.Length == 2)
             {
                 // This is the recovery delay, shown raw in the same way as the alarm delay.
-                short raw = (short)((data[0] << 8) | data[1]);
-                int ChgOCAlarmReDelay = raw;
+                int ChgOCAlarmReDelay = (short)((data[0] << 8) | data[1]);
 
                 this.Invoke(new MethodInvoker(() =>
                 {
@@ -1096,8 +1090,7 @@ namespace ModbusTXandTx
 
             if (data != null && data.Length == 2)
             {
-                short raw = (short)((data[0] << 8) | data[1]);
-                double ChgOCProtect1 = raw / 10.0;
+                double ChgOCProtect1 = (short)((data[0] << 8) | data[1]) / 10.0;
 
                 this.Invoke(new MethodInvoker(() =>
                 {
@@ -1117,8 +1110,7 @@ namespace ModbusTXandTx
 
             if (data != null && data.Length == 2)
             {
-                short raw = (short)((data[0] << 8) | data[1]);
-                double ChgOCProtect1Re = raw / 10.0;
+                double ChgOCProtect1Re = (short)((data[0] << 8) | data[1]) / 10.0;
 
                 this.Invoke(new MethodInvoker(() =>
                 {
@@ -1138,8 +1130,7 @@ namespace ModbusTXandTx
 
             if (data != null && data.Length == 2)
             {
-                short raw = (short)((data[0] << 8) | data[1]);
-                int ChgOCProtect1Delay = raw;
+                int ChgOCProtect1Delay = (short)((data[0] << 8) | data[1]);
 
                 this.Invoke(new MethodInvoker(() =>
                 {
@@ -1159,8 +1150,7 @@ namespace ModbusTXandTx
 
             if (data != null && data.Length == 2)
             {
-                short raw = (short)((data[0] << 8) | data[1]);
-                int ChgOCProtect1ReDelay = raw;
+                int ChgOCProtect1ReDelay = (short)((data[0] << 8) | data[1]);
 
                 this.Invoke(new MethodInvoker(() =>
                 {
@@ -1181,8 +1171,7 @@ namespace ModbusTXandTx
 
             if (data != null && data.Length == 2)
             {
-                short raw = (short)((data[0] << 8) | data[1]);
-                double ChgOCProtect2 = raw / 10.0;
+                double ChgOCProtect2 = (short)((data[0] << 8) | data[1]) / 10.0;
 
                 this.Invoke(new MethodInvoker(() =>
                 {
@@ -1202,8 +1191,7 @@ namespace ModbusTXandTx
 
             if (data != null && data.Length == 2)
             {
-                short raw = (short)((data[0] << 8) | data[1]);
-                double ChgOCProtect2Re = raw / 10.0;
+                double ChgOCProtect2Re = (short)((data[0] << 8) | data[1]) / 10.0;
 
                 this.Invoke(new MethodInvoker(() =>
                 {
@@ -1223,8 +1211,7 @@ namespace ModbusTXandTx
 
             if (data != null && data.Length == 2)
             {
-                short raw = (short)((data[0] << 8) | data[1]);
-                int ChgOCProtect2Delay = raw;
+                int ChgOCProtect2Delay = (short)((data[0] << 8) | data[1]);
 
                 this.Invoke(new MethodInvoker(() =>
                 {
@@ -1244,8 +1231,7 @@ namespace ModbusTXandTx
 
             if (data != null && data.Length == 2)
             {
-                short raw = (short)((data[0] << 8) | data[1]);
-                int ChgOCProtect2ReDelay = raw;
+                int ChgOCProtect2ReDelay = (short)((data[0] << 8) | data[1]);
 
                 this.Invoke(new MethodInvoker(() =>
                 {
@@ -1271,8 +1257,7 @@ namespace ModbusTXandTx
 
             if (data != null && data.Length == 2)
             {
-                short raw = (short)((data[0] << 8) | data[1]);
-                double DsgOCAlarm = raw / 10.0;
+                double DsgOCAlarm = (short)((data[0] << 8) | data[1]) / 10.0;
 
                 this.Invoke(new MethodInvoker(() =>
                 {

@@ -269,19 +269,15 @@ namespace ModbusTXandTx
                 txtb_CellOverVoltAlarmDelay.Text = ((data[4] * 256 + data[5])).ToString();
                 txtb_CellOverVoltAlarmReDelay.Text = ((data[6] * 256 + data[7])).ToString();
                 // A5-A8 是UShort (索引4-7)
-                double A5 = (data[8] * 256 + data[9]) / 10.0;
-                txtb_TotalOverVoltAlarm.Text = A5.ToString("F1");
+                txtb_TotalOverVoltAlarm.Text = ((data[8] * 256 + data[9]) / 10.0).ToString("F1");
 
-                double A6 = (data[10] * 256 + data[11]) / 10.0;
-                txtb_TotalOverVoltAlarmRe.Text = A6.ToString("F1");
+                txtb_TotalOverVoltAlarmRe.Text = ((data[10] * 256 + data[11]) / 10.0).ToString("F1");
                 txtb_TotalOverVoltAlarmDelay.Text = ((data[12] * 256 + data[13])).ToString();
                 txtb_TotalOverVoltAlarmReDelay.Text = ((data[14] * 256 + data[15])).ToString();
                 // A9-A10 是UShort (索引8-9)
-                double A9 = (data[16] * 256 + data[17]) / 10.0;
-                txtb_ChgOCAlarm.Text = A9.ToString("F1");
+                txtb_ChgOCAlarm.Text = ((data[16] * 256 + data[17]) / 10.0).ToString("F1");
 
-                double A10 = (data[18] * 256 + data[19]) / 10.0;
-                txtb_ChgOCAlarmRe.Text = A10.ToString("F1");
+                txtb_ChgOCAlarmRe.Text = ((data[18] * 256 + data[19]) / 10.0).ToString("F1");
                 txtb_ChgOCAlarmDelay.Text = ((data[20] * 256 + data[21])).ToString();
                 txtb_ChgOCAlarmReDelay.Text = ((data[22] * 256 + data[23])).ToString();
 
@@ -292,91 +288,71 @@ namespace ModbusTXandTx
                 txtb_CellUnderVoltAlarmReDelay.Text = ((data[30] * 256 + data[31])).ToString();
 
                 // A17-A20 是UShort (索引16-19)
-                double A17 = (data[32] * 256 + data[33]) / 10.0;
-                txtb_TotalUnderVoltAlarm.Text = A17.ToString("F1");
+                txtb_TotalUnderVoltAlarm.Text = ((data[32] * 256 + data[33]) / 10.0).ToString("F1");
 
-                double A18 = (data[34] * 256 + data[35]) / 10.0;
-                txtb_TotalUnderVoltAlarmRe.Text = A18.ToString("F1");
+                txtb_TotalUnderVoltAlarmRe.Text = ((data[34] * 256 + data[35]) / 10.0).ToString("F1");
                 txtb_TotalUnderVoltAlarmDelay.Text = ((data[36] * 256 + data[37])).ToString();
                 txtb_TotalUnderVoltAlarmReDelay.Text = ((data[38] * 256 + data[39])).ToString();
 
                 // A21-A24 是UShort (索引20-23)
-                double A21 = (data[40] * 256 + data[41]) / 10.0;
-                txtb_DsgOCAlarm.Text = A21.ToString("F1");
+                txtb_DsgOCAlarm.Text = ((data[40] * 256 + data[41]) / 10.0).ToString("F1");
 
-                double A22 = (data[42] * 256 + data[43]) / 10.0;
-                txtb_DsgOCAlarmRe.Text = A22.ToString("F1");
+                txtb_DsgOCAlarmRe.Text = ((data[42] * 256 + data[43]) / 10.0).ToString("F1");
                 txtb_DsgOCAlarmDelay.Text = ((data[44] * 256 + data[45])).ToString();
                 txtb_DsgOCAlarmReDelay.Text = ((data[46] * 256 + data[47])).ToString();
 
                 // A25-A26 温度是Short (索引24-27)，低于零度保留符号
-                double A25 = (short)((data[48] << 8) | data[49]) / 10.0;
-                txtb_ChgHighTempAlarm.Text = A25.ToString("F1");
+                txtb_ChgHighTempAlarm.Text = ((short)((data[48] << 8) | data[49]) / 10.0).ToString("F1");
 
-                double A26 = (short)((data[50] << 8) | data[51]) / 10.0;
-                txtb_ChgHighTempAlarmRe.Text = A26.ToString("F1");
+                txtb_ChgHighTempAlarmRe.Text = ((short)((data[50] << 8) | data[51]) / 10.0).ToString("F1");
                 txtb_ChgHighTempAlarmDelay.Text = ((data[52] * 256 + data[53])).ToString();
                 txtb_ChgHighTempAlarmReDelay.Text = ((data[54] * 256 + data[55])).ToString();
 
                 // This is signed and then divided by 10, so values below zero survive: 0xFF 0xCE
                 // is -50, shown as "-5.0". The unsigned form would show 6548.6.
-                double A29 = (short)((data[56] << 8) | data[57]);
-                txtb_ChgLowTempAlarm.Text = (A29 / 10.0).ToString("F1");
+                txtb_ChgLowTempAlarm.Text = ((short)((data[56] << 8) | data[57]) / 10.0).ToString("F1");
 
-                double A30 = (short)((data[58] << 8) | data[59]);
-                txtb_ChgLowTempAlarmRe.Text = (A30 / 10.0).ToString("F1");
+                txtb_ChgLowTempAlarmRe.Text = ((short)((data[58] << 8) | data[59]) / 10.0).ToString("F1");
                 txtb_ChgLowTempAlarmDelay.Text = ((data[60] * 256 + data[61])).ToString();
                 txtb_ChgLowTempAlarmReDelay.Text = ((data[62] * 256 + data[63])).ToString();
 
-                // The offset jumps from 63 to 64 here. The register at byte 64 is 10752 + 32 =
-                // 10784, the same one btnRead_LowSOCAlm_Click reads as 10765 + 19.
-                double A37 = (data[64] * 256 + data[65]) / 10.0;
-                txtb_LowSOCAlm.Text = A37.ToString("F1");
+                // The register at byte 64 is 10752 + 32 = 10784, the same one
+                // btnRead_LowSOCAlm_Click reads as 10765 + 19.
+                txtb_LowSOCAlm.Text = ((data[64] * 256 + data[65]) / 10.0).ToString("F1");
 
-                double A38 = (data[66] * 256 + data[67]) / 10.0;
-                txtb_LowSOCAlmRe.Text = A38.ToString("F1");
+                txtb_LowSOCAlmRe.Text = ((data[66] * 256 + data[67]) / 10.0).ToString("F1");
                 txtb_LowSOCAlmDelay.Text = ((data[68] * 256 + data[69])).ToString();
                 txtb_LowSOCAlmReDelay.Text = ((data[70] * 256 + data[71])).ToString();
 
                 // Bytes 72-79 are skipped. Byte 80 maps to register 10752 + 40.
-                double A41 = (short)((data[80] << 8) | data[81]);
-                txtb_PowerTempHighAlarm.Text = (A41 / 10.0).ToString("F1");
+                txtb_PowerTempHighAlarm.Text = ((short)((data[80] << 8) | data[81]) / 10.0).ToString("F1");
 
-                double A42 = (short)((data[82] << 8) | data[83]);
-                txtb_PowerTempHighAlarmRe.Text = (A42 / 10.0).ToString("F1");
+                txtb_PowerTempHighAlarmRe.Text = ((short)((data[82] << 8) | data[83]) / 10.0).ToString("F1");
                 txtb_PowerTempHighAlarmDelay.Text = ((data[84] * 256 + data[85])).ToString();
                 txtb_PowerTempHighAlarmReDelay.Text = ((data[86] * 256 + data[87])).ToString();
 
-                double A45 = (short)((data[88] << 8) | data[89]);
-                txtb_EnvirTempHighAlarm.Text = (A45 / 10.0).ToString("F1");
+                txtb_EnvirTempHighAlarm.Text = ((short)((data[88] << 8) | data[89]) / 10.0).ToString("F1");
 
-                double A46 = (short)((data[90] << 8) | data[91]);
-                txtb_EnvirTempHighAlarmRe.Text = (A46 / 10.0).ToString("F1");
+                txtb_EnvirTempHighAlarmRe.Text = ((short)((data[90] << 8) | data[91]) / 10.0).ToString("F1");
                 txtb_EnvirTempHighAlarmDelay.Text = ((data[92] * 256 + data[93])).ToString();
                 txtb_EnvirTempHighAlarmReDelay.Text = ((data[94] * 256 + data[95])).ToString();
 
-                double A49 = (short)((data[96] << 8) | data[97]);
-                txtb_EnvirTempLowAlarm.Text = (A49 / 10.0).ToString("F1");
+                txtb_EnvirTempLowAlarm.Text = ((short)((data[96] << 8) | data[97]) / 10.0).ToString("F1");
 
-                double A50 = (short)((data[98] << 8) | data[99]);
-                txtb_EnvirTempLowAlarmRe.Text = (A50 / 10.0).ToString("F1");
+                txtb_EnvirTempLowAlarmRe.Text = ((short)((data[98] << 8) | data[99]) / 10.0).ToString("F1");
                 txtb_EnvirTempLowAlarmDelay.Text = ((data[100] * 256 + data[101])).ToString();
                 txtb_EnvirTempLowAlarmReDelay.Text = ((data[102] * 256 + data[103])).ToString();
 
                 // Bytes 104-111 (registers 10804-10807) are not displayed.
-                double A57 = (short)((data[112] << 8) | data[113]);
-                txtb_DsgHighTempAlarm.Text = (A57 / 10.0).ToString("F1");
+                txtb_DsgHighTempAlarm.Text = ((short)((data[112] << 8) | data[113]) / 10.0).ToString("F1");
 
-                double A58 = (short)((data[114] << 8) | data[115]);
-                txtb_DsgHighTempAlarmRe.Text = (A58 / 10.0).ToString("F1");
+                txtb_DsgHighTempAlarmRe.Text = ((short)((data[114] << 8) | data[115]) / 10.0).ToString("F1");
                 txtb_DsgHighTempAlarmDelay.Text = ((data[116] * 256 + data[117])).ToString();
                 txtb_DsgHighTempAlarmReDelay.Text = ((data[118] * 256 + data[119])).ToString();
 
-                double A61 = (short)((data[120] << 8) | data[121]);
-                txtb_DsgLowTempAlarm.Text = (A61 / 10.0).ToString("F1");
+                txtb_DsgLowTempAlarm.Text = ((short)((data[120] << 8) | data[121]) / 10.0).ToString("F1");
 
-                double A62 = (short)((data[122] << 8) | data[123]);
-                txtb_DsgLowTempAlarmRe.Text = (A62 / 10.0).ToString("F1");
+                txtb_DsgLowTempAlarmRe.Text = ((short)((data[122] << 8) | data[123]) / 10.0).ToString("F1");
                 txtb_DsgLowTempAlarmDelay.Text = ((data[124] * 256 + data[125])).ToString();
                 txtb_DsgLowTempAlarmReDelay.Text = ((data[126] * 256 + data[127])).ToString();
 
@@ -387,11 +363,9 @@ namespace ModbusTXandTx
 
                 // Bytes 136-151 are skipped. The last four registers, 10828-10831, end exactly at
                 // byte 159, the last byte the length check allows.
-                double A69 = (short)((data[152] << 8) | data[153]);
-                txtb_CLTempHighAlarm.Text = (A69 / 10.0).ToString("F1");
+                txtb_CLTempHighAlarm.Text = ((short)((data[152] << 8) | data[153]) / 10.0).ToString("F1");
 
-                double A70 = (short)((data[154] << 8) | data[155]);
-                txtb_CLTempHighAlarmRe.Text = (A70 / 10.0).ToString("F1");
+                txtb_CLTempHighAlarmRe.Text = ((short)((data[154] << 8) | data[155]) / 10.0).ToString("F1");
                 txtb_CLTempHighAlarmDelay.Text = ((data[156] * 256 + data[157])).ToString();
                 txtb_CLTempHighAlarmReDelay.Text = ((data[158] * 256 + data[159])).ToString();
             }));
@@ -449,11 +423,9 @@ namespace ModbusTXandTx
 
                 // This is signed, so temperatures below zero keep their sign: 0xFF 0x9C is -100,
                 // shown as "-10.0".
-                double P33 = (short)((data[56] << 8) | data[57]);
-                txtb_ChgLowTempProtect.Text = (P33 / 10.0).ToString("F1");
+                txtb_ChgLowTempProtect.Text = ((short)((data[56] << 8) | data[57]) / 10.0).ToString("F1");
 
-                double P34 = (short)((data[58] << 8) | data[59]);
-                txtb_ChgLowTempProtectRe.Text = (P34 / 10.0).ToString("F1");
+                txtb_ChgLowTempProtectRe.Text = ((short)((data[58] << 8) | data[59]) / 10.0).ToString("F1");
                 txtb_ChgLowTempProtectDelay.Text = ((data[60] * 256 + data[61])).ToString();
                 txtb_ChgLowTempProtectReDelay.Text = ((data[62] * 256 + data[63])).ToString();
 
@@ -463,27 +435,21 @@ namespace ModbusTXandTx
                 txtb_ChgOCProtect2Delay.Text = ((data[76] * 256 + data[77])).ToString();
                 txtb_ChgOCProtect2ReDelay.Text = ((data[78] * 256 + data[79])).ToString();
 
-                double P41 = (short)((data[80] << 8) | data[81]);
-                txtb_PowerTempHighProtect.Text = (P41 / 10.0).ToString("F1");
+                txtb_PowerTempHighProtect.Text = ((short)((data[80] << 8) | data[81]) / 10.0).ToString("F1");
 
-                double P42 = (short)((data[82] << 8) | data[83]);
-                txtb_PowerTempHighProtectRe.Text = (P42 / 10.0).ToString("F1");
+                txtb_PowerTempHighProtectRe.Text = ((short)((data[82] << 8) | data[83]) / 10.0).ToString("F1");
                 txtb_PowerTempHighProtectDelay.Text = ((data[84] * 256 + data[85])).ToString();
                 txtb_PowerTempHighProtectReDelay.Text = ((data[86] * 256 + data[87])).ToString();
 
-                double P45 = (short)((data[88] << 8) | data[89]);
-                txtb_EnvirTempHighProtect.Text = (P45 / 10.0).ToString("F1");
+                txtb_EnvirTempHighProtect.Text = ((short)((data[88] << 8) | data[89]) / 10.0).ToString("F1");
 
-                double P46 = (short)((data[90] << 8) | data[91]);
-                txtb_EnvirTempHighProtectRe.Text = (P46 / 10.0).ToString("F1");
+                txtb_EnvirTempHighProtectRe.Text = ((short)((data[90] << 8) | data[91]) / 10.0).ToString("F1");
                 txtb_EnvirTempHighProtectDelay.Text = ((data[92] * 256 + data[93])).ToString();
                 txtb_EnvirTempHighProtectReDelay.Text = ((data[94] * 256 + data[95])).ToString();
 
-                double P49 = (short)((data[96] << 8) | data[97]);
-                txtb_EnvirTempLowProtect.Text = (P49 / 10.0).ToString("F1");
+                txtb_EnvirTempLowProtect.Text = ((short)((data[96] << 8) | data[97]) / 10.0).ToString("F1");
 
-                double P50 = (short)((data[98] << 8) | data[99]);
-                txtb_EnvirTempLowProtectRe.Text = (P50 / 10.0).ToString("F1");
+                txtb_EnvirTempLowProtectRe.Text = ((short)((data[98] << 8) | data[99]) / 10.0).ToString("F1");
                 txtb_EnvirTempLowProtectDelay.Text = ((data[100] * 256 + data[101])).ToString();
                 txtb_EnvirTempLowProtectReDelay.Text = ((data[102] * 256 + data[103])).ToString();
 
@@ -493,19 +459,15 @@ namespace ModbusTXandTx
                 txtb_DsgOCProtect2Delay.Text = ((data[108] * 256 + data[109])).ToString();
                 txtb_DsgOCProtect2ReDelay.Text = ((data[110] * 256 + data[111])).ToString();
 
-                double P57 = (short)((data[112] << 8) | data[113]);
-                txtb_DsgHighTempProtect.Text = (P57 / 10.0).ToString("F1");
+                txtb_DsgHighTempProtect.Text = ((short)((data[112] << 8) | data[113]) / 10.0).ToString("F1");
 
-                double P58 = (short)((data[114] << 8) | data[115]);
-                txtb_DsgHighTempProtectRe.Text = (P58 / 10.0).ToString("F1");
+                txtb_DsgHighTempProtectRe.Text = ((short)((data[114] << 8) | data[115]) / 10.0).ToString("F1");
                 txtb_DsgHighTempProtectDelay.Text = ((data[116] * 256 + data[117])).ToString();
                 txtb_DsgHighTempProtectReDelay.Text = ((data[118] * 256 + data[119])).ToString();
 
-                double P61 = (short)((data[120] << 8) | data[121]);
-                txtb_DsgLowTempProtect.Text = (P61 / 10.0).ToString("F1");
+                txtb_DsgLowTempProtect.Text = ((short)((data[120] << 8) | data[121]) / 10.0).ToString("F1");
 
-                double P62 = (short)((data[122] << 8) | data[123]);
-                txtb_DsgLowTempProtectRe.Text = (P62 / 10.0).ToString("F1");
+                txtb_DsgLowTempProtectRe.Text = ((short)((data[122] << 8) | data[123]) / 10.0).ToString("F1");
                 txtb_DsgLowTempProtectDelay.Text = ((data[124] * 256 + data[125])).ToString();
                 txtb_DsgLowTempProtectReDelay.Text = ((data[126] * 256 + data[127])).ToString();
 
@@ -517,11 +479,9 @@ namespace ModbusTXandTx
 
                 // Bytes 136-151 are skipped. This group fills bytes 152-159, the end of the
                 // 160-byte reply.
-                double P77 = (short)((data[152] << 8) | data[153]);
-                txtb_CLTempHighProtect.Text = (P77 / 10.0).ToString("F1");
+                txtb_CLTempHighProtect.Text = ((short)((data[152] << 8) | data[153]) / 10.0).ToString("F1");
 
-                double P78 = (short)((data[154] << 8) | data[155]);
-                txtb_CLTempHighProtectRe.Text = (P78 / 10.0).ToString("F1");
+                txtb_CLTempHighProtectRe.Text = ((short)((data[154] << 8) | data[155]) / 10.0).ToString("F1");
                 txtb_CLTempHighProtectDelay.Text = ((data[156] * 256 + data[157])).ToString();
                 txtb_CLTempHighProtectReDelay.Text = ((data[158] * 256 + data[159])).ToString();
             }));

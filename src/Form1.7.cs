@@ -490,7 +490,7 @@ namespace ModbusTXandTx
             try
             {
                 ushort value;
-                if (!ushort.TryParse(textBox.Text, out value) || value < 0 || !validation(value))
+                if (!ushort.TryParse(textBox.Text, out value) || !validation(value))
                 {
                     MessageBox.Show("请输入有效值!");
                     return;

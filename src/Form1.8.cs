@@ -83,7 +83,7 @@ namespace ModbusTXandTx
             {
                 // ushort.TryParse already refuses empty text, a minus sign and anything above
                 // 65535, so any value from 0 to 65535 is written as is.
-                if (!ushort.TryParse(txtb_SysNominalTotalCapacity.Text, out ushort capacity) || capacity < 0)
+                if (!ushort.TryParse(txtb_SysNominalTotalCapacity.Text, out ushort capacity))
                 {
                     MessageBox.Show("请输入有效值!");
                     return;
@@ -101,7 +101,7 @@ namespace ModbusTXandTx
         {
             try
             {
-                if (!ushort.TryParse(txtb_SysTotalCapacity.Text, out ushort capacity) || capacity < 0)
+                if (!ushort.TryParse(txtb_SysTotalCapacity.Text, out ushort capacity))
                 {
                     MessageBox.Show("请输入有效值!");
                     return;
@@ -120,7 +120,7 @@ namespace ModbusTXandTx
             try
             {
                 // Accepts 0 to 1000 inclusive.
-                if (!ushort.TryParse(txtb_SysSOC.Text, out ushort soc) || soc < 0 || soc > 1000)
+                if (!ushort.TryParse(txtb_SysSOC.Text, out ushort soc) || soc > 1000)
                 {
                     MessageBox.Show("请输入有效值!");
                     return;
@@ -140,7 +140,7 @@ namespace ModbusTXandTx
         {
             try
             {
-                if (!ushort.TryParse(txtb_SysTotalDsgCapacity.Text, out ushort v) || v < 0)
+                if (!ushort.TryParse(txtb_SysTotalDsgCapacity.Text, out ushort v))
                 {
                     MessageBox.Show("请输入有效值!");
                     return;
@@ -161,7 +161,7 @@ namespace ModbusTXandTx
         {
             try
             {
-                if (!ushort.TryParse(txtb_SysTotalDsgCapacity1.Text, out ushort v) || v < 0)
+                if (!ushort.TryParse(txtb_SysTotalDsgCapacity1.Text, out ushort v))
                 {
                     MessageBox.Show("请输入有效值!");
                     return;
@@ -179,7 +179,7 @@ namespace ModbusTXandTx
         {
             try
             {
-                if (!ushort.TryParse(txtb_SysTotalChgCapacity.Text, out ushort v) || v < 0)
+                if (!ushort.TryParse(txtb_SysTotalChgCapacity.Text, out ushort v))
                 {
                     MessageBox.Show("请输入有效值!");
                     return;
@@ -197,7 +197,7 @@ namespace ModbusTXandTx
         {
             try
             {
-                if (!ushort.TryParse(txtb_SysTotalChgCapacity1.Text, out ushort v) || v < 0)
+                if (!ushort.TryParse(txtb_SysTotalChgCapacity1.Text, out ushort v))
                 {
                     MessageBox.Show("请输入有效值!");
                     return;
@@ -237,7 +237,7 @@ namespace ModbusTXandTx
             {
                 // The open and close difference thresholds, at 0x20DA and 0x20DC, are each checked
                 // against 0–1000 on their own. Nothing here compares one with the other.
-                if (!ushort.TryParse(txtb_DynaEqualOpenDiffVolt.Text, out ushort v) || v < 0 || v > 1000)
+                if (!ushort.TryParse(txtb_DynaEqualOpenDiffVolt.Text, out ushort v) || v > 1000)
                 {
                     MessageBox.Show("请输入有效值!\n0~1000");
                     return;
@@ -255,7 +255,7 @@ namespace ModbusTXandTx
         {
             try
             {
-                if (!ushort.TryParse(txtb_EqualCloseDiffVolt.Text, out ushort v) || v < 0 || v > 1000)
+                if (!ushort.TryParse(txtb_EqualCloseDiffVolt.Text, out ushort v) || v > 1000)
                 {
                     MessageBox.Show("请输入有效值!\n0~1000");
                     return;
@@ -276,7 +276,7 @@ namespace ModbusTXandTx
             {
                 // The high and low cell protection values, at 0x2048 and 0x2049, share the 0–5000
                 // check. Their relative order is not enforced here.
-                if (!ushort.TryParse(txtb_EqualCellVoltHighProtect.Text, out ushort v) || v < 0 || v > 5000)
+                if (!ushort.TryParse(txtb_EqualCellVoltHighProtect.Text, out ushort v) || v > 5000)
                 {
                     MessageBox.Show("请输入有效值!\n0~5000");
                     return;
@@ -294,7 +294,7 @@ namespace ModbusTXandTx
         {
             try
             {
-                if (!ushort.TryParse(txtb_EqualCellVoltLowProtect.Text, out ushort v) || v < 0 || v > 5000)
+                if (!ushort.TryParse(txtb_EqualCellVoltLowProtect.Text, out ushort v) || v > 5000)
                 {
                     MessageBox.Show("请输入有效值!\n0~5000");
                     return;
@@ -312,7 +312,7 @@ namespace ModbusTXandTx
         {
             try
             {
-                if (!ushort.TryParse(txtb_EqualCellDiffVoltHighProtect.Text, out ushort v) || v < 0 || v > 1000)
+                if (!ushort.TryParse(txtb_EqualCellDiffVoltHighProtect.Text, out ushort v) || v > 1000)
                 {
                     MessageBox.Show("请输入有效值!\n0~1000");
                     return;
@@ -330,7 +330,7 @@ namespace ModbusTXandTx
         {
             try
             {
-                if (!ushort.TryParse(txtb_EqualTempHighProtect.Text, out ushort v) || v < 0 || v > 1400)
+                if (!ushort.TryParse(txtb_EqualTempHighProtect.Text, out ushort v) || v > 1400)
                 {
                     MessageBox.Show("请输入有效值!\n0~1400");
                     return;
@@ -449,7 +449,7 @@ namespace ModbusTXandTx
         {
             try
             {
-                if (!ushort.TryParse(txtb_Week.Text, out ushort week) || week < 0 || week > 7)
+                if (!ushort.TryParse(txtb_Week.Text, out ushort week) || week > 7)
                 {
                     MessageBox.Show("请输入有效星期!");
                     return;
@@ -467,7 +467,7 @@ namespace ModbusTXandTx
         {
             try
             {
-                if (!ushort.TryParse(txtb_Hour.Text, out ushort hour) || hour < 0 || hour > 23)
+                if (!ushort.TryParse(txtb_Hour.Text, out ushort hour) || hour > 23)
                 {
                     MessageBox.Show("请输入有效小时!");
                     return;
@@ -485,7 +485,7 @@ namespace ModbusTXandTx
         {
             try
             {
-                if (!ushort.TryParse(txtb_Minute.Text, out ushort minute) || minute < 0 || minute > 59)
+                if (!ushort.TryParse(txtb_Minute.Text, out ushort minute) || minute > 59)
                 {
                     MessageBox.Show("请输入有效分钟!");
                     return;
@@ -503,7 +503,7 @@ namespace ModbusTXandTx
         {
             try
             {
-                if (!ushort.TryParse(txtb_Second.Text, out ushort second) || second < 0 || second > 59)
+                if (!ushort.TryParse(txtb_Second.Text, out ushort second) || second > 59)
                 {
                     MessageBox.Show("请输入有效秒!");
                     return;
@@ -521,7 +521,7 @@ namespace ModbusTXandTx
         {
             try
             {
-                if (!ushort.TryParse(txtb_CurrentCalibrationFactor.Text, out ushort factor) || factor < 0)
+                if (!ushort.TryParse(txtb_CurrentCalibrationFactor.Text, out ushort factor))
                 {
                     MessageBox.Show("请输入有效值!");
                     return;
@@ -549,9 +549,7 @@ namespace ModbusTXandTx
                 // The cast keeps the two's-complement bit pattern so a negative offset fits an
                 // unsigned register. For example, -5 becomes 0xFFFB (65531), which reads as -5
                 // again as signed 16-bit, while 100 stays 100.
-                ushort setValue = (ushort)v;
-
-                bool result = modbusRTU.WriteKeepRegisters(GetCurrentSlaveId(), 0x20C3, new ushort[] { setValue }); ;
+                bool result = modbusRTU.WriteKeepRegisters(GetCurrentSlaveId(), 0x20C3, new ushort[] { (ushort)v });
                 // The dialog shows the signed input, not the unsigned pattern that was sent.
                 MessageBox.Show(result ? $"值 {v} 已发送到BMU {GetCurrentSlaveId()}" : "发送失败，请检查设备连接", "操作结果");
             }
@@ -666,7 +664,7 @@ namespace ModbusTXandTx
                 // The value is a bitmask over bit0 to bit9 as listed in the prompt, so at most 1023.
                 // For example, charge (bit7) plus discharge (bit8) is 128 + 256 = 384, and bit9
                 // alone is 512.
-                if (!ushort.TryParse(txtb_ForceControl.Text, out ushort v) || v<0 || v > 1023)
+                if (!ushort.TryParse(txtb_ForceControl.Text, out ushort v) || v > 1023)
                 {
                     MessageBox.Show("请输入有效值!\n（1：闭合；2：断开）bit0：限流（10/14A）；bit1：限流（5/7A）；bit2：干接点1；bit3：干接点2；bit4：风扇；bit5：PTC加热；bit6：进入休眠；bit7：充电；bit8：放电；bit9：预充");
                     return;
@@ -686,7 +684,7 @@ namespace ModbusTXandTx
             {
                 // Bits 0 to 3 cover charge, discharge, precharge and current limit, so all four
                 // set is 15. The check admits 0–15.
-                if (!ushort.TryParse(txtb_ExternalControl.Text, out ushort v) || v < 0 || v > 15)
+                if (!ushort.TryParse(txtb_ExternalControl.Text, out ushort v) || v > 15)
                 {
                     MessageBox.Show("请输入有效值!\n（1：开启；2：关闭）bit0：充电；bit1：放电；bit2：预充；bit3：限流");
                     return;

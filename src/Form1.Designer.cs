@@ -10,7 +10,7 @@ public partial class Form1 : Form
         try
         {
             // 验证输入值是否有效（0-65535）
-            if (!ushort.TryParse(txtb_LEDTesting.Text, out ushort value) || value < 0)
+            if (!ushort.TryParse(txtb_LEDTesting.Text, out ushort value))
             {
                 MessageBox.Show("请输入有效值!");
                 return;
@@ -43,7 +43,7 @@ public partial class Form1 : Form
         try
         {
             // 验证输入值是否有效（0-65535）
-            if (!ushort.TryParse(txtb_ClearLog.Text, out ushort value) || value < 0)
+            if (!ushort.TryParse(txtb_ClearLog.Text, out ushort value))
             {
                 MessageBox.Show("请输入有效值!");
                 return;
@@ -76,7 +76,7 @@ public partial class Form1 : Form
         try
         {
             // 验证输入值是否有效（0-65535均衡bit位）
-            if (!ushort.TryParse(txtb_ForceEquil.Text, out ushort value) || value < 0)
+            if (!ushort.TryParse(txtb_ForceEquil.Text, out ushort value))
             {
                 MessageBox.Show("请输入有效值!\nbit0：电池1；bit1：电池2；bit2：电池3；依次类推");
                 return;
@@ -176,7 +176,7 @@ public partial class Form1 : Form
         try
         {
             // 验证输入值是否有效（0-65535）
-            if (!ushort.TryParse(txtb_FSTDPV.Text, out ushort value) || value < 0)
+            if (!ushort.TryParse(txtb_FSTDPV.Text, out ushort value))
             {
                 MessageBox.Show("请输入有效值!");
                 return;
@@ -211,7 +211,6 @@ public partial class Form1 : Form
             // 验证输入值是否有效（0-32强制MOS管bit位）
             if (
                 !ushort.TryParse(txtb_ForceMOS.Text, out ushort value)
-                || value < 0
                 || value > 32
             )
             {
@@ -671,7 +670,7 @@ public partial class Form1 : Form
         try
         {
             // 验证输入值是否有效（无范围限制，存储时间）
-            if (!ushort.TryParse(txtb_StorageTime.Text, out ushort value) || value < 0)
+            if (!ushort.TryParse(txtb_StorageTime.Text, out ushort value))
             {
                 MessageBox.Show("请输入有效值!");
                 return;
@@ -743,7 +742,6 @@ public partial class Form1 : Form
             // 验证输入值是否有效（无明确上限，满充电流）
             if (
                 !ushort.TryParse(txtb_FullChgCurr.Text, out ushort value)
-                || value < 0
             )
             {
                 MessageBox.Show("请输入有效值!");
@@ -782,7 +780,6 @@ public partial class Form1 : Form
                     txtb_ChgOCRetryCount.Text,
                     out ushort value
                 )
-                || value < 0
             )
             {
                 MessageBox.Show("请输入有效值!");
@@ -818,7 +815,6 @@ public partial class Form1 : Form
             // 验证输入值是否有效（无明确范围）
             if (
                 !ushort.TryParse(txtb_RTDSHCO.Text, out ushort value)
-                || value < 0
             )
             {
                 MessageBox.Show("请输入有效值!");
@@ -854,7 +850,6 @@ public partial class Form1 : Form
             // 验证输入值是否有效（无明确范围，放电过流恢复次数）
             if (
                 !ushort.TryParse(txtb_DsgOCRetryCount.Text, out ushort value)
-                || value < 0
             )
             {
                 MessageBox.Show("请输入有效值!");
@@ -890,7 +885,6 @@ public partial class Form1 : Form
             // 验证输入值是否有效（无明确范围）
             if (
                 !ushort.TryParse(txtb_RTFSTDD.Text, out ushort value)
-                || value < 0
             )
             {
                 MessageBox.Show("请输入有效值!");
@@ -926,7 +920,6 @@ public partial class Form1 : Form
             // 验证输入值是否有效（无明确范围，充电故障延时恢复时间）
             if (
                 !ushort.TryParse(txtb_ChgTimingRecoveryTime.Text, out ushort value)
-                || value < 0
             )
             {
                 MessageBox.Show("请输入有效值!");
@@ -965,7 +958,6 @@ public partial class Form1 : Form
                     txtb_DsgTimingRecoveryTime.Text,
                     out ushort value
                 )
-                || value < 0
             )
             {
                 MessageBox.Show("请输入有效值!");
@@ -1004,7 +996,6 @@ public partial class Form1 : Form
                     txtb_ChgCOVoltage.Text,
                     out ushort value
                 )
-                || value < 0
                 || value > 800
             )
             {
@@ -1044,7 +1035,6 @@ public partial class Form1 : Form
                     txtb_SmallCurrentValue.Text,
                     out ushort value
                 )
-                || value < 0
             )
             {
                 MessageBox.Show("请输入有效值!");
@@ -1083,7 +1073,6 @@ public partial class Form1 : Form
                     txtb_SmallCurrentEnterNum.Text,
                     out ushort value
                 )
-                || value < 0
             )
             {
                 MessageBox.Show("请输入有效值!");
@@ -1122,7 +1111,6 @@ public partial class Form1 : Form
                     txtb_DurSmallCurrent.Text,
                     out ushort value
                 )
-                || value < 0
             )
             {
                 MessageBox.Show("请输入有效值!");
@@ -1158,7 +1146,6 @@ public partial class Form1 : Form
             // 验证输入值是否有效（无明确范围，PCS类型）
             if (
                 !ushort.TryParse(txtb_PCSType.Text, out ushort value)
-                || value < 0
             )
             {
                 MessageBox.Show("请输入有效值!");
@@ -1197,7 +1184,6 @@ public partial class Form1 : Form
                     txtb_ChgDownCurrentVolt.Text,
                     out ushort value
                 )
-                || value < 0
             )
             {
                 MessageBox.Show("请输入有效值!");
@@ -1236,7 +1222,6 @@ public partial class Form1 : Form
                     txtb_ShortCircuitProtectionDelay.Text,
                     out ushort value
                 )
-                || value <0
                 || value >1000
             )
             {
@@ -1276,7 +1261,6 @@ public partial class Form1 : Form
                     txtb_RCProtectionDelay.Text,
                     out ushort value
                 )
-                || value <0
                 || value >2000
             )
             {
@@ -1316,7 +1300,6 @@ public partial class Form1 : Form
                     txtb_CurrentZeroRange.Text,
                     out ushort value
                 )
-                || value < 0
             )
             {
                 MessageBox.Show("请输入有效值!");
