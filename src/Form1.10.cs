@@ -616,7 +616,7 @@ namespace ModbusTXandTx
                 // must be set before any row is written.
                 logFilePath = Path.Combine(folderPath, fileName); // 组合文件路径
 
-                // 创建并写入表头ensure CSV文件采用UTF-8带BOM编码生成（BOM只来自表头）
+                // 创建并写入表头，确保CSV文件采用UTF-8带BOM编码（BOM只来自表头）
                 File.WriteAllText(logFilePath, GetCsvHeader(), new UTF8Encoding(false));
             }
             catch (Exception ex)

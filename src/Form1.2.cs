@@ -88,7 +88,7 @@ namespace ModbusTXandTx
             return 2000; // 默认值
         }
 
-        // 添加时间间隔选择改变事件处理
+        // 时间间隔选择改变时更新定时器周期
         private void cmb_ReadIntervalTime_SelectedIndexChanged(object sender, EventArgs e)
         {
             ReadTimer.Interval = GetSelectedInterval();

@@ -911,7 +911,7 @@ namespace ModbusTXandTx
                 // This gives the same number as the inline decode used by the factor buttons; only
                 // the type differs. The two-byte check above meets ParseOffset's length
                 // precondition, so it cannot index past the array here.
-                double Cell1VoltOffset = ParseOffset(data);  // 前面实现好的解析函数
+                double Cell1VoltOffset = ParseOffset(data);
 
                 this.Invoke(new MethodInvoker(() =>
                 {
@@ -944,7 +944,7 @@ namespace ModbusTXandTx
             if (data != null && data.Length == 2)
             {
 
-                double Cell2VoltOffset = ParseOffset(data);  // 前面实现好的解析函数
+                double Cell2VoltOffset = ParseOffset(data);
 
                 this.Invoke(new MethodInvoker(() =>
                 {
@@ -975,7 +975,7 @@ namespace ModbusTXandTx
             if (data != null && data.Length == 2)
             {
 
-                double Cell3VoltOffset = ParseOffset(data);  // 前面实现好的解析函数
+                double Cell3VoltOffset = ParseOffset(data);
 
                 this.Invoke(new MethodInvoker(() =>
                 {

@@ -28,8 +28,6 @@ namespace ModbusTXandTx
                 // finish before the handler goes on.
                 this.Invoke(new MethodInvoker(() =>
                 {
-                    // double.ToString() follows the current culture, so the decimal separator
-                    // shown depends on the machine's regional settings.
                     txtb_Cell4VoltOffset.Text = Cell4VoltOffset.ToString();
 
                 }));

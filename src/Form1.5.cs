@@ -7,7 +7,7 @@ namespace ModbusTXandTx
 {
     public partial class Form1 : Form
     {
-        // ==================== 新增：闲置保温层参数 读取按钮 ====================
+        // ==================== 放电低温告警 读取按钮 ====================
 
         // DsgLowTempAlarmRe
         private void btnRead_DsgLowTempAlarmRe_Click(object sender, EventArgs e)
@@ -82,7 +82,7 @@ namespace ModbusTXandTx
         }
 
 
-        // ==================== 新增：闲置低温保护 & 低温保护恢复 ====================
+        // ==================== 放电低温保护 & 低温保护恢复 ====================
 
         // DsgLowTempProtect
         private void btnRead_DsgLowTempProtect_Click(object sender, EventArgs e)
@@ -168,7 +168,7 @@ namespace ModbusTXandTx
         }
 
 
-        // ==================== 新增：压差告警 ====================
+        // ==================== 压差告警 ====================
 
         // CellDiffVoltAlarm
         private void btnRead_CellDiffVoltAlarm_Click(object sender, EventArgs e)
@@ -255,7 +255,7 @@ namespace ModbusTXandTx
         }
 
 
-        // ==================== 新增：压差保护 ====================
+        // ==================== 压差保护 ====================
 
         // CellDiffVoltProtect
         private void btnRead_CellDiffVoltProtect_Click(object sender, EventArgs e)
@@ -339,14 +339,14 @@ namespace ModbusTXandTx
         }
 
 
-        // ==================== 温度保护 Part 1（电芯温度 & 均衡板温度） ====================
+        // ==================== 温度保护（限流板温度 & 环境温度 & 功率温度） ====================
 
         // CLTempHighAlarm  10828
         private void btnRead_CLTempHighAlarm_Click(object sender, EventArgs e)
         {
             byte slaveId = GetCurrentSlaveId();
-            // The cell temperature alarm group starts at 0x2A4C. Its threshold and recovery point
-            // use ParseTemp, and its delays are raw.
+            // The current-limit board temperature alarm group starts at 0x2A4C. Its threshold and
+            // recovery point use ParseTemp, and its delays are raw.
             ushort addr = 0x2A4C; // 10828
 
             byte[] data = modbusRTU.ReadKeepRegisters(slaveId, addr, 1);
@@ -386,7 +386,7 @@ namespace ModbusTXandTx
         private void btnRead_CLTempHighAlarmDelay_Click(object sender, EventArgs e)
         {
             byte slaveId = GetCurrentSlaveId();
-            // This is the delay word of the cell temperature alarm group.
+            // This is the delay word of the current-limit board temperature alarm group.
             ushort addr = 0x2A4E; // 10830
 
             byte[] data = modbusRTU.ReadKeepRegisters(slaveId, addr, 1);
@@ -406,7 +406,7 @@ namespace ModbusTXandTx
         private void btnRead_CLTempHighAlarmReDelay_Click(object sender, EventArgs e)
         {
             byte slaveId = GetCurrentSlaveId();
-            // This is the recovery delay word of the cell temperature alarm group.
+            // This is the recovery delay word of the current-limit board temperature alarm group.
             ushort addr = 0x2A4F; // 10831
 
             byte[] data = modbusRTU.ReadKeepRegisters(slaveId, addr, 1);

@@ -7,7 +7,7 @@ namespace ModbusTXandTx
     public partial class Form1
     {
         /// <summary>
-        /// 批量更新 TextBox 的辅助方法（空值保护版）
+        /// 批量更新 TextBox 的辅助方法
         /// </summary>
         private void UpdateTextBoxes(byte[] data, string prefix, int startIndex, int endIndex)
         {
@@ -21,7 +21,7 @@ namespace ModbusTXandTx
                 // always reads bytes 0 and 1.
                 for (int i = startIndex; i <= endIndex; i++)
                 {
-                    // 计算数组索引：每个温度占2字节
+                    // 计算数组索引：每个寄存器占2字节
                     int dataIndex = (i - startIndex) * 2;
                     // Each register arrives high byte first and is read as a signed 16-bit value.
                     // For example, bytes 0xFF 0xF6 give -10, and 0x00 0x0A gives 10. The array
@@ -81,7 +81,7 @@ namespace ModbusTXandTx
         }
         #endregion
 
-        #region 读取单体欠压/过压 告警/保护门限及延时(合并版)
+        #region 读取单体欠压/过压 告警/保护门限及延时
 
         // ========================
         // 单体过压相关操作
@@ -328,7 +328,7 @@ namespace ModbusTXandTx
 
         #endregion
 
-        #region 读取总压过压/总压欠压 告警/保护门限及延时(合并版)
+        #region 读取总压过压/总压欠压 告警/保护门限及延时
 
         // ========================
         // 总压过压相关操作
@@ -581,7 +581,7 @@ namespace ModbusTXandTx
 
         #endregion
 
-        #region 读取 温度告警/保护(合并版)
+        #region 读取 温度告警/保护
 
         // ========================
         // 充电温度 - 高温相关操作

@@ -1490,9 +1490,6 @@ namespace ModbusTXandTx
             this.PlaceRow(this.groupBox39, 0, 7, "PowerTempHighProtectReDelay", this.txtb_PowerTempHighProtectReDelay, this.btnRead_PowerTempHighProtectReDelay, this.btnSet_PowerTempHighProtectReDelay);
 
             //
-            // 帮助
-            //
-            //
             // 页面
             //
             this.PlacePage(this.tabControl1, this.tabPage1, "实时数据");
@@ -2547,10 +2544,6 @@ namespace ModbusTXandTx
         private System.Windows.Forms.Button btnSet_SysTotalChgCapacity1;
         private System.Windows.Forms.Button btnRead_SysTotalDsgCapacity1;
         private System.Windows.Forms.TextBox txtb_SysTotalChgCapacity1;
-        /// <summary>
-        /// This label's number is far outside the sequence used by the labels around it. Code that
-        /// refers to controls by name has to use `label10000` exactly as it is spelled here.
-        /// </summary>
         private System.Windows.Forms.Label label10000;
         private System.Windows.Forms.Button btnRead_SysTotalChgCapacity1;
         private System.Windows.Forms.TextBox txtb_SysTotalDsgCapacity1;
