@@ -2,18 +2,7 @@ using System;
 using System.Drawing;
 using System.Text;
 using System.Windows.Forms;
-using ModbusRTULib;
-using System.IO.Ports;
-using System.Reflection.Emit;
-using System.Runtime.Remoting.Messaging;
-using Timer = System.Windows.Forms.Timer;
 using System.IO;
-using System.Windows.Forms.VisualStyles;
-using System.Drawing.Drawing2D;
-using System.Runtime.ExceptionServices;
-
-
-
 
 namespace ModbusTXandTx
 {

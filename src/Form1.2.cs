@@ -1,18 +1,10 @@
 using ModbusRTULib;
 using System;
-using System.Collections.Generic;
-using System.Data;
 using System.Drawing;
 using System.IO.Ports;
-using System.Linq;
-using System.Reflection.Emit;
-using System.Runtime.InteropServices.WindowsRuntime;
 using System.Text;
-using System.Timers;
 using System.Windows.Forms;
-using static System.IO.Ports.SerialPort;
 using System.IO;
-using System.Windows.Forms;
 
 namespace ModbusTXandTx
 {

@@ -1,7 +1,5 @@
 using System;
-using System.IO.Ports;
 using System.Windows.Forms;
-using ModbusRTULib;
 
 namespace ModbusTXandTx
 {

@@ -1,4 +1,3 @@
-using ModbusRTULib;
 using System;
 using System.Windows.Forms;
 

@@ -1,8 +1,6 @@
 using System;
-using System.Security.Policy;
 using System.Threading;
 using System.Windows.Forms;
-using static ModbusTXandTx.Form1;
 
 namespace ModbusTXandTx
 {

@@ -1,8 +1,6 @@
 using System;
 using System.Windows.Forms;
 using System.Drawing;
-using System.Runtime.InteropServices;
-using System.IO.Ports;
 using System.Text;
 
 namespace ModbusTXandTx

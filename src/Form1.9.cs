@@ -2,10 +2,6 @@ using System;
 using System.Text;
 using System.Threading;
 using System.Windows.Forms;
-using System.Threading;
-using System.Collections.Concurrent;
-using System.Drawing.Imaging;
-using System.Diagnostics.Eventing.Reader;
 
 namespace ModbusTXandTx {
     public partial class Form1 : Form {
