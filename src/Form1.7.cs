@@ -13,8 +13,8 @@ namespace ModbusTXandTx
         {
             this.Invoke(new MethodInvoker(() =>
             {
-                txtb_CurrentCalibrationFactor.Text = ((short)((data[0] << 8) | (data[1]))).ToString();
-                txtb_CurrentCalibrationOffset.Text = ((short)((data[2] << 8) | (data[3]))).ToString();
+                txtb_CurrentCalibrationFactor.Text = ((short)((data[0] << 8) | data[1])).ToString();
+                txtb_CurrentCalibrationOffset.Text = ((short)((data[2] << 8) | data[3])).ToString();
                 txtb_ChgDownCurrentVolt.Text = (data[4] * 256 + data[5]).ToString();
                 txtb_SmallCurrentValue.Text = (data[6] * 256 + data[7]).ToString();
                 txtb_SmallCurrentEnterNum.Text = (data[8] * 256 + data[9]).ToString();
@@ -89,7 +89,7 @@ namespace ModbusTXandTx
         {
             this.Invoke(new MethodInvoker(() =>
             {
-                txtb_SleepingMode.Text = ((short)((data[0] << 8) | (data[1]))).ToString();
+                txtb_SleepingMode.Text = ((short)((data[0] << 8) | data[1])).ToString();
                 txtb_AwakMode.Text = (data[2] * 256 + data[3]).ToString();
             }));
         }
