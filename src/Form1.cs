@@ -1,3935 +1,934 @@
+using ModbusRTULib;
+using System;
+using System.Drawing;
 using System.IO.Ports;
+using System.Text;
 using System.Windows.Forms;
-using System.Threading;
+using System.IO;
 
 namespace ModbusTXandTx
 {
     public partial class Form1 : Form
     {
-        /// <summary>
-        /// 必需的设计器变量。
-        /// </summary>
-        private System.ComponentModel.IContainer components = null;
+        ModbusRTU modbusRTU = new ModbusRTU();
 
-        #region Windows 窗体设计器生成的代码
+        bool isLogging = false;
+        string logFilePath = "";
 
-        /// <summary>
-        /// 设计器支持所需的方法：创建并放置窗体上的控件，连接事件。
-        /// 未被代码使用且没有事件处理的控件只声明，不创建。
-        /// </summary>
-        private void InitializeComponent()
+        public Form1()
         {
-            this.components = new System.ComponentModel.Container();
-            this.ReadTimer = new System.Windows.Forms.Timer(this.components);
-            this.toolTip1 = new System.Windows.Forms.ToolTip(this.components);
-            this.cmb_SerialPort = new ComboBox { Name = "cmb_SerialPort" };
-            this.cmb_BaudRate = new ComboBox { Name = "cmb_BaudRate" };
-            this.btn_OpenSerialPort = new Button { Name = "btn_OpenSerialPort" };
-            this.cmb_BMUSelect = new ComboBox { Name = "cmb_BMUSelect" };
-            this.btnRead = new Button { Name = "btnRead" };
-            this.btn_Start = new Button { Name = "btn_Start" };
-            this.cmb_ReadIntervalTime = new ComboBox { Name = "cmb_ReadIntervalTime" };
-            this.btn_Clear = new Button { Name = "btn_Clear" };
-            this.btn_SaveLog = new Button { Name = "btn_SaveLog" };
-            this.btnRead_AllMasterConfig = new Button { Name = "btnRead_AllMasterConfig" };
-            this.btnRead_AllVoltOffset = new Button { Name = "btnRead_AllVoltOffset" };
-            this.btnRead_AllTempAndLineOffset = new Button { Name = "btnRead_AllTempAndLineOffset" };
-            this.btnRead_AllAlarmAndProtectPara = new Button { Name = "btnRead_AllAlarmAndProtectPara" };
-            this.label_RefreshTime = new Label { Name = "label_RefreshTime" };
-            this.tabControl1 = new TabControl { Name = "tabControl1" };
-            this.tabPage1 = new TabPage { Name = "tabPage1" };
-            this.tabPage2 = new TabPage { Name = "tabPage2" };
-            this.tabPage10 = new TabPage { Name = "tabPage10" };
-            this.tabPage3 = new TabPage { Name = "tabPage3" };
-            this.tabPage4 = new TabPage { Name = "tabPage4" };
-            this.tabControl2 = new TabControl { Name = "tabControl2" };
-            this.tabPage6 = new TabPage { Name = "tabPage6" };
-            this.tabPage7 = new TabPage { Name = "tabPage7" };
-            this.tabPage8 = new TabPage { Name = "tabPage8" };
-            this.tabPage9 = new TabPage { Name = "tabPage9" };
-            this.tabControl3 = new TabControl { Name = "tabControl3" };
-            this.tabPage11 = new TabPage { Name = "tabPage11" };
-            this.tabPage12 = new TabPage { Name = "tabPage12" };
-            this.tabPage13 = new TabPage { Name = "tabPage13" };
-            this.tabPage14 = new TabPage { Name = "tabPage14" };
-            this.tabPage15 = new TabPage { Name = "tabPage15" };
-            this.groupBox4 = new GroupBox { Name = "groupBox4" };
-            this.txtb_Volt = new TextBox { Name = "txtb_Volt" };
-            this.txtb_Current = new TextBox { Name = "txtb_Current" };
-            this.txtb_ChgDsgIndicate = new TextBox { Name = "txtb_ChgDsgIndicate" };
-            this.txtb_SOC = new TextBox { Name = "txtb_SOC" };
-            this.txtb_DisplaySOC = new TextBox { Name = "txtb_DisplaySOC" };
-            this.txtb_SOH = new TextBox { Name = "txtb_SOH" };
-            this.txtb_MAXCellVolt = new TextBox { Name = "txtb_MAXCellVolt" };
-            this.txtb_MAXCellVoltNum = new TextBox { Name = "txtb_MAXCellVoltNum" };
-            this.txtb_MINCellVolt = new TextBox { Name = "txtb_MINCellVolt" };
-            this.txtb_MINCellVoltNum = new TextBox { Name = "txtb_MINCellVoltNum" };
-            this.txtb_MAXCellTemp = new TextBox { Name = "txtb_MAXCellTemp" };
-            this.txtb_MAXCellTempNum = new TextBox { Name = "txtb_MAXCellTempNum" };
-            this.txtb_MINCellTemp = new TextBox { Name = "txtb_MINCellTemp" };
-            this.txtb_MINCellTempNum = new TextBox { Name = "txtb_MINCellTempNum" };
-            this.txtb_MAXChgCurrent = new TextBox { Name = "txtb_MAXChgCurrent" };
-            this.txtb_MAXDsgCurrent = new TextBox { Name = "txtb_MAXDsgCurrent" };
-            this.txtb_ResetNum = new TextBox { Name = "txtb_ResetNum" };
-            this.txtb_AveVolt = new TextBox { Name = "txtb_AveVolt" };
-            this.txtb_MAXDiffVolt = new TextBox { Name = "txtb_MAXDiffVolt" };
-            this.txtb_MosTemp = new TextBox { Name = "txtb_MosTemp" };
-            this.txtb_EnvTemp = new TextBox { Name = "txtb_EnvTemp" };
-            this.txtb_EquTemp = new TextBox { Name = "txtb_EquTemp" };
-            this.txtb_ResTemp = new TextBox { Name = "txtb_ResTemp" };
-            this.txtb_FSA = new TextBox { Name = "txtb_FSA" };
-            this.txtb_SampleCurrent2 = new TextBox { Name = "txtb_SampleCurrent2" };
-            this.txtb_FSF = new TextBox { Name = "txtb_FSF" };
-            this.txtb_FSTV = new TextBox { Name = "txtb_FSTV" };
-            this.txtb_RealCell9Volt = new TextBox { Name = "txtb_RealCell9Volt" };
-            this.txtb_RealMAXCellVolt = new TextBox { Name = "txtb_RealMAXCellVolt" };
-            this.ProgressBar_SOC = new ProgressBar { Name = "ProgressBar_SOC" };
-            this.groupBox1 = new GroupBox { Name = "groupBox1" };
-            this.txtb_Cell1Volt = new TextBox { Name = "txtb_Cell1Volt" };
-            this.txtb_Cell2Volt = new TextBox { Name = "txtb_Cell2Volt" };
-            this.txtb_Cell3Volt = new TextBox { Name = "txtb_Cell3Volt" };
-            this.txtb_Cell4Volt = new TextBox { Name = "txtb_Cell4Volt" };
-            this.txtb_Cell5Volt = new TextBox { Name = "txtb_Cell5Volt" };
-            this.txtb_Cell6Volt = new TextBox { Name = "txtb_Cell6Volt" };
-            this.txtb_Cell7Volt = new TextBox { Name = "txtb_Cell7Volt" };
-            this.txtb_Cell8Volt = new TextBox { Name = "txtb_Cell8Volt" };
-            this.txtb_Cell9Volt = new TextBox { Name = "txtb_Cell9Volt" };
-            this.txtb_Cell10Volt = new TextBox { Name = "txtb_Cell10Volt" };
-            this.txtb_Cell11Volt = new TextBox { Name = "txtb_Cell11Volt" };
-            this.txtb_Cell12Volt = new TextBox { Name = "txtb_Cell12Volt" };
-            this.txtb_Cell13Volt = new TextBox { Name = "txtb_Cell13Volt" };
-            this.txtb_Cell14Volt = new TextBox { Name = "txtb_Cell14Volt" };
-            this.txtb_Cell15Volt = new TextBox { Name = "txtb_Cell15Volt" };
-            this.txtb_Cell16Volt = new TextBox { Name = "txtb_Cell16Volt" };
-            this.groupBox3 = new GroupBox { Name = "groupBox3" };
-            this.txtb_Cell1Temp = new TextBox { Name = "txtb_Cell1Temp" };
-            this.txtb_Cell2Temp = new TextBox { Name = "txtb_Cell2Temp" };
-            this.txtb_Cell3Temp = new TextBox { Name = "txtb_Cell3Temp" };
-            this.txtb_Cell4Temp = new TextBox { Name = "txtb_Cell4Temp" };
-            this.txtb_Cell5Temp = new TextBox { Name = "txtb_Cell5Temp" };
-            this.txtb_Cell6Temp = new TextBox { Name = "txtb_Cell6Temp" };
-            this.txtb_Cell7Temp = new TextBox { Name = "txtb_Cell7Temp" };
-            this.txtb_Cell8Temp = new TextBox { Name = "txtb_Cell8Temp" };
-            this.groupBox2 = new GroupBox { Name = "groupBox2" };
-            this.txtb_SoftwareVer = new TextBox { Name = "txtb_SoftwareVer" };
-            this.txtb_HardwareVer = new TextBox { Name = "txtb_HardwareVer" };
-            this.txtb_BootVer = new TextBox { Name = "txtb_BootVer" };
-            this.groupBox8 = new GroupBox { Name = "groupBox8" };
-            this.lab_YearMonthDayWeek = new Label { Name = "lab_YearMonthDayWeek" };
-            this.lab_HourMinuteSecond = new Label { Name = "lab_HourMinuteSecond" };
-            this.groupBox9 = new GroupBox { Name = "groupBox9" };
-            this.label_ChgMos = new Label { Name = "label_ChgMos" };
-            this.label_DsgMOS = new Label { Name = "label_DsgMOS" };
-            this.label_PreChgMOS = new Label { Name = "label_PreChgMOS" };
-            this.label_EffChg = new Label { Name = "label_EffChg" };
-            this.label_EffDsg = new Label { Name = "label_EffDsg" };
-            this.label_CYTERIAProt = new Label { Name = "label_CYTERIAProt" };
-            this.btn_ForcedChgMOS = new Button { Name = "btn_ForcedChgMOS" };
-            this.btn_ForcedDsgMOS = new Button { Name = "btn_ForcedDsgMOS" };
-            this.btn_ForcedChgDsgMOS = new Button { Name = "btn_ForcedChgDsgMOS" };
-            this.btn_DisForceChgDsgMOS = new Button { Name = "btn_DisForceChgDsgMOS" };
-            this.btn_BMSRestart = new Button { Name = "btn_BMSRestart" };
-            this.groupBox5 = new GroupBox { Name = "groupBox5" };
-            this.txtb_AlarmBox = new TextBox { Name = "txtb_AlarmBox" };
-            this.groupBox6 = new GroupBox { Name = "groupBox6" };
-            this.txtb_ProtectBox = new TextBox { Name = "txtb_ProtectBox" };
-            this.groupBox7 = new GroupBox { Name = "groupBox7" };
-            this.txtb_FaultBox = new TextBox { Name = "txtb_FaultBox" };
-            this.groupBox10 = new GroupBox { Name = "groupBox10" };
-            this.txtb_Year = new TextBox { Name = "txtb_Year" };
-            this.btnRead_Year = new Button { Name = "btnRead_Year" };
-            this.btnSet_Year = new Button { Name = "btnSet_Year" };
-            this.txtb_Month = new TextBox { Name = "txtb_Month" };
-            this.btnRead_Month = new Button { Name = "btnRead_Month" };
-            this.btnSet_Month = new Button { Name = "btnSet_Month" };
-            this.txtb_Day = new TextBox { Name = "txtb_Day" };
-            this.btnRead_Day = new Button { Name = "btnRead_Day" };
-            this.btnSet_Day = new Button { Name = "btnSet_Day" };
-            this.txtb_Week = new TextBox { Name = "txtb_Week" };
-            this.btnRead_Week = new Button { Name = "btnRead_Week" };
-            this.btnSet_Week = new Button { Name = "btnSet_Week" };
-            this.txtb_Hour = new TextBox { Name = "txtb_Hour" };
-            this.btnRead_Hour = new Button { Name = "btnRead_Hour" };
-            this.btnSet_Hour = new Button { Name = "btnSet_Hour" };
-            this.txtb_Minute = new TextBox { Name = "txtb_Minute" };
-            this.btnRead_Minute = new Button { Name = "btnRead_Minute" };
-            this.btnSet_Minute = new Button { Name = "btnSet_Minute" };
-            this.txtb_Second = new TextBox { Name = "txtb_Second" };
-            this.btnRead_Second = new Button { Name = "btnRead_Second" };
-            this.btnSet_Second = new Button { Name = "btnSet_Second" };
-            this.btnSet_RTCSysTime = new Button { Name = "btnSet_RTCSysTime" };
-            this.groupBox11 = new GroupBox { Name = "groupBox11" };
-            this.txtb_SysNominalTotalCapacity = new TextBox { Name = "txtb_SysNominalTotalCapacity" };
-            this.btnRead_SysNominalTotalCapacity = new Button { Name = "btnRead_SysNominalTotalCapacity" };
-            this.btnSet_SysNominalTotalCapacity = new Button { Name = "btnSet_SysNominalTotalCapacity" };
-            this.txtb_SysTotalCapacity = new TextBox { Name = "txtb_SysTotalCapacity" };
-            this.btnRead_SysTotalCapacity = new Button { Name = "btnRead_SysTotalCapacity" };
-            this.btnSet_SysTotalCapacity = new Button { Name = "btnSet_SysTotalCapacity" };
-            this.txtb_SysSOC = new TextBox { Name = "txtb_SysSOC" };
-            this.btnRead_SysSOC = new Button { Name = "btnRead_SysSOC" };
-            this.btnSet_SysSOC = new Button { Name = "btnSet_SysSOC" };
-            this.txtb_SysTotalDsgCapacity = new TextBox { Name = "txtb_SysTotalDsgCapacity" };
-            this.btnRead_SysTotalDsgCapacity = new Button { Name = "btnRead_SysTotalDsgCapacity" };
-            this.btnSet_SysTotalDsgCapacity = new Button { Name = "btnSet_SysTotalDsgCapacity" };
-            this.txtb_SysTotalChgCapacity = new TextBox { Name = "txtb_SysTotalChgCapacity" };
-            this.btnRead_SysTotalChgCapacity = new Button { Name = "btnRead_SysTotalChgCapacity" };
-            this.btnSet_SysTotalChgCapacity = new Button { Name = "btnSet_SysTotalChgCapacity" };
-            this.groupBox12 = new GroupBox { Name = "groupBox12" };
-            this.txtb_StaticSleepVolt = new TextBox { Name = "txtb_StaticSleepVolt" };
-            this.btnRead_StaticSleepVolt = new Button { Name = "btnRead_StaticSleepVolt" };
-            this.btnSet_StaticSleepVolt = new Button { Name = "btnSet_StaticSleepVolt" };
-            this.txtb_RestingSleepDelayTime = new TextBox { Name = "txtb_RestingSleepDelayTime" };
-            this.btnRead_RestingSleepDelayTime = new Button { Name = "btnRead_RestingSleepDelayTime" };
-            this.btnSet_RestingSleepDelayTime = new Button { Name = "btnSet_RestingSleepDelayTime" };
-            this.txtb_NormalSleepTime = new TextBox { Name = "txtb_NormalSleepTime" };
-            this.btnRead_NormalSleepTime = new Button { Name = "btnRead_NormalSleepTime" };
-            this.btnSet_NormalSleepTime = new Button { Name = "btnSet_NormalSleepTime" };
-            this.txtb_UndervoltSleepTime = new TextBox { Name = "txtb_UndervoltSleepTime" };
-            this.btnRead_UndervoltSleepTime = new Button { Name = "btnRead_UndervoltSleepTime" };
-            this.btnSet_UndervoltSleepTime = new Button { Name = "btnSet_UndervoltSleepTime" };
-            this.txtb_ManualSleepTime = new TextBox { Name = "txtb_ManualSleepTime" };
-            this.btnRead_ManualSleepTime = new Button { Name = "btnRead_ManualSleepTime" };
-            this.btnSet_ManualSleepTime = new Button { Name = "btnSet_ManualSleepTime" };
-            this.txtb_SleepingMode = new TextBox { Name = "txtb_SleepingMode" };
-            this.btnRead_SleepingMode = new Button { Name = "btnRead_SleepingMode" };
-            this.btnSet_SleepingMode = new Button { Name = "btnSet_SleepingMode" };
-            this.txtb_AwakMode = new TextBox { Name = "txtb_AwakMode" };
-            this.btnRead_AwakMode = new Button { Name = "btnRead_AwakMode" };
-            this.btnSet_AwakMode = new Button { Name = "btnSet_AwakMode" };
-            this.groupBox13 = new GroupBox { Name = "groupBox13" };
-            this.txtb_CurrentCalibrationFactor = new TextBox { Name = "txtb_CurrentCalibrationFactor" };
-            this.btnRead_CurrentCalibrationFactor = new Button { Name = "btnRead_CurrentCalibrationFactor" };
-            this.btnSet_CurrentCalibrationFactor = new Button { Name = "btnSet_CurrentCalibrationFactor" };
-            this.txtb_CurrentCalibrationOffset = new TextBox { Name = "txtb_CurrentCalibrationOffset" };
-            this.btnRead_CurrentCalibrationOffset = new Button { Name = "btnRead_CurrentCalibrationOffset" };
-            this.btnSet_CurrentCalibrationOffset = new Button { Name = "btnSet_CurrentCalibrationOffset" };
-            this.groupBox14 = new GroupBox { Name = "groupBox14" };
-            this.txtb_DynaEqualOpenVolt = new TextBox { Name = "txtb_DynaEqualOpenVolt" };
-            this.btnRead_DynaEqualOpenVolt = new Button { Name = "btnRead_DynaEqualOpenVolt" };
-            this.btnSet_DynaEqualOpenVolt = new Button { Name = "btnSet_DynaEqualOpenVolt" };
-            this.txtb_DynaEqualOpenDiffVolt = new TextBox { Name = "txtb_DynaEqualOpenDiffVolt" };
-            this.btnRead_DynaEqualOpenDiffVolt = new Button { Name = "btnRead_DynaEqualOpenDiffVolt" };
-            this.btnSet_DynaEqualOpenDiffVolt = new Button { Name = "btnSet_DynaEqualOpenDiffVolt" };
-            this.txtb_EqualCloseDiffVolt = new TextBox { Name = "txtb_EqualCloseDiffVolt" };
-            this.btnRead_EqualCloseDiffVolt = new Button { Name = "btnRead_EqualCloseDiffVolt" };
-            this.btnSet_EqualCloseDiffVolt = new Button { Name = "btnSet_EqualCloseDiffVolt" };
-            this.txtb_EqualCellVoltHighProtect = new TextBox { Name = "txtb_EqualCellVoltHighProtect" };
-            this.btnRead_EqualCellVoltHighProtect = new Button { Name = "btnRead_EqualCellVoltHighProtect" };
-            this.btnSet_EqualCellVoltHighProtect = new Button { Name = "btnSet_EqualCellVoltHighProtect" };
-            this.txtb_EqualCellVoltLowProtect = new TextBox { Name = "txtb_EqualCellVoltLowProtect" };
-            this.btnRead_EqualCellVoltLowProtect = new Button { Name = "btnRead_EqualCellVoltLowProtect" };
-            this.btnSet_EqualCellVoltLowProtect = new Button { Name = "btnSet_EqualCellVoltLowProtect" };
-            this.txtb_EqualCellDiffVoltHighProtect = new TextBox { Name = "txtb_EqualCellDiffVoltHighProtect" };
-            this.btnRead_EqualCellDiffVoltHighProtect = new Button { Name = "btnRead_EqualCellDiffVoltHighProtect" };
-            this.btnSet_EqualCellDiffVoltHighProtect = new Button { Name = "btnSet_EqualCellDiffVoltHighProtect" };
-            this.txtb_EqualTempHighProtect = new TextBox { Name = "txtb_EqualTempHighProtect" };
-            this.btnRead_EqualTempHighProtect = new Button { Name = "btnRead_EqualTempHighProtect" };
-            this.btnSet_EqualTempHighProtect = new Button { Name = "btnSet_EqualTempHighProtect" };
-            this.txtb_EqualEnableFlags = new TextBox { Name = "txtb_EqualEnableFlags" };
-            this.btnRead_EqualEnableFlags = new Button { Name = "btnRead_EqualEnableFlags" };
-            this.btnSet_EqualEnableFlags = new Button { Name = "btnSet_EqualEnableFlags" };
-            this.txtb_ForceEquilFlags = new TextBox { Name = "txtb_ForceEquilFlags" };
-            this.btnRead_ForceEquilFlags = new Button { Name = "btnRead_ForceEquilFlags" };
-            this.btnSet_ForceEquilFlags = new Button { Name = "btnSet_ForceEquilFlags" };
-            this.txtb_SysTotalDsgCapacity1 = new TextBox { Name = "txtb_SysTotalDsgCapacity1" };
-            this.btnRead_SysTotalDsgCapacity1 = new Button { Name = "btnRead_SysTotalDsgCapacity1" };
-            this.btnSet_SysTotalDsgCapacity1 = new Button { Name = "btnSet_SysTotalDsgCapacity1" };
-            this.txtb_SysTotalChgCapacity1 = new TextBox { Name = "txtb_SysTotalChgCapacity1" };
-            this.btnRead_SysTotalChgCapacity1 = new Button { Name = "btnRead_SysTotalChgCapacity1" };
-            this.btnSet_SysTotalChgCapacity1 = new Button { Name = "btnSet_SysTotalChgCapacity1" };
-            this.groupBox15 = new GroupBox { Name = "groupBox15" };
-            this.txtb_SysReStart = new TextBox { Name = "txtb_SysReStart" };
-            this.btnRead_SysReStart = new Button { Name = "btnRead_SysReStart" };
-            this.btnSet_SysReStart = new Button { Name = "btnSet_SysReStart" };
-            this.txtb_MOSStatu = new TextBox { Name = "txtb_MOSStatu" };
-            this.btnRead_MOSStatu = new Button { Name = "btnRead_MOSStatu" };
-            this.btnSet_MOSStatu = new Button { Name = "btnSet_MOSStatu" };
-            this.txtb_ThrottlingStatus = new TextBox { Name = "txtb_ThrottlingStatus" };
-            this.btnRead_ThrottlingStatus = new Button { Name = "btnRead_ThrottlingStatus" };
-            this.btnSet_ThrottlingStatus = new Button { Name = "btnSet_ThrottlingStatus" };
-            this.txtb_BuzzerAlarmEnableSwitch = new TextBox { Name = "txtb_BuzzerAlarmEnableSwitch" };
-            this.btnRead_BuzzerAlarmEnableSwitch = new Button { Name = "btnRead_BuzzerAlarmEnableSwitch" };
-            this.btnSet_BuzzerAlarmEnableSwitch = new Button { Name = "btnSet_BuzzerAlarmEnableSwitch" };
-            this.txtb_EnterSleepingFunc = new TextBox { Name = "txtb_EnterSleepingFunc" };
-            this.btnRead_EnterSleepingFunc = new Button { Name = "btnRead_EnterSleepingFunc" };
-            this.btnSet_EnterSleepingFunc = new Button { Name = "btnSet_EnterSleepingFunc" };
-            this.txtb_ForceControl = new TextBox { Name = "txtb_ForceControl" };
-            this.btnRead_ForceControl = new Button { Name = "btnRead_ForceControl" };
-            this.btnSet_ForceControl = new Button { Name = "btnSet_ForceControl" };
-            this.txtb_ExternalControl = new TextBox { Name = "txtb_ExternalControl" };
-            this.btnRead_ExternalControl = new Button { Name = "btnRead_ExternalControl" };
-            this.btnSet_ExternalControl = new Button { Name = "btnSet_ExternalControl" };
-            this.txtb_ParallelChgState = new TextBox { Name = "txtb_ParallelChgState" };
-            this.btnRead_ParallelChgState = new Button { Name = "btnRead_ParallelChgState" };
-            this.btnSet_ParallelChgState = new Button { Name = "btnSet_ParallelChgState" };
-            this.txtb_CommunicationTesting = new TextBox { Name = "txtb_CommunicationTesting" };
-            this.btnRead_CommunicationTesting = new Button { Name = "btnRead_CommunicationTesting" };
-            this.btnSet_CommunicationTesting = new Button { Name = "btnSet_CommunicationTesting" };
-            this.txtb_LEDTesting = new TextBox { Name = "txtb_LEDTesting" };
-            this.btnRead_LEDTesting = new Button { Name = "btnRead_LEDTesting" };
-            this.btnSet_LEDTesting = new Button { Name = "btnSet_LEDTesting" };
-            this.txtb_ClearLog = new TextBox { Name = "txtb_ClearLog" };
-            this.btnRead_ClearLog = new Button { Name = "btnRead_ClearLog" };
-            this.btnSet_ClearLog = new Button { Name = "btnSet_ClearLog" };
-            this.txtb_ForceEquil = new TextBox { Name = "txtb_ForceEquil" };
-            this.btnRead_ForceEquil = new Button { Name = "btnRead_ForceEquil" };
-            this.btnSet_ForceEquil = new Button { Name = "btnSet_ForceEquil" };
-            this.txtb_ParallelAddre = new TextBox { Name = "txtb_ParallelAddre" };
-            this.btnRead_ParallelAddre = new Button { Name = "btnRead_ParallelAddre" };
-            this.btnSet_ParallelAddre = new Button { Name = "btnSet_ParallelAddre" };
-            this.txtb_LEDType = new TextBox { Name = "txtb_LEDType" };
-            this.btnRead_LEDType = new Button { Name = "btnRead_LEDType" };
-            this.btnSet_LEDType = new Button { Name = "btnSet_LEDType" };
-            this.txtb_FSTDPV = new TextBox { Name = "txtb_FSTDPV" };
-            this.btnRead_FSTDPV = new Button { Name = "btnRead_FSTDPV" };
-            this.btnSet_FSTDPV = new Button { Name = "btnSet_FSTDPV" };
-            this.txtb_ForceMOS = new TextBox { Name = "txtb_ForceMOS" };
-            this.btnRead_ForceMOS = new Button { Name = "btnRead_ForceMOS" };
-            this.btnSet_ForceMOS = new Button { Name = "btnSet_ForceMOS" };
-            this.txtb_ForcedDryContact1 = new TextBox { Name = "txtb_ForcedDryContact1" };
-            this.btnRead_ForcedDryContact1 = new Button { Name = "btnRead_ForcedDryContact1" };
-            this.btnSet_ForcedDryContact1 = new Button { Name = "btnSet_ForcedDryContact1" };
-            this.txtb_ForcedDryContact2 = new TextBox { Name = "txtb_ForcedDryContact2" };
-            this.btnRead_ForcedDryContact2 = new Button { Name = "btnRead_ForcedDryContact2" };
-            this.btnSet_ForcedDryContact2 = new Button { Name = "btnSet_ForcedDryContact2" };
-            this.txtb_CommuniProtocolVer = new TextBox { Name = "txtb_CommuniProtocolVer" };
-            this.btnRead_CommuniProtocolVer = new Button { Name = "btnRead_CommuniProtocolVer" };
-            this.btnSet_CommuniProtocolVer = new Button { Name = "btnSet_CommuniProtocolVer" };
-            this.groupBox16 = new GroupBox { Name = "groupBox16" };
-            this.txtb_AlarmFunctionSwitch = new TextBox { Name = "txtb_AlarmFunctionSwitch" };
-            this.btnRead_AlarmFunctionSwitch = new Button { Name = "btnRead_AlarmFunctionSwitch" };
-            this.btnSet_AlarmFunctionSwitch = new Button { Name = "btnSet_AlarmFunctionSwitch" };
-            this.txtb_ProtecFunctionSwitch = new TextBox { Name = "txtb_ProtecFunctionSwitch" };
-            this.btnRead_ProtecFunctionSwitch = new Button { Name = "btnRead_ProtecFunctionSwitch" };
-            this.btnSet_ProtecFunctionSwitch = new Button { Name = "btnSet_ProtecFunctionSwitch" };
-            this.txtb_ReEeprom = new TextBox { Name = "txtb_ReEeprom" };
-            this.btnRead_ReEeprom = new Button { Name = "btnRead_ReEeprom" };
-            this.btnSet_ReEeprom = new Button { Name = "btnSet_ReEeprom" };
-            this.txtb_SysRunningMode = new TextBox { Name = "txtb_SysRunningMode" };
-            this.btnRead_SysRunningMode = new Button { Name = "btnRead_SysRunningMode" };
-            this.btnSet_SysRunningMode = new Button { Name = "btnSet_SysRunningMode" };
-            this.txtb_CellVoltNum = new TextBox { Name = "txtb_CellVoltNum" };
-            this.btnRead_CellVoltNum = new Button { Name = "btnRead_CellVoltNum" };
-            this.btnSet_CellVoltNum = new Button { Name = "btnSet_CellVoltNum" };
-            this.txtb_TempNum = new TextBox { Name = "txtb_TempNum" };
-            this.btnRead_TempNum = new Button { Name = "btnRead_TempNum" };
-            this.btnSet_TempNum = new Button { Name = "btnSet_TempNum" };
-            this.groupBox17 = new GroupBox { Name = "groupBox17" };
-            this.txtb_ChgCLMode = new TextBox { Name = "txtb_ChgCLMode" };
-            this.btnRead_ChgCLMode = new Button { Name = "btnRead_ChgCLMode" };
-            this.btnSet_ChgCLMode = new Button { Name = "btnSet_ChgCLMode" };
-            this.txtb_YJXLZYMX = new TextBox { Name = "txtb_YJXLZYMX" };
-            this.btnRead_YJXLZYMX = new Button { Name = "btnRead_YJXLZYMX" };
-            this.btnSet_YJXLZYMX = new Button { Name = "btnSet_YJXLZYMX" };
-            this.txtb_EJXLZYMX = new TextBox { Name = "txtb_EJXLZYMX" };
-            this.btnRead_EJXLZYMX = new Button { Name = "btnRead_EJXLZYMX" };
-            this.btnSet_EJXLZYMX = new Button { Name = "btnSet_EJXLZYMX" };
-            this.groupBox18 = new GroupBox { Name = "groupBox18" };
-            this.txtb_StorageTime = new TextBox { Name = "txtb_StorageTime" };
-            this.btnRead_StorageTime = new Button { Name = "btnRead_StorageTime" };
-            this.btnSet_StorageTime = new Button { Name = "btnSet_StorageTime" };
-            this.groupBox19 = new GroupBox { Name = "groupBox19" };
-            this.txtb_FullChgVolt = new TextBox { Name = "txtb_FullChgVolt" };
-            this.btnRead_FullChgVolt = new Button { Name = "btnRead_FullChgVolt" };
-            this.btnSet_FullChgVolt = new Button { Name = "btnSet_FullChgVolt" };
-            this.txtb_FullChgCurr = new TextBox { Name = "txtb_FullChgCurr" };
-            this.btnRead_FullChgCurr = new Button { Name = "btnRead_FullChgCurr" };
-            this.btnSet_FullChgCurr = new Button { Name = "btnSet_FullChgCurr" };
-            this.txtb_ChgOCRetryCount = new TextBox { Name = "txtb_ChgOCRetryCount" };
-            this.btnRead_ChgOCRetryCount = new Button { Name = "btnRead_ChgOCRetryCount" };
-            this.btnSet_ChgOCRetryCount = new Button { Name = "btnSet_ChgOCRetryCount" };
-            this.txtb_RTDSHCO = new TextBox { Name = "txtb_RTDSHCO" };
-            this.btnRead_RTDSHCO = new Button { Name = "btnRead_RTDSHCO" };
-            this.btnSet_RTDSHCO = new Button { Name = "btnSet_RTDSHCO" };
-            this.txtb_DsgOCRetryCount = new TextBox { Name = "txtb_DsgOCRetryCount" };
-            this.btnRead_DsgOCRetryCount = new Button { Name = "btnRead_DsgOCRetryCount" };
-            this.btnSet_DsgOCRetryCount = new Button { Name = "btnSet_DsgOCRetryCount" };
-            this.txtb_RTFSTDD = new TextBox { Name = "txtb_RTFSTDD" };
-            this.btnRead_RTFSTDD = new Button { Name = "btnRead_RTFSTDD" };
-            this.btnSet_RTFSTDD = new Button { Name = "btnSet_RTFSTDD" };
-            this.txtb_ChgTimingRecoveryTime = new TextBox { Name = "txtb_ChgTimingRecoveryTime" };
-            this.btnRead_ChgTimingRecoveryTime = new Button { Name = "btnRead_ChgTimingRecoveryTime" };
-            this.btnSet_ChgTimingRecoveryTime = new Button { Name = "btnSet_ChgTimingRecoveryTime" };
-            this.txtb_DsgTimingRecoveryTime = new TextBox { Name = "txtb_DsgTimingRecoveryTime" };
-            this.btnRead_DsgTimingRecoveryTime = new Button { Name = "btnRead_DsgTimingRecoveryTime" };
-            this.btnSet_DsgTimingRecoveryTime = new Button { Name = "btnSet_DsgTimingRecoveryTime" };
-            this.txtb_ChgCOVoltage = new TextBox { Name = "txtb_ChgCOVoltage" };
-            this.btnRead_ChgCOVoltage = new Button { Name = "btnRead_ChgCOVoltage" };
-            this.btnSet_ChgCOVoltage = new Button { Name = "btnSet_ChgCOVoltage" };
-            this.txtb_SmallCurrentValue = new TextBox { Name = "txtb_SmallCurrentValue" };
-            this.btnRead_SmallCurrentValue = new Button { Name = "btnRead_SmallCurrentValue" };
-            this.btnSet_SmallCurrentValue = new Button { Name = "btnSet_SmallCurrentValue" };
-            this.txtb_SmallCurrentEnterNum = new TextBox { Name = "txtb_SmallCurrentEnterNum" };
-            this.btnRead_SmallCurrentEnterNum = new Button { Name = "btnRead_SmallCurrentEnterNum" };
-            this.btnSet_SmallCurrentEnterNum = new Button { Name = "btnSet_SmallCurrentEnterNum" };
-            this.txtb_DurSmallCurrent = new TextBox { Name = "txtb_DurSmallCurrent" };
-            this.btnRead_DurSmallCurrent = new Button { Name = "btnRead_DurSmallCurrent" };
-            this.btnSet_DurSmallCurrent = new Button { Name = "btnSet_DurSmallCurrent" };
-            this.txtb_PCSType = new TextBox { Name = "txtb_PCSType" };
-            this.btnRead_PCSType = new Button { Name = "btnRead_PCSType" };
-            this.btnSet_PCSType = new Button { Name = "btnSet_PCSType" };
-            this.txtb_ChgDownCurrentVolt = new TextBox { Name = "txtb_ChgDownCurrentVolt" };
-            this.btnRead_ChgDownCurrentVolt = new Button { Name = "btnRead_ChgDownCurrentVolt" };
-            this.btnSet_ChgDownCurrentVolt = new Button { Name = "btnSet_ChgDownCurrentVolt" };
-            this.groupBox20 = new GroupBox { Name = "groupBox20" };
-            this.txtb_ShortCircuitProtectionDelay = new TextBox { Name = "txtb_ShortCircuitProtectionDelay" };
-            this.btnRead_ShortCircuitProtectionDelay = new Button { Name = "btnRead_ShortCircuitProtectionDelay" };
-            this.btnSet_ShortCircuitProtectionDelay = new Button { Name = "btnSet_ShortCircuitProtectionDelay" };
-            this.txtb_RCProtectionDelay = new TextBox { Name = "txtb_RCProtectionDelay" };
-            this.btnRead_RCProtectionDelay = new Button { Name = "btnRead_RCProtectionDelay" };
-            this.btnSet_RCProtectionDelay = new Button { Name = "btnSet_RCProtectionDelay" };
-            this.txtb_CurrentZeroRange = new TextBox { Name = "txtb_CurrentZeroRange" };
-            this.btnRead_CurrentZeroRange = new Button { Name = "btnRead_CurrentZeroRange" };
-            this.btnSet_CurrentZeroRange = new Button { Name = "btnSet_CurrentZeroRange" };
-            this.txtb_ClearCalibrationPara = new TextBox { Name = "txtb_ClearCalibrationPara" };
-            this.btnRead_ClearCalibrationPara = new Button { Name = "btnRead_ClearCalibrationPara" };
-            this.btnSet_ClearCalibrationPara = new Button { Name = "btnSet_ClearCalibrationPara" };
-            this.txtb_FactoryMode = new TextBox { Name = "txtb_FactoryMode" };
-            this.btnRead_FactoryMode = new Button { Name = "btnRead_FactoryMode" };
-            this.btnSet_FactoryMode = new Button { Name = "btnSet_FactoryMode" };
-            this.groupBox21 = new GroupBox { Name = "groupBox21" };
-            this.txtb_Cell1OffsetFactor = new TextBox { Name = "txtb_Cell1OffsetFactor" };
-            this.btnRead_Cell1OffsetFactor = new Button { Name = "btnRead_Cell1OffsetFactor" };
-            this.btnSet_Cell1OffsetFactor = new Button { Name = "btnSet_Cell1OffsetFactor" };
-            this.txtb_Cell2OffsetFactor = new TextBox { Name = "txtb_Cell2OffsetFactor" };
-            this.btnRead_Cell2OffsetFactor = new Button { Name = "btnRead_Cell2OffsetFactor" };
-            this.btnSet_Cell2OffsetFactor = new Button { Name = "btnSet_Cell2OffsetFactor" };
-            this.txtb_Cell3OffsetFactor = new TextBox { Name = "txtb_Cell3OffsetFactor" };
-            this.btnRead_Cell3OffsetFactor = new Button { Name = "btnRead_Cell3OffsetFactor" };
-            this.btnSet_Cell3OffsetFactor = new Button { Name = "btnSet_Cell3OffsetFactor" };
-            this.txtb_Cell4OffsetFactor = new TextBox { Name = "txtb_Cell4OffsetFactor" };
-            this.btnRead_Cell4OffsetFactor = new Button { Name = "btnRead_Cell4OffsetFactor" };
-            this.btnSet_Cell4OffsetFactor = new Button { Name = "btnSet_Cell4OffsetFactor" };
-            this.txtb_Cell5OffsetFactor = new TextBox { Name = "txtb_Cell5OffsetFactor" };
-            this.btnRead_Cell5OffsetFactor = new Button { Name = "btnRead_Cell5OffsetFactor" };
-            this.btnSet_Cell5OffsetFactor = new Button { Name = "btnSet_Cell5OffsetFactor" };
-            this.txtb_Cell6OffsetFactor = new TextBox { Name = "txtb_Cell6OffsetFactor" };
-            this.btnRead_Cell6OffsetFactor = new Button { Name = "btnRead_Cell6OffsetFactor" };
-            this.btnSet_Cell6OffsetFactor = new Button { Name = "btnSet_Cell6OffsetFactor" };
-            this.txtb_Cell7OffsetFactor = new TextBox { Name = "txtb_Cell7OffsetFactor" };
-            this.btnRead_Cell7OffsetFactor = new Button { Name = "btnRead_Cell7OffsetFactor" };
-            this.btnSet_Cell7OffsetFactor = new Button { Name = "btnSet_Cell7OffsetFactor" };
-            this.txtb_Cell8OffsetFactor = new TextBox { Name = "txtb_Cell8OffsetFactor" };
-            this.btnRead_Cell8OffsetFactor = new Button { Name = "btnRead_Cell8OffsetFactor" };
-            this.btnSet_Cell8OffsetFactor = new Button { Name = "btnSet_Cell8OffsetFactor" };
-            this.txtb_Cell9OffsetFactor = new TextBox { Name = "txtb_Cell9OffsetFactor" };
-            this.btnRead_Cell9OffsetFactor = new Button { Name = "btnRead_Cell9OffsetFactor" };
-            this.btnSet_Cell9OffsetFactor = new Button { Name = "btnSet_Cell9OffsetFactor" };
-            this.txtb_Cell10OffsetFactor = new TextBox { Name = "txtb_Cell10OffsetFactor" };
-            this.btnRead_Cell10OffsetFactor = new Button { Name = "btnRead_Cell10OffsetFactor" };
-            this.btnSet_Cell10OffsetFactor = new Button { Name = "btnSet_Cell10OffsetFactor" };
-            this.txtb_Cell11OffsetFactor = new TextBox { Name = "txtb_Cell11OffsetFactor" };
-            this.btnRead_Cell11OffsetFactor = new Button { Name = "btnRead_Cell11OffsetFactor" };
-            this.btnSet_Cell11OffsetFactor = new Button { Name = "btnSet_Cell11OffsetFactor" };
-            this.txtb_Cell12OffsetFactor = new TextBox { Name = "txtb_Cell12OffsetFactor" };
-            this.btnRead_Cell12OffsetFactor = new Button { Name = "btnRead_Cell12OffsetFactor" };
-            this.btnSet_Cell12OffsetFactor = new Button { Name = "btnSet_Cell12OffsetFactor" };
-            this.txtb_Cell13OffsetFactor = new TextBox { Name = "txtb_Cell13OffsetFactor" };
-            this.btnRead_Cell13OffsetFactor = new Button { Name = "btnRead_Cell13OffsetFactor" };
-            this.btnSet_Cell13OffsetFactor = new Button { Name = "btnSet_Cell13OffsetFactor" };
-            this.txtb_Cell14OffsetFactor = new TextBox { Name = "txtb_Cell14OffsetFactor" };
-            this.btnRead_Cell14OffsetFactor = new Button { Name = "btnRead_Cell14OffsetFactor" };
-            this.btnSet_Cell14OffsetFactor = new Button { Name = "btnSet_Cell14OffsetFactor" };
-            this.txtb_Cell15OffsetFactor = new TextBox { Name = "txtb_Cell15OffsetFactor" };
-            this.btnRead_Cell15OffsetFactor = new Button { Name = "btnRead_Cell15OffsetFactor" };
-            this.btnSet_Cell15OffsetFactor = new Button { Name = "btnSet_Cell15OffsetFactor" };
-            this.txtb_Cell16OffsetFactor = new TextBox { Name = "txtb_Cell16OffsetFactor" };
-            this.btnRead_Cell16OffsetFactor = new Button { Name = "btnRead_Cell16OffsetFactor" };
-            this.btnSet_Cell16OffsetFactor = new Button { Name = "btnSet_Cell16OffsetFactor" };
-            this.txtb_Cell1VoltOffset = new TextBox { Name = "txtb_Cell1VoltOffset" };
-            this.btnRead_Cell1VoltOffset = new Button { Name = "btnRead_Cell1VoltOffset" };
-            this.btnSet_Cell1VoltOffset = new Button { Name = "btnSet_Cell1VoltOffset" };
-            this.txtb_Cell2VoltOffset = new TextBox { Name = "txtb_Cell2VoltOffset" };
-            this.btnRead_Cell2VoltOffset = new Button { Name = "btnRead_Cell2VoltOffset" };
-            this.btnSet_Cell2VoltOffset = new Button { Name = "btnSet_Cell2VoltOffset" };
-            this.txtb_Cell3VoltOffset = new TextBox { Name = "txtb_Cell3VoltOffset" };
-            this.btnRead_Cell3VoltOffset = new Button { Name = "btnRead_Cell3VoltOffset" };
-            this.btnSet_Cell3VoltOffset = new Button { Name = "btnSet_Cell3VoltOffset" };
-            this.txtb_Cell4VoltOffset = new TextBox { Name = "txtb_Cell4VoltOffset" };
-            this.btnRead_Cell4VoltOffset = new Button { Name = "btnRead_Cell4VoltOffset" };
-            this.btnSet_Cell4VoltOffset = new Button { Name = "btnSet_Cell4VoltOffset" };
-            this.txtb_Cell5VoltOffset = new TextBox { Name = "txtb_Cell5VoltOffset" };
-            this.btnRead_Cell5VoltOffset = new Button { Name = "btnRead_Cell5VoltOffset" };
-            this.btnSet_Cell5VoltOffset = new Button { Name = "btnSet_Cell5VoltOffset" };
-            this.txtb_Cell6VoltOffset = new TextBox { Name = "txtb_Cell6VoltOffset" };
-            this.btnRead_Cell6VoltOffset = new Button { Name = "btnRead_Cell6VoltOffset" };
-            this.btnSet_Cell6VoltOffset = new Button { Name = "btnSet_Cell6VoltOffset" };
-            this.txtb_Cell7VoltOffset = new TextBox { Name = "txtb_Cell7VoltOffset" };
-            this.btnRead_Cell7VoltOffset = new Button { Name = "btnRead_Cell7VoltOffset" };
-            this.btnSet_Cell7VoltOffset = new Button { Name = "btnSet_Cell7VoltOffset" };
-            this.txtb_Cell8VoltOffset = new TextBox { Name = "txtb_Cell8VoltOffset" };
-            this.btnRead_Cell8VoltOffset = new Button { Name = "btnRead_Cell8VoltOffset" };
-            this.btnSet_Cell8VoltOffset = new Button { Name = "btnSet_Cell8VoltOffset" };
-            this.txtb_Cell9VoltOffset = new TextBox { Name = "txtb_Cell9VoltOffset" };
-            this.btnRead_Cell9VoltOffset = new Button { Name = "btnRead_Cell9VoltOffset" };
-            this.btnSet_Cell9VoltOffset = new Button { Name = "btnSet_Cell9VoltOffset" };
-            this.txtb_Cell10VoltOffset = new TextBox { Name = "txtb_Cell10VoltOffset" };
-            this.btnRead_Cell10VoltOffset = new Button { Name = "btnRead_Cell10VoltOffset" };
-            this.btnSet_Cell10VoltOffset = new Button { Name = "btnSet_Cell10VoltOffset" };
-            this.txtb_Cell11VoltOffset = new TextBox { Name = "txtb_Cell11VoltOffset" };
-            this.btnRead_Cell11VoltOffset = new Button { Name = "btnRead_Cell11VoltOffset" };
-            this.btnSet_Cell11VoltOffset = new Button { Name = "btnSet_Cell11VoltOffset" };
-            this.txtb_Cell12VoltOffset = new TextBox { Name = "txtb_Cell12VoltOffset" };
-            this.btnRead_Cell12VoltOffset = new Button { Name = "btnRead_Cell12VoltOffset" };
-            this.btnSet_Cell12VoltOffset = new Button { Name = "btnSet_Cell12VoltOffset" };
-            this.txtb_Cell13VoltOffset = new TextBox { Name = "txtb_Cell13VoltOffset" };
-            this.btnRead_Cell13VoltOffset = new Button { Name = "btnRead_Cell13VoltOffset" };
-            this.btnSet_Cell13VoltOffset = new Button { Name = "btnSet_Cell13VoltOffset" };
-            this.txtb_Cell14VoltOffset = new TextBox { Name = "txtb_Cell14VoltOffset" };
-            this.btnRead_Cell14VoltOffset = new Button { Name = "btnRead_Cell14VoltOffset" };
-            this.btnSet_Cell14VoltOffset = new Button { Name = "btnSet_Cell14VoltOffset" };
-            this.txtb_Cell15VoltOffset = new TextBox { Name = "txtb_Cell15VoltOffset" };
-            this.btnRead_Cell15VoltOffset = new Button { Name = "btnRead_Cell15VoltOffset" };
-            this.btnSet_Cell15VoltOffset = new Button { Name = "btnSet_Cell15VoltOffset" };
-            this.txtb_Cell16VoltOffset = new TextBox { Name = "txtb_Cell16VoltOffset" };
-            this.btnRead_Cell16VoltOffset = new Button { Name = "btnRead_Cell16VoltOffset" };
-            this.btnSet_Cell16VoltOffset = new Button { Name = "btnSet_Cell16VoltOffset" };
-            this.btnSet_AllVoltOffset = new Button { Name = "btnSet_AllVoltOffset" };
-            this.groupBox22 = new GroupBox { Name = "groupBox22" };
-            this.txtb_Temp1Offset = new TextBox { Name = "txtb_Temp1Offset" };
-            this.btnRead_Temp1Offset = new Button { Name = "btnRead_Temp1Offset" };
-            this.btnSet_Temp1Offset = new Button { Name = "btnSet_Temp1Offset" };
-            this.txtb_Temp2Offset = new TextBox { Name = "txtb_Temp2Offset" };
-            this.btnRead_Temp2Offset = new Button { Name = "btnRead_Temp2Offset" };
-            this.btnSet_Temp2Offset = new Button { Name = "btnSet_Temp2Offset" };
-            this.txtb_Temp3Offset = new TextBox { Name = "txtb_Temp3Offset" };
-            this.btnRead_Temp3Offset = new Button { Name = "btnRead_Temp3Offset" };
-            this.btnSet_Temp3Offset = new Button { Name = "btnSet_Temp3Offset" };
-            this.txtb_Temp4Offset = new TextBox { Name = "txtb_Temp4Offset" };
-            this.btnRead_Temp4Offset = new Button { Name = "btnRead_Temp4Offset" };
-            this.btnSet_Temp4Offset = new Button { Name = "btnSet_Temp4Offset" };
-            this.txtb_Temp5Offset = new TextBox { Name = "txtb_Temp5Offset" };
-            this.btnRead_Temp5Offset = new Button { Name = "btnRead_Temp5Offset" };
-            this.btnSet_Temp5Offset = new Button { Name = "btnSet_Temp5Offset" };
-            this.txtb_Temp6Offset = new TextBox { Name = "txtb_Temp6Offset" };
-            this.btnRead_Temp6Offset = new Button { Name = "btnRead_Temp6Offset" };
-            this.btnSet_Temp6Offset = new Button { Name = "btnSet_Temp6Offset" };
-            this.txtb_Temp7Offset = new TextBox { Name = "txtb_Temp7Offset" };
-            this.btnRead_Temp7Offset = new Button { Name = "btnRead_Temp7Offset" };
-            this.btnSet_Temp7Offset = new Button { Name = "btnSet_Temp7Offset" };
-            this.txtb_Temp8Offset = new TextBox { Name = "txtb_Temp8Offset" };
-            this.btnRead_Temp8Offset = new Button { Name = "btnRead_Temp8Offset" };
-            this.btnSet_Temp8Offset = new Button { Name = "btnSet_Temp8Offset" };
-            this.groupBox23 = new GroupBox { Name = "groupBox23" };
-            this.txtb_Line1Offset = new TextBox { Name = "txtb_Line1Offset" };
-            this.btnRead_Line1Offset = new Button { Name = "btnRead_Line1Offset" };
-            this.btnSet_Line1Offset = new Button { Name = "btnSet_Line1Offset" };
-            this.txtb_Line2Offset = new TextBox { Name = "txtb_Line2Offset" };
-            this.btnRead_Line2Offset = new Button { Name = "btnRead_Line2Offset" };
-            this.btnSet_Line2Offset = new Button { Name = "btnSet_Line2Offset" };
-            this.txtb_Line3Offset = new TextBox { Name = "txtb_Line3Offset" };
-            this.btnRead_Line3Offset = new Button { Name = "btnRead_Line3Offset" };
-            this.btnSet_Line3Offset = new Button { Name = "btnSet_Line3Offset" };
-            this.txtb_Line4Offset = new TextBox { Name = "txtb_Line4Offset" };
-            this.btnRead_Line4Offset = new Button { Name = "btnRead_Line4Offset" };
-            this.btnSet_Line4Offset = new Button { Name = "btnSet_Line4Offset" };
-            this.txtb_Line5Offset = new TextBox { Name = "txtb_Line5Offset" };
-            this.btnRead_Line5Offset = new Button { Name = "btnRead_Line5Offset" };
-            this.btnSet_Line5Offset = new Button { Name = "btnSet_Line5Offset" };
-            this.txtb_Line6Offset = new TextBox { Name = "txtb_Line6Offset" };
-            this.btnRead_Line6Offset = new Button { Name = "btnRead_Line6Offset" };
-            this.btnSet_Line6Offset = new Button { Name = "btnSet_Line6Offset" };
-            this.txtb_Line7Offset = new TextBox { Name = "txtb_Line7Offset" };
-            this.btnRead_Line7Offset = new Button { Name = "btnRead_Line7Offset" };
-            this.btnSet_Line7Offset = new Button { Name = "btnSet_Line7Offset" };
-            this.txtb_Line8Offset = new TextBox { Name = "txtb_Line8Offset" };
-            this.btnRead_Line8Offset = new Button { Name = "btnRead_Line8Offset" };
-            this.btnSet_Line8Offset = new Button { Name = "btnSet_Line8Offset" };
-            this.txtb_Line9Offset = new TextBox { Name = "txtb_Line9Offset" };
-            this.btnRead_Line9Offset = new Button { Name = "btnRead_Line9Offset" };
-            this.btnSet_Line9Offset = new Button { Name = "btnSet_Line9Offset" };
-            this.txtb_Line10Offset = new TextBox { Name = "txtb_Line10Offset" };
-            this.btnRead_Line10Offset = new Button { Name = "btnRead_Line10Offset" };
-            this.btnSet_Line10Offset = new Button { Name = "btnSet_Line10Offset" };
-            this.txtb_Line11Offset = new TextBox { Name = "txtb_Line11Offset" };
-            this.btnRead_Line11Offset = new Button { Name = "btnRead_Line11Offset" };
-            this.btnSet_Line11Offset = new Button { Name = "btnSet_Line11Offset" };
-            this.txtb_Line12Offset = new TextBox { Name = "txtb_Line12Offset" };
-            this.btnRead_Line12Offset = new Button { Name = "btnRead_Line12Offset" };
-            this.btnSet_Line12Offset = new Button { Name = "btnSet_Line12Offset" };
-            this.txtb_Line13Offset = new TextBox { Name = "txtb_Line13Offset" };
-            this.btnRead_Line13Offset = new Button { Name = "btnRead_Line13Offset" };
-            this.btnSet_Line13Offset = new Button { Name = "btnSet_Line13Offset" };
-            this.txtb_Line14Offset = new TextBox { Name = "txtb_Line14Offset" };
-            this.btnRead_Line14Offset = new Button { Name = "btnRead_Line14Offset" };
-            this.btnSet_Line14Offset = new Button { Name = "btnSet_Line14Offset" };
-            this.txtb_Line15Offset = new TextBox { Name = "txtb_Line15Offset" };
-            this.btnRead_Line15Offset = new Button { Name = "btnRead_Line15Offset" };
-            this.btnSet_Line15Offset = new Button { Name = "btnSet_Line15Offset" };
-            this.txtb_Line16Offset = new TextBox { Name = "txtb_Line16Offset" };
-            this.btnRead_Line16Offset = new Button { Name = "btnRead_Line16Offset" };
-            this.btnSet_Line16Offset = new Button { Name = "btnSet_Line16Offset" };
-            this.txtb_Temp9Offset = new TextBox { Name = "txtb_Temp9Offset" };
-            this.btnRead_Temp9Offset = new Button { Name = "btnRead_Temp9Offset" };
-            this.btnSet_Temp9Offset = new Button { Name = "btnSet_Temp9Offset" };
-            this.txtb_Temp10Offset = new TextBox { Name = "txtb_Temp10Offset" };
-            this.btnRead_Temp10Offset = new Button { Name = "btnRead_Temp10Offset" };
-            this.btnSet_Temp10Offset = new Button { Name = "btnSet_Temp10Offset" };
-            this.txtb_Temp11Offset = new TextBox { Name = "txtb_Temp11Offset" };
-            this.btnRead_Temp11Offset = new Button { Name = "btnRead_Temp11Offset" };
-            this.btnSet_Temp11Offset = new Button { Name = "btnSet_Temp11Offset" };
-            this.txtb_Temp12Offset = new TextBox { Name = "txtb_Temp12Offset" };
-            this.btnRead_Temp12Offset = new Button { Name = "btnRead_Temp12Offset" };
-            this.btnSet_Temp12Offset = new Button { Name = "btnSet_Temp12Offset" };
-            this.txtb_Temp13Offset = new TextBox { Name = "txtb_Temp13Offset" };
-            this.btnRead_Temp13Offset = new Button { Name = "btnRead_Temp13Offset" };
-            this.btnSet_Temp13Offset = new Button { Name = "btnSet_Temp13Offset" };
-            this.txtb_Temp14Offset = new TextBox { Name = "txtb_Temp14Offset" };
-            this.btnRead_Temp14Offset = new Button { Name = "btnRead_Temp14Offset" };
-            this.btnSet_Temp14Offset = new Button { Name = "btnSet_Temp14Offset" };
-            this.txtb_Temp15Offset = new TextBox { Name = "txtb_Temp15Offset" };
-            this.btnRead_Temp15Offset = new Button { Name = "btnRead_Temp15Offset" };
-            this.btnSet_Temp15Offset = new Button { Name = "btnSet_Temp15Offset" };
-            this.txtb_Temp16Offset = new TextBox { Name = "txtb_Temp16Offset" };
-            this.btnRead_Temp16Offset = new Button { Name = "btnRead_Temp16Offset" };
-            this.btnSet_Temp16Offset = new Button { Name = "btnSet_Temp16Offset" };
-            this.btnSet_AllTempAndLineOffset = new Button { Name = "btnSet_AllTempAndLineOffset" };
-            this.groupBox24 = new GroupBox { Name = "groupBox24" };
-            this.txtb_CellOverVoltAlarm = new TextBox { Name = "txtb_CellOverVoltAlarm" };
-            this.btnRead_CellOverVoltAlarm = new Button { Name = "btnRead_CellOverVoltAlarm" };
-            this.btnSet_CellOverVoltAlarm = new Button { Name = "btnSet_CellOverVoltAlarm" };
-            this.txtb_CellOverVoltAlarmRe = new TextBox { Name = "txtb_CellOverVoltAlarmRe" };
-            this.btnRead_CellOverVoltAlarmRe = new Button { Name = "btnRead_CellOverVoltAlarmRe" };
-            this.btnSet_CellOverVoltAlarmRe = new Button { Name = "btnSet_CellOverVoltAlarmRe" };
-            this.txtb_CellOverVoltAlarmDelay = new TextBox { Name = "txtb_CellOverVoltAlarmDelay" };
-            this.btnRead_CellOverVoltAlarmDelay = new Button { Name = "btnRead_CellOverVoltAlarmDelay" };
-            this.btnSet_CellOverVoltAlarmDelay = new Button { Name = "btnSet_CellOverVoltAlarmDelay" };
-            this.txtb_CellOverVoltAlarmReDelay = new TextBox { Name = "txtb_CellOverVoltAlarmReDelay" };
-            this.btnRead_CellOverVoltAlarmReDelay = new Button { Name = "btnRead_CellOverVoltAlarmReDelay" };
-            this.btnSet_CellOverVoltAlarmReDelay = new Button { Name = "btnSet_CellOverVoltAlarmReDelay" };
-            this.txtb_CellOverVoltProtect = new TextBox { Name = "txtb_CellOverVoltProtect" };
-            this.btnRead_CellOverVoltProtect = new Button { Name = "btnRead_CellOverVoltProtect" };
-            this.btnSet_CellOverVoltProtect = new Button { Name = "btnSet_CellOverVoltProtect" };
-            this.txtb_CellOverVoltProtectRe = new TextBox { Name = "txtb_CellOverVoltProtectRe" };
-            this.btnRead_CellOverVoltProtectRe = new Button { Name = "btnRead_CellOverVoltProtectRe" };
-            this.btnSet_CellOverVoltProtectRe = new Button { Name = "btnSet_CellOverVoltProtectRe" };
-            this.txtb_CellOverVoltProtectDelay = new TextBox { Name = "txtb_CellOverVoltProtectDelay" };
-            this.btnRead_CellOverVoltProtectDelay = new Button { Name = "btnRead_CellOverVoltProtectDelay" };
-            this.btnSet_CellOverVoltProtectDelay = new Button { Name = "btnSet_CellOverVoltProtectDelay" };
-            this.txtb_CellOverVoltProtectReDelay = new TextBox { Name = "txtb_CellOverVoltProtectReDelay" };
-            this.btnRead_CellOverVoltProtectReDelay = new Button { Name = "btnRead_CellOverVoltProtectReDelay" };
-            this.btnSet_CellOverVoltProtectReDelay = new Button { Name = "btnSet_CellOverVoltProtectReDelay" };
-            this.groupBox25 = new GroupBox { Name = "groupBox25" };
-            this.txtb_CellUnderVoltAlarm = new TextBox { Name = "txtb_CellUnderVoltAlarm" };
-            this.btnRead_CellUnderVoltAlarm = new Button { Name = "btnRead_CellUnderVoltAlarm" };
-            this.btnSet_CellUnderVoltAlarm = new Button { Name = "btnSet_CellUnderVoltAlarm" };
-            this.txtb_CellUnderVoltAlarmRe = new TextBox { Name = "txtb_CellUnderVoltAlarmRe" };
-            this.btnRead_CellUnderVoltAlarmRe = new Button { Name = "btnRead_CellUnderVoltAlarmRe" };
-            this.btnSet_CellUnderVoltAlarmRe = new Button { Name = "btnSet_CellUnderVoltAlarmRe" };
-            this.txtb_CellUnderVoltAlarmDelay = new TextBox { Name = "txtb_CellUnderVoltAlarmDelay" };
-            this.btnRead_CellUnderVoltAlarmDelay = new Button { Name = "btnRead_CellUnderVoltAlarmDelay" };
-            this.btnSet_CellUnderVoltAlarmDelay = new Button { Name = "btnSet_CellUnderVoltAlarmDelay" };
-            this.txtb_CellUnderVoltAlarmReDelay = new TextBox { Name = "txtb_CellUnderVoltAlarmReDelay" };
-            this.btnRead_CellUnderVoltAlarmReDelay = new Button { Name = "btnRead_CellUnderVoltAlarmReDelay" };
-            this.btnSet_CellUnderVoltAlarmReDelay = new Button { Name = "btnSet_CellUnderVoltAlarmReDelay" };
-            this.txtb_CellUnderVoltProtect = new TextBox { Name = "txtb_CellUnderVoltProtect" };
-            this.btnRead_CellUnderVoltProtect = new Button { Name = "btnRead_CellUnderVoltProtect" };
-            this.btnSet_CellUnderVoltProtect = new Button { Name = "btnSet_CellUnderVoltProtect" };
-            this.txtb_CellUnderVoltProtectRe = new TextBox { Name = "txtb_CellUnderVoltProtectRe" };
-            this.btnRead_CellUnderVoltProtectRe = new Button { Name = "btnRead_CellUnderVoltProtectRe" };
-            this.btnSet_CellUnderVoltProtectRe = new Button { Name = "btnSet_CellUnderVoltProtectRe" };
-            this.txtb_CellUnderVoltProtectDelay = new TextBox { Name = "txtb_CellUnderVoltProtectDelay" };
-            this.btnRead_CellUnderVoltProtectDelay = new Button { Name = "btnRead_CellUnderVoltProtectDelay" };
-            this.btnSet_CellUnderVoltProtectDelay = new Button { Name = "btnSet_CellUnderVoltProtectDelay" };
-            this.txtb_CellUnderVoltProtectReDelay = new TextBox { Name = "txtb_CellUnderVoltProtectReDelay" };
-            this.btnRead_CellUnderVoltProtectReDelay = new Button { Name = "btnRead_CellUnderVoltProtectReDelay" };
-            this.btnSet_CellUnderVoltProtectReDelay = new Button { Name = "btnSet_CellUnderVoltProtectReDelay" };
-            this.groupBox27 = new GroupBox { Name = "groupBox27" };
-            this.txtb_TotalOverVoltAlarm = new TextBox { Name = "txtb_TotalOverVoltAlarm" };
-            this.btnRead_TotalOverVoltAlarm = new Button { Name = "btnRead_TotalOverVoltAlarm" };
-            this.btnSet_TotalOverVoltAlarm = new Button { Name = "btnSet_TotalOverVoltAlarm" };
-            this.txtb_TotalOverVoltAlarmRe = new TextBox { Name = "txtb_TotalOverVoltAlarmRe" };
-            this.btnRead_TotalOverVoltAlarmRe = new Button { Name = "btnRead_TotalOverVoltAlarmRe" };
-            this.btnSet_TotalOverVoltAlarmRe = new Button { Name = "btnSet_TotalOverVoltAlarmRe" };
-            this.txtb_TotalOverVoltAlarmDelay = new TextBox { Name = "txtb_TotalOverVoltAlarmDelay" };
-            this.btnRead_TotalOverVoltAlarmDelay = new Button { Name = "btnRead_TotalOverVoltAlarmDelay" };
-            this.btnSet_TotalOverVoltAlarmDelay = new Button { Name = "btnSet_TotalOverVoltAlarmDelay" };
-            this.txtb_TotalOverVoltAlarmReDelay = new TextBox { Name = "txtb_TotalOverVoltAlarmReDelay" };
-            this.btnRead_TotalOverVoltAlarmReDelay = new Button { Name = "btnRead_TotalOverVoltAlarmReDelay" };
-            this.btnSet_TotalOverVoltAlarmReDelay = new Button { Name = "btnSet_TotalOverVoltAlarmReDelay" };
-            this.txtb_TotalOverVoltProtect = new TextBox { Name = "txtb_TotalOverVoltProtect" };
-            this.btnRead_TotalOverVoltProtect = new Button { Name = "btnRead_TotalOverVoltProtect" };
-            this.btnSet_TotalOverVoltProtect = new Button { Name = "btnSet_TotalOverVoltProtect" };
-            this.txtb_TotalOverVoltProtectRe = new TextBox { Name = "txtb_TotalOverVoltProtectRe" };
-            this.btnRead_TotalOverVoltProtectRe = new Button { Name = "btnRead_TotalOverVoltProtectRe" };
-            this.btnSet_TotalOverVoltProtectRe = new Button { Name = "btnSet_TotalOverVoltProtectRe" };
-            this.txtb_TotalOverVoltProtectDelay = new TextBox { Name = "txtb_TotalOverVoltProtectDelay" };
-            this.btnRead_TotalOverVoltProtectDelay = new Button { Name = "btnRead_TotalOverVoltProtectDelay" };
-            this.btnSet_TotalOverVoltProtectDelay = new Button { Name = "btnSet_TotalOverVoltProtectDelay" };
-            this.txtb_TotalOverVoltProtectReDelay = new TextBox { Name = "txtb_TotalOverVoltProtectReDelay" };
-            this.btnRead_TotalOverVoltProtectReDelay = new Button { Name = "btnRead_TotalOverVoltProtectReDelay" };
-            this.btnSet_TotalOverVoltProtectReDelay = new Button { Name = "btnSet_TotalOverVoltProtectReDelay" };
-            this.groupBox28 = new GroupBox { Name = "groupBox28" };
-            this.txtb_TotalUnderVoltAlarm = new TextBox { Name = "txtb_TotalUnderVoltAlarm" };
-            this.btnRead_TotalUnderVoltAlarm = new Button { Name = "btnRead_TotalUnderVoltAlarm" };
-            this.btnSet_TotalUnderVoltAlarm = new Button { Name = "btnSet_TotalUnderVoltAlarm" };
-            this.txtb_TotalUnderVoltAlarmRe = new TextBox { Name = "txtb_TotalUnderVoltAlarmRe" };
-            this.btnRead_TotalUnderVoltAlarmRe = new Button { Name = "btnRead_TotalUnderVoltAlarmRe" };
-            this.btnSet_TotalUnderVoltAlarmRe = new Button { Name = "btnSet_TotalUnderVoltAlarmRe" };
-            this.txtb_TotalUnderVoltAlarmDelay = new TextBox { Name = "txtb_TotalUnderVoltAlarmDelay" };
-            this.btnRead_TotalUnderVoltAlarmDelay = new Button { Name = "btnRead_TotalUnderVoltAlarmDelay" };
-            this.btnSet_TotalUnderVoltAlarmDelay = new Button { Name = "btnSet_TotalUnderVoltAlarmDelay" };
-            this.txtb_TotalUnderVoltAlarmReDelay = new TextBox { Name = "txtb_TotalUnderVoltAlarmReDelay" };
-            this.btnRead_TotalUnderVoltAlarmReDelay = new Button { Name = "btnRead_TotalUnderVoltAlarmReDelay" };
-            this.btnSet_TotalUnderVoltAlarmReDelay = new Button { Name = "btnSet_TotalUnderVoltAlarmReDelay" };
-            this.txtb_TotalUnderVoltProtect = new TextBox { Name = "txtb_TotalUnderVoltProtect" };
-            this.btnRead_TotalUnderVoltProtect = new Button { Name = "btnRead_TotalUnderVoltProtect" };
-            this.btnSet_TotalUnderVoltProtect = new Button { Name = "btnSet_TotalUnderVoltProtect" };
-            this.txtb_TotalUnderVoltProtectRe = new TextBox { Name = "txtb_TotalUnderVoltProtectRe" };
-            this.btnRead_TotalUnderVoltProtectRe = new Button { Name = "btnRead_TotalUnderVoltProtectRe" };
-            this.btnSet_TotalUnderVoltProtectRe = new Button { Name = "btnSet_TotalUnderVoltProtectRe" };
-            this.txtb_TotalUnderVoltProtectDelay = new TextBox { Name = "txtb_TotalUnderVoltProtectDelay" };
-            this.btnRead_TotalUnderVoltProtectDelay = new Button { Name = "btnRead_TotalUnderVoltProtectDelay" };
-            this.btnSet_TotalUnderVoltProtectDelay = new Button { Name = "btnSet_TotalUnderVoltProtectDelay" };
-            this.txtb_TotalUnderVoltProtectReDelay = new TextBox { Name = "txtb_TotalUnderVoltProtectReDelay" };
-            this.btnRead_TotalUnderVoltProtectReDelay = new Button { Name = "btnRead_TotalUnderVoltProtectReDelay" };
-            this.btnSet_TotalUnderVoltProtectReDelay = new Button { Name = "btnSet_TotalUnderVoltProtectReDelay" };
-            this.groupBox29 = new GroupBox { Name = "groupBox29" };
-            this.txtb_ChgHighTempAlarm = new TextBox { Name = "txtb_ChgHighTempAlarm" };
-            this.btnRead_ChgHighTempAlarm = new Button { Name = "btnRead_ChgHighTempAlarm" };
-            this.btnSet_ChgHighTempAlarm = new Button { Name = "btnSet_ChgHighTempAlarm" };
-            this.txtb_ChgHighTempAlarmRe = new TextBox { Name = "txtb_ChgHighTempAlarmRe" };
-            this.btnRead_ChgHighTempAlarmRe = new Button { Name = "btnRead_ChgHighTempAlarmRe" };
-            this.btnSet_ChgHighTempAlarmRe = new Button { Name = "btnSet_ChgHighTempAlarmRe" };
-            this.txtb_ChgHighTempAlarmDelay = new TextBox { Name = "txtb_ChgHighTempAlarmDelay" };
-            this.btnRead_ChgHighTempAlarmDelay = new Button { Name = "btnRead_ChgHighTempAlarmDelay" };
-            this.btnSet_ChgHighTempAlarmDelay = new Button { Name = "btnSet_ChgHighTempAlarmDelay" };
-            this.txtb_ChgHighTempAlarmReDelay = new TextBox { Name = "txtb_ChgHighTempAlarmReDelay" };
-            this.btnRead_ChgHighTempAlarmReDelay = new Button { Name = "btnRead_ChgHighTempAlarmReDelay" };
-            this.btnSet_ChgHighTempAlarmReDelay = new Button { Name = "btnSet_ChgHighTempAlarmReDelay" };
-            this.txtb_ChgHighTempProtect = new TextBox { Name = "txtb_ChgHighTempProtect" };
-            this.btnRead_ChgHighTempProtect = new Button { Name = "btnRead_ChgHighTempProtect" };
-            this.btnSet_ChgHighTempProtect = new Button { Name = "btnSet_ChgHighTempProtect" };
-            this.txtb_ChgHighTempProtectRe = new TextBox { Name = "txtb_ChgHighTempProtectRe" };
-            this.btnRead_ChgHighTempProtectRe = new Button { Name = "btnRead_ChgHighTempProtectRe" };
-            this.btnSet_ChgHighTempProtectRe = new Button { Name = "btnSet_ChgHighTempProtectRe" };
-            this.txtb_ChgHighTempProtectDelay = new TextBox { Name = "txtb_ChgHighTempProtectDelay" };
-            this.btnRead_ChgHighTempProtectDelay = new Button { Name = "btnRead_ChgHighTempProtectDelay" };
-            this.btnSet_ChgHighTempProtectDelay = new Button { Name = "btnSet_ChgHighTempProtectDelay" };
-            this.txtb_ChgHighTempProtectReDelay = new TextBox { Name = "txtb_ChgHighTempProtectReDelay" };
-            this.btnRead_ChgHighTempProtectReDelay = new Button { Name = "btnRead_ChgHighTempProtectReDelay" };
-            this.btnSet_ChgHighTempProtectReDelay = new Button { Name = "btnSet_ChgHighTempProtectReDelay" };
-            this.groupBox30 = new GroupBox { Name = "groupBox30" };
-            this.txtb_DsgHighTempAlarm = new TextBox { Name = "txtb_DsgHighTempAlarm" };
-            this.btnRead_DsgHighTempAlarm = new Button { Name = "btnRead_DsgHighTempAlarm" };
-            this.btnSet_DsgHighTempAlarm = new Button { Name = "btnSet_DsgHighTempAlarm" };
-            this.txtb_DsgHighTempAlarmRe = new TextBox { Name = "txtb_DsgHighTempAlarmRe" };
-            this.btnRead_DsgHighTempAlarmRe = new Button { Name = "btnRead_DsgHighTempAlarmRe" };
-            this.btnSet_DsgHighTempAlarmRe = new Button { Name = "btnSet_DsgHighTempAlarmRe" };
-            this.txtb_DsgHighTempAlarmDelay = new TextBox { Name = "txtb_DsgHighTempAlarmDelay" };
-            this.btnRead_DsgHighTempAlarmDelay = new Button { Name = "btnRead_DsgHighTempAlarmDelay" };
-            this.btnSet_DsgHighTempAlarmDelay = new Button { Name = "btnSet_DsgHighTempAlarmDelay" };
-            this.txtb_DsgHighTempAlarmReDelay = new TextBox { Name = "txtb_DsgHighTempAlarmReDelay" };
-            this.btnRead_DsgHighTempAlarmReDelay = new Button { Name = "btnRead_DsgHighTempAlarmReDelay" };
-            this.btnSet_DsgHighTempAlarmReDelay = new Button { Name = "btnSet_DsgHighTempAlarmReDelay" };
-            this.txtb_DsgHighTempProtect = new TextBox { Name = "txtb_DsgHighTempProtect" };
-            this.btnRead_DsgHighTempProtect = new Button { Name = "btnRead_DsgHighTempProtect" };
-            this.btnSet_DsgHighTempProtect = new Button { Name = "btnSet_DsgHighTempProtect" };
-            this.txtb_DsgHighTempProtectRe = new TextBox { Name = "txtb_DsgHighTempProtectRe" };
-            this.btnRead_DsgHighTempProtectRe = new Button { Name = "btnRead_DsgHighTempProtectRe" };
-            this.btnSet_DsgHighTempProtectRe = new Button { Name = "btnSet_DsgHighTempProtectRe" };
-            this.txtb_DsgHighTempProtectDelay = new TextBox { Name = "txtb_DsgHighTempProtectDelay" };
-            this.btnRead_DsgHighTempProtectDelay = new Button { Name = "btnRead_DsgHighTempProtectDelay" };
-            this.btnSet_DsgHighTempProtectDelay = new Button { Name = "btnSet_DsgHighTempProtectDelay" };
-            this.txtb_DsgHighTempProtectReDelay = new TextBox { Name = "txtb_DsgHighTempProtectReDelay" };
-            this.btnRead_DsgHighTempProtectReDelay = new Button { Name = "btnRead_DsgHighTempProtectReDelay" };
-            this.btnSet_DsgHighTempProtectReDelay = new Button { Name = "btnSet_DsgHighTempProtectReDelay" };
-            this.groupBox31 = new GroupBox { Name = "groupBox31" };
-            this.txtb_ChgLowTempAlarm = new TextBox { Name = "txtb_ChgLowTempAlarm" };
-            this.btnRead_ChgLowTempAlarm = new Button { Name = "btnRead_ChgLowTempAlarm" };
-            this.btnSet_ChgLowTempAlarm = new Button { Name = "btnSet_ChgLowTempAlarm" };
-            this.txtb_ChgLowTempAlarmRe = new TextBox { Name = "txtb_ChgLowTempAlarmRe" };
-            this.btnRead_ChgLowTempAlarmRe = new Button { Name = "btnRead_ChgLowTempAlarmRe" };
-            this.btnSet_ChgLowTempAlarmRe = new Button { Name = "btnSet_ChgLowTempAlarmRe" };
-            this.txtb_ChgLowTempAlarmDelay = new TextBox { Name = "txtb_ChgLowTempAlarmDelay" };
-            this.btnRead_ChgLowTempAlarmDelay = new Button { Name = "btnRead_ChgLowTempAlarmDelay" };
-            this.btnSet_ChgLowTempAlarmDelay = new Button { Name = "btnSet_ChgLowTempAlarmDelay" };
-            this.txtb_ChgLowTempAlarmReDelay = new TextBox { Name = "txtb_ChgLowTempAlarmReDelay" };
-            this.btnRead_ChgLowTempAlarmReDelay = new Button { Name = "btnRead_ChgLowTempAlarmReDelay" };
-            this.btnSet_ChgLowTempAlarmReDelay = new Button { Name = "btnSet_ChgLowTempAlarmReDelay" };
-            this.txtb_ChgLowTempProtect = new TextBox { Name = "txtb_ChgLowTempProtect" };
-            this.btnRead_ChgLowTempProtect = new Button { Name = "btnRead_ChgLowTempProtect" };
-            this.btnSet_ChgLowTempProtect = new Button { Name = "btnSet_ChgLowTempProtect" };
-            this.txtb_ChgLowTempProtectRe = new TextBox { Name = "txtb_ChgLowTempProtectRe" };
-            this.btnRead_ChgLowTempProtectRe = new Button { Name = "btnRead_ChgLowTempProtectRe" };
-            this.btnSet_ChgLowTempProtectRe = new Button { Name = "btnSet_ChgLowTempProtectRe" };
-            this.txtb_ChgLowTempProtectDelay = new TextBox { Name = "txtb_ChgLowTempProtectDelay" };
-            this.btnRead_ChgLowTempProtectDelay = new Button { Name = "btnRead_ChgLowTempProtectDelay" };
-            this.btnSet_ChgLowTempProtectDelay = new Button { Name = "btnSet_ChgLowTempProtectDelay" };
-            this.txtb_ChgLowTempProtectReDelay = new TextBox { Name = "txtb_ChgLowTempProtectReDelay" };
-            this.btnRead_ChgLowTempProtectReDelay = new Button { Name = "btnRead_ChgLowTempProtectReDelay" };
-            this.btnSet_ChgLowTempProtectReDelay = new Button { Name = "btnSet_ChgLowTempProtectReDelay" };
-            this.groupBox32 = new GroupBox { Name = "groupBox32" };
-            this.txtb_DsgLowTempAlarm = new TextBox { Name = "txtb_DsgLowTempAlarm" };
-            this.btnRead_DsgLowTempAlarm = new Button { Name = "btnRead_DsgLowTempAlarm" };
-            this.btnSet_DsgLowTempAlarm = new Button { Name = "btnSet_DsgLowTempAlarm" };
-            this.txtb_DsgLowTempAlarmRe = new TextBox { Name = "txtb_DsgLowTempAlarmRe" };
-            this.btnRead_DsgLowTempAlarmRe = new Button { Name = "btnRead_DsgLowTempAlarmRe" };
-            this.btnSet_DsgLowTempAlarmRe = new Button { Name = "btnSet_DsgLowTempAlarmRe" };
-            this.txtb_DsgLowTempAlarmDelay = new TextBox { Name = "txtb_DsgLowTempAlarmDelay" };
-            this.btnRead_DsgLowTempAlarmDelay = new Button { Name = "btnRead_DsgLowTempAlarmDelay" };
-            this.btnSet_DsgLowTempAlarmDelay = new Button { Name = "btnSet_DsgLowTempAlarmDelay" };
-            this.txtb_DsgLowTempAlarmReDelay = new TextBox { Name = "txtb_DsgLowTempAlarmReDelay" };
-            this.btnRead_DsgLowTempAlarmReDelay = new Button { Name = "btnRead_DsgLowTempAlarmReDelay" };
-            this.btnSet_DsgLowTempAlarmReDelay = new Button { Name = "btnSet_DsgLowTempAlarmReDelay" };
-            this.txtb_DsgLowTempProtect = new TextBox { Name = "txtb_DsgLowTempProtect" };
-            this.btnRead_DsgLowTempProtect = new Button { Name = "btnRead_DsgLowTempProtect" };
-            this.btnSet_DsgLowTempProtect = new Button { Name = "btnSet_DsgLowTempProtect" };
-            this.txtb_DsgLowTempProtectRe = new TextBox { Name = "txtb_DsgLowTempProtectRe" };
-            this.btnRead_DsgLowTempProtectRe = new Button { Name = "btnRead_DsgLowTempProtectRe" };
-            this.btnSet_DsgLowTempProtectRe = new Button { Name = "btnSet_DsgLowTempProtectRe" };
-            this.txtb_DsgLowTempProtectDelay = new TextBox { Name = "txtb_DsgLowTempProtectDelay" };
-            this.btnRead_DsgLowTempProtectDelay = new Button { Name = "btnRead_DsgLowTempProtectDelay" };
-            this.btnSet_DsgLowTempProtectDelay = new Button { Name = "btnSet_DsgLowTempProtectDelay" };
-            this.txtb_DsgLowTempProtectReDelay = new TextBox { Name = "txtb_DsgLowTempProtectReDelay" };
-            this.btnRead_DsgLowTempProtectReDelay = new Button { Name = "btnRead_DsgLowTempProtectReDelay" };
-            this.btnSet_DsgLowTempProtectReDelay = new Button { Name = "btnSet_DsgLowTempProtectReDelay" };
-            this.groupBox33 = new GroupBox { Name = "groupBox33" };
-            this.txtb_CellDiffVoltAlarm = new TextBox { Name = "txtb_CellDiffVoltAlarm" };
-            this.btnRead_CellDiffVoltAlarm = new Button { Name = "btnRead_CellDiffVoltAlarm" };
-            this.btnSet_CellDiffVoltAlarm = new Button { Name = "btnSet_CellDiffVoltAlarm" };
-            this.txtb_CellDiffVoltAlarmRe = new TextBox { Name = "txtb_CellDiffVoltAlarmRe" };
-            this.btnRead_CellDiffVoltAlarmRe = new Button { Name = "btnRead_CellDiffVoltAlarmRe" };
-            this.btnSet_CellDiffVoltAlarmRe = new Button { Name = "btnSet_CellDiffVoltAlarmRe" };
-            this.txtb_CellDiffVoltAlarmDelay = new TextBox { Name = "txtb_CellDiffVoltAlarmDelay" };
-            this.btnRead_CellDiffVoltAlarmDelay = new Button { Name = "btnRead_CellDiffVoltAlarmDelay" };
-            this.btnSet_CellDiffVoltAlarmDelay = new Button { Name = "btnSet_CellDiffVoltAlarmDelay" };
-            this.txtb_CellDiffVoltAlarmReDelay = new TextBox { Name = "txtb_CellDiffVoltAlarmReDelay" };
-            this.btnRead_CellDiffVoltAlarmReDelay = new Button { Name = "btnRead_CellDiffVoltAlarmReDelay" };
-            this.btnSet_CellDiffVoltAlarmReDelay = new Button { Name = "btnSet_CellDiffVoltAlarmReDelay" };
-            this.txtb_CellDiffVoltProtect = new TextBox { Name = "txtb_CellDiffVoltProtect" };
-            this.btnRead_CellDiffVoltProtect = new Button { Name = "btnRead_CellDiffVoltProtect" };
-            this.btnSet_CellDiffVoltProtect = new Button { Name = "btnSet_CellDiffVoltProtect" };
-            this.txtb_CellDiffVoltProtectRe = new TextBox { Name = "txtb_CellDiffVoltProtectRe" };
-            this.btnRead_CellDiffVoltProtectRe = new Button { Name = "btnRead_CellDiffVoltProtectRe" };
-            this.btnSet_CellDiffVoltProtectRe = new Button { Name = "btnSet_CellDiffVoltProtectRe" };
-            this.txtb_CellDiffVoltProtectDelay = new TextBox { Name = "txtb_CellDiffVoltProtectDelay" };
-            this.btnRead_CellDiffVoltProtectDelay = new Button { Name = "btnRead_CellDiffVoltProtectDelay" };
-            this.btnSet_CellDiffVoltProtectDelay = new Button { Name = "btnSet_CellDiffVoltProtectDelay" };
-            this.txtb_CellDiffVoltProtectReDelay = new TextBox { Name = "txtb_CellDiffVoltProtectReDelay" };
-            this.btnRead_CellDiffVoltProtectReDelay = new Button { Name = "btnRead_CellDiffVoltProtectReDelay" };
-            this.btnSet_CellDiffVoltProtectReDelay = new Button { Name = "btnSet_CellDiffVoltProtectReDelay" };
-            this.groupBox36 = new GroupBox { Name = "groupBox36" };
-            this.txtb_CLTempHighAlarm = new TextBox { Name = "txtb_CLTempHighAlarm" };
-            this.btnRead_CLTempHighAlarm = new Button { Name = "btnRead_CLTempHighAlarm" };
-            this.btnSet_CLTempHighAlarm = new Button { Name = "btnSet_CLTempHighAlarm" };
-            this.txtb_CLTempHighAlarmRe = new TextBox { Name = "txtb_CLTempHighAlarmRe" };
-            this.btnRead_CLTempHighAlarmRe = new Button { Name = "btnRead_CLTempHighAlarmRe" };
-            this.btnSet_CLTempHighAlarmRe = new Button { Name = "btnSet_CLTempHighAlarmRe" };
-            this.txtb_CLTempHighAlarmDelay = new TextBox { Name = "txtb_CLTempHighAlarmDelay" };
-            this.btnRead_CLTempHighAlarmDelay = new Button { Name = "btnRead_CLTempHighAlarmDelay" };
-            this.btnSet_CLTempHighAlarmDelay = new Button { Name = "btnSet_CLTempHighAlarmDelay" };
-            this.txtb_CLTempHighAlarmReDelay = new TextBox { Name = "txtb_CLTempHighAlarmReDelay" };
-            this.btnRead_CLTempHighAlarmReDelay = new Button { Name = "btnRead_CLTempHighAlarmReDelay" };
-            this.btnSet_CLTempHighAlarmReDelay = new Button { Name = "btnSet_CLTempHighAlarmReDelay" };
-            this.txtb_CLTempHighProtect = new TextBox { Name = "txtb_CLTempHighProtect" };
-            this.btnRead_CLTempHighProtect = new Button { Name = "btnRead_CLTempHighProtect" };
-            this.btnSet_CLTempHighProtect = new Button { Name = "btnSet_CLTempHighProtect" };
-            this.txtb_CLTempHighProtectRe = new TextBox { Name = "txtb_CLTempHighProtectRe" };
-            this.btnRead_CLTempHighProtectRe = new Button { Name = "btnRead_CLTempHighProtectRe" };
-            this.btnSet_CLTempHighProtectRe = new Button { Name = "btnSet_CLTempHighProtectRe" };
-            this.txtb_CLTempHighProtectDelay = new TextBox { Name = "txtb_CLTempHighProtectDelay" };
-            this.btnRead_CLTempHighProtectDelay = new Button { Name = "btnRead_CLTempHighProtectDelay" };
-            this.btnSet_CLTempHighProtectDelay = new Button { Name = "btnSet_CLTempHighProtectDelay" };
-            this.txtb_CLTempHighProtectReDelay = new TextBox { Name = "txtb_CLTempHighProtectReDelay" };
-            this.btnRead_CLTempHighProtectReDelay = new Button { Name = "btnRead_CLTempHighProtectReDelay" };
-            this.btnSet_CLTempHighProtectReDelay = new Button { Name = "btnSet_CLTempHighProtectReDelay" };
-            this.groupBox37 = new GroupBox { Name = "groupBox37" };
-            this.txtb_ChgOCAlarm = new TextBox { Name = "txtb_ChgOCAlarm" };
-            this.btnRead_ChgOCAlarm = new Button { Name = "btnRead_ChgOCAlarm" };
-            this.btnSet_ChgOCAlarm = new Button { Name = "btnSet_ChgOCAlarm" };
-            this.txtb_ChgOCAlarmRe = new TextBox { Name = "txtb_ChgOCAlarmRe" };
-            this.btnRead_ChgOCAlarmRe = new Button { Name = "btnRead_ChgOCAlarmRe" };
-            this.btnSet_ChgOCAlarmRe = new Button { Name = "btnSet_ChgOCAlarmRe" };
-            this.txtb_ChgOCAlarmDelay = new TextBox { Name = "txtb_ChgOCAlarmDelay" };
-            this.btnRead_ChgOCAlarmDelay = new Button { Name = "btnRead_ChgOCAlarmDelay" };
-            this.btnSet_ChgOCAlarmDelay = new Button { Name = "btnSet_ChgOCAlarmDelay" };
-            this.txtb_ChgOCAlarmReDelay = new TextBox { Name = "txtb_ChgOCAlarmReDelay" };
-            this.btnRead_ChgOCAlarmReDelay = new Button { Name = "btnRead_ChgOCAlarmReDelay" };
-            this.btnSet_ChgOCAlarmReDelay = new Button { Name = "btnSet_ChgOCAlarmReDelay" };
-            this.txtb_ChgOCProtect1 = new TextBox { Name = "txtb_ChgOCProtect1" };
-            this.btnRead_ChgOCProtect1 = new Button { Name = "btnRead_ChgOCProtect1" };
-            this.btnSet_ChgOCProtect1 = new Button { Name = "btnSet_ChgOCProtect1" };
-            this.txtb_ChgOCProtect1Re = new TextBox { Name = "txtb_ChgOCProtect1Re" };
-            this.btnRead_ChgOCProtect1Re = new Button { Name = "btnRead_ChgOCProtect1Re" };
-            this.btnSet_ChgOCProtect1Re = new Button { Name = "btnSet_ChgOCProtect1Re" };
-            this.txtb_ChgOCProtect1Delay = new TextBox { Name = "txtb_ChgOCProtect1Delay" };
-            this.btnRead_ChgOCProtect1Delay = new Button { Name = "btnRead_ChgOCProtect1Delay" };
-            this.btnSet_ChgOCProtect1Delay = new Button { Name = "btnSet_ChgOCProtect1Delay" };
-            this.txtb_ChgOCProtect1ReDelay = new TextBox { Name = "txtb_ChgOCProtect1ReDelay" };
-            this.btnRead_ChgOCProtect1ReDelay = new Button { Name = "btnRead_ChgOCProtect1ReDelay" };
-            this.btnSet_ChgOCProtect1ReDelay = new Button { Name = "btnSet_ChgOCProtect1ReDelay" };
-            this.txtb_ChgOCProtect2 = new TextBox { Name = "txtb_ChgOCProtect2" };
-            this.btnRead_ChgOCProtect2 = new Button { Name = "btnRead_ChgOCProtect2" };
-            this.btnSet_ChgOCProtect2 = new Button { Name = "btnSet_ChgOCProtect2" };
-            this.txtb_ChgOCProtect2Re = new TextBox { Name = "txtb_ChgOCProtect2Re" };
-            this.btnRead_ChgOCProtect2Re = new Button { Name = "btnRead_ChgOCProtect2Re" };
-            this.btnSet_ChgOCProtect2Re = new Button { Name = "btnSet_ChgOCProtect2Re" };
-            this.txtb_ChgOCProtect2Delay = new TextBox { Name = "txtb_ChgOCProtect2Delay" };
-            this.btnRead_ChgOCProtect2Delay = new Button { Name = "btnRead_ChgOCProtect2Delay" };
-            this.btnSet_ChgOCProtect2Delay = new Button { Name = "btnSet_ChgOCProtect2Delay" };
-            this.txtb_ChgOCProtect2ReDelay = new TextBox { Name = "txtb_ChgOCProtect2ReDelay" };
-            this.btnRead_ChgOCProtect2ReDelay = new Button { Name = "btnRead_ChgOCProtect2ReDelay" };
-            this.btnSet_ChgOCProtect2ReDelay = new Button { Name = "btnSet_ChgOCProtect2ReDelay" };
-            this.groupBox38 = new GroupBox { Name = "groupBox38" };
-            this.txtb_DsgOCAlarm = new TextBox { Name = "txtb_DsgOCAlarm" };
-            this.btnRead_DsgOCAlarm = new Button { Name = "btnRead_DsgOCAlarm" };
-            this.btnSet_DsgOCAlarm = new Button { Name = "btnSet_DsgOCAlarm" };
-            this.txtb_DsgOCAlarmRe = new TextBox { Name = "txtb_DsgOCAlarmRe" };
-            this.btnRead_DsgOCAlarmRe = new Button { Name = "btnRead_DsgOCAlarmRe" };
-            this.btnSet_DsgOCAlarmRe = new Button { Name = "btnSet_DsgOCAlarmRe" };
-            this.txtb_DsgOCAlarmDelay = new TextBox { Name = "txtb_DsgOCAlarmDelay" };
-            this.btnRead_DsgOCAlarmDelay = new Button { Name = "btnRead_DsgOCAlarmDelay" };
-            this.btnSet_DsgOCAlarmDelay = new Button { Name = "btnSet_DsgOCAlarmDelay" };
-            this.txtb_DsgOCAlarmReDelay = new TextBox { Name = "txtb_DsgOCAlarmReDelay" };
-            this.btnRead_DsgOCAlarmReDelay = new Button { Name = "btnRead_DsgOCAlarmReDelay" };
-            this.btnSet_DsgOCAlarmReDelay = new Button { Name = "btnSet_DsgOCAlarmReDelay" };
-            this.txtb_DsgOCProtect1 = new TextBox { Name = "txtb_DsgOCProtect1" };
-            this.btnRead_DsgOCProtect1 = new Button { Name = "btnRead_DsgOCProtect1" };
-            this.btnSet_DsgOCProtect1 = new Button { Name = "btnSet_DsgOCProtect1" };
-            this.txtb_DsgOCProtect1Re = new TextBox { Name = "txtb_DsgOCProtect1Re" };
-            this.btnRead_DsgOCProtect1Re = new Button { Name = "btnRead_DsgOCProtect1Re" };
-            this.btnSet_DsgOCProtect1Re = new Button { Name = "btnSet_DsgOCProtect1Re" };
-            this.txtb_DsgOCProtect1Delay = new TextBox { Name = "txtb_DsgOCProtect1Delay" };
-            this.btnRead_DsgOCProtect1Delay = new Button { Name = "btnRead_DsgOCProtect1Delay" };
-            this.btnSet_DsgOCProtect1Delay = new Button { Name = "btnSet_DsgOCProtect1Delay" };
-            this.txtb_DsgOCProtect1ReDelay = new TextBox { Name = "txtb_DsgOCProtect1ReDelay" };
-            this.btnRead_DsgOCProtect1ReDelay = new Button { Name = "btnRead_DsgOCProtect1ReDelay" };
-            this.btnSet_DsgOCProtect1ReDelay = new Button { Name = "btnSet_DsgOCProtect1ReDelay" };
-            this.txtb_DsgOCProtect2 = new TextBox { Name = "txtb_DsgOCProtect2" };
-            this.btnRead_DsgOCProtect2 = new Button { Name = "btnRead_DsgOCProtect2" };
-            this.btnSet_DsgOCProtect2 = new Button { Name = "btnSet_DsgOCProtect2" };
-            this.txtb_DsgOCProtect2Re = new TextBox { Name = "txtb_DsgOCProtect2Re" };
-            this.btnRead_DsgOCProtect2Re = new Button { Name = "btnRead_DsgOCProtect2Re" };
-            this.btnSet_DsgOCProtect2Re = new Button { Name = "btnSet_DsgOCProtect2Re" };
-            this.txtb_DsgOCProtect2Delay = new TextBox { Name = "txtb_DsgOCProtect2Delay" };
-            this.btnRead_DsgOCProtect2Delay = new Button { Name = "btnRead_DsgOCProtect2Delay" };
-            this.btnSet_DsgOCProtect2Delay = new Button { Name = "btnSet_DsgOCProtect2Delay" };
-            this.txtb_DsgOCProtect2ReDelay = new TextBox { Name = "txtb_DsgOCProtect2ReDelay" };
-            this.btnRead_DsgOCProtect2ReDelay = new Button { Name = "btnRead_DsgOCProtect2ReDelay" };
-            this.btnSet_DsgOCProtect2ReDelay = new Button { Name = "btnSet_DsgOCProtect2ReDelay" };
-            this.groupBox34 = new GroupBox { Name = "groupBox34" };
-            this.txtb_LowSOCAlm = new TextBox { Name = "txtb_LowSOCAlm" };
-            this.btnRead_LowSOCAlm = new Button { Name = "btnRead_LowSOCAlm" };
-            this.btnSet_LowSOCAlm = new Button { Name = "btnSet_LowSOCAlm" };
-            this.txtb_LowSOCAlmRe = new TextBox { Name = "txtb_LowSOCAlmRe" };
-            this.btnRead_LowSOCAlmRe = new Button { Name = "btnRead_LowSOCAlmRe" };
-            this.btnSet_LowSOCAlmRe = new Button { Name = "btnSet_LowSOCAlmRe" };
-            this.txtb_LowSOCAlmDelay = new TextBox { Name = "txtb_LowSOCAlmDelay" };
-            this.btnRead_LowSOCAlmDelay = new Button { Name = "btnRead_LowSOCAlmDelay" };
-            this.btnSet_LowSOCAlmDelay = new Button { Name = "btnSet_LowSOCAlmDelay" };
-            this.txtb_LowSOCAlmReDelay = new TextBox { Name = "txtb_LowSOCAlmReDelay" };
-            this.btnRead_LowSOCAlmReDelay = new Button { Name = "btnRead_LowSOCAlmReDelay" };
-            this.btnSet_LowSOCAlmReDelay = new Button { Name = "btnSet_LowSOCAlmReDelay" };
-            this.groupBox35 = new GroupBox { Name = "groupBox35" };
-            this.txtb_EnvirTempHighAlarm = new TextBox { Name = "txtb_EnvirTempHighAlarm" };
-            this.btnRead_EnvirTempHighAlarm = new Button { Name = "btnRead_EnvirTempHighAlarm" };
-            this.btnSet_EnvirTempHighAlarm = new Button { Name = "btnSet_EnvirTempHighAlarm" };
-            this.txtb_EnvirTempHighAlarmRe = new TextBox { Name = "txtb_EnvirTempHighAlarmRe" };
-            this.btnRead_EnvirTempHighAlarmRe = new Button { Name = "btnRead_EnvirTempHighAlarmRe" };
-            this.btnSet_EnvirTempHighAlarmRe = new Button { Name = "btnSet_EnvirTempHighAlarmRe" };
-            this.txtb_EnvirTempHighAlarmDelay = new TextBox { Name = "txtb_EnvirTempHighAlarmDelay" };
-            this.btnRead_EnvirTempHighAlarmDelay = new Button { Name = "btnRead_EnvirTempHighAlarmDelay" };
-            this.btnSet_EnvirTempHighAlarmDelay = new Button { Name = "btnSet_EnvirTempHighAlarmDelay" };
-            this.txtb_EnvirTempHighAlarmReDelay = new TextBox { Name = "txtb_EnvirTempHighAlarmReDelay" };
-            this.btnRead_EnvirTempHighAlarmReDelay = new Button { Name = "btnRead_EnvirTempHighAlarmReDelay" };
-            this.btnSet_EnvirTempHighAlarmReDelay = new Button { Name = "btnSet_EnvirTempHighAlarmReDelay" };
-            this.txtb_EnvirTempHighProtect = new TextBox { Name = "txtb_EnvirTempHighProtect" };
-            this.btnRead_EnvirTempHighProtect = new Button { Name = "btnRead_EnvirTempHighProtect" };
-            this.btnSet_EnvirTempHighProtect = new Button { Name = "btnSet_EnvirTempHighProtect" };
-            this.txtb_EnvirTempHighProtectRe = new TextBox { Name = "txtb_EnvirTempHighProtectRe" };
-            this.btnRead_EnvirTempHighProtectRe = new Button { Name = "btnRead_EnvirTempHighProtectRe" };
-            this.btnSet_EnvirTempHighProtectRe = new Button { Name = "btnSet_EnvirTempHighProtectRe" };
-            this.txtb_EnvirTempHighProtectDelay = new TextBox { Name = "txtb_EnvirTempHighProtectDelay" };
-            this.btnRead_EnvirTempHighProtectDelay = new Button { Name = "btnRead_EnvirTempHighProtectDelay" };
-            this.btnSet_EnvirTempHighProtectDelay = new Button { Name = "btnSet_EnvirTempHighProtectDelay" };
-            this.txtb_EnvirTempHighProtectReDelay = new TextBox { Name = "txtb_EnvirTempHighProtectReDelay" };
-            this.btnRead_EnvirTempHighProtectReDelay = new Button { Name = "btnRead_EnvirTempHighProtectReDelay" };
-            this.btnSet_EnvirTempHighProtectReDelay = new Button { Name = "btnSet_EnvirTempHighProtectReDelay" };
-            this.groupBox49 = new GroupBox { Name = "groupBox49" };
-            this.txtb_EnvirTempLowAlarm = new TextBox { Name = "txtb_EnvirTempLowAlarm" };
-            this.btnRead_EnvirTempLowAlarm = new Button { Name = "btnRead_EnvirTempLowAlarm" };
-            this.btnSet_EnvirTempLowAlarm = new Button { Name = "btnSet_EnvirTempLowAlarm" };
-            this.txtb_EnvirTempLowAlarmRe = new TextBox { Name = "txtb_EnvirTempLowAlarmRe" };
-            this.btnRead_EnvirTempLowAlarmRe = new Button { Name = "btnRead_EnvirTempLowAlarmRe" };
-            this.btnSet_EnvirTempLowAlarmRe = new Button { Name = "btnSet_EnvirTempLowAlarmRe" };
-            this.txtb_EnvirTempLowAlarmDelay = new TextBox { Name = "txtb_EnvirTempLowAlarmDelay" };
-            this.btnRead_EnvirTempLowAlarmDelay = new Button { Name = "btnRead_EnvirTempLowAlarmDelay" };
-            this.btnSet_EnvirTempLowAlarmDelay = new Button { Name = "btnSet_EnvirTempLowAlarmDelay" };
-            this.txtb_EnvirTempLowAlarmReDelay = new TextBox { Name = "txtb_EnvirTempLowAlarmReDelay" };
-            this.btnRead_EnvirTempLowAlarmReDelay = new Button { Name = "btnRead_EnvirTempLowAlarmReDelay" };
-            this.btnSet_EnvirTempLowAlarmReDelay = new Button { Name = "btnSet_EnvirTempLowAlarmReDelay" };
-            this.txtb_EnvirTempLowProtect = new TextBox { Name = "txtb_EnvirTempLowProtect" };
-            this.btnRead_EnvirTempLowProtect = new Button { Name = "btnRead_EnvirTempLowProtect" };
-            this.btnSet_EnvirTempLowProtect = new Button { Name = "btnSet_EnvirTempLowProtect" };
-            this.txtb_EnvirTempLowProtectRe = new TextBox { Name = "txtb_EnvirTempLowProtectRe" };
-            this.btnRead_EnvirTempLowProtectRe = new Button { Name = "btnRead_EnvirTempLowProtectRe" };
-            this.btnSet_EnvirTempLowProtectRe = new Button { Name = "btnSet_EnvirTempLowProtectRe" };
-            this.txtb_EnvirTempLowProtectDelay = new TextBox { Name = "txtb_EnvirTempLowProtectDelay" };
-            this.btnRead_EnvirTempLowProtectDelay = new Button { Name = "btnRead_EnvirTempLowProtectDelay" };
-            this.btnSet_EnvirTempLowProtectDelay = new Button { Name = "btnSet_EnvirTempLowProtectDelay" };
-            this.txtb_EnvirTempLowProtectReDelay = new TextBox { Name = "txtb_EnvirTempLowProtectReDelay" };
-            this.btnRead_EnvirTempLowProtectReDelay = new Button { Name = "btnRead_EnvirTempLowProtectReDelay" };
-            this.btnSet_EnvirTempLowProtectReDelay = new Button { Name = "btnSet_EnvirTempLowProtectReDelay" };
-            this.groupBox39 = new GroupBox { Name = "groupBox39" };
-            this.txtb_PowerTempHighAlarm = new TextBox { Name = "txtb_PowerTempHighAlarm" };
-            this.btnRead_PowerTempHighAlarm = new Button { Name = "btnRead_PowerTempHighAlarm" };
-            this.btnSet_PowerTempHighAlarm = new Button { Name = "btnSet_PowerTempHighAlarm" };
-            this.txtb_PowerTempHighAlarmRe = new TextBox { Name = "txtb_PowerTempHighAlarmRe" };
-            this.btnRead_PowerTempHighAlarmRe = new Button { Name = "btnRead_PowerTempHighAlarmRe" };
-            this.btnSet_PowerTempHighAlarmRe = new Button { Name = "btnSet_PowerTempHighAlarmRe" };
-            this.txtb_PowerTempHighAlarmDelay = new TextBox { Name = "txtb_PowerTempHighAlarmDelay" };
-            this.btnRead_PowerTempHighAlarmDelay = new Button { Name = "btnRead_PowerTempHighAlarmDelay" };
-            this.btnSet_PowerTempHighAlarmDelay = new Button { Name = "btnSet_PowerTempHighAlarmDelay" };
-            this.txtb_PowerTempHighAlarmReDelay = new TextBox { Name = "txtb_PowerTempHighAlarmReDelay" };
-            this.btnRead_PowerTempHighAlarmReDelay = new Button { Name = "btnRead_PowerTempHighAlarmReDelay" };
-            this.btnSet_PowerTempHighAlarmReDelay = new Button { Name = "btnSet_PowerTempHighAlarmReDelay" };
-            this.txtb_PowerTempHighProtect = new TextBox { Name = "txtb_PowerTempHighProtect" };
-            this.btnRead_PowerTempHighProtect = new Button { Name = "btnRead_PowerTempHighProtect" };
-            this.btnSet_PowerTempHighProtect = new Button { Name = "btnSet_PowerTempHighProtect" };
-            this.txtb_PowerTempHighProtectRe = new TextBox { Name = "txtb_PowerTempHighProtectRe" };
-            this.btnRead_PowerTempHighProtectRe = new Button { Name = "btnRead_PowerTempHighProtectRe" };
-            this.btnSet_PowerTempHighProtectRe = new Button { Name = "btnSet_PowerTempHighProtectRe" };
-            this.txtb_PowerTempHighProtectDelay = new TextBox { Name = "txtb_PowerTempHighProtectDelay" };
-            this.btnRead_PowerTempHighProtectDelay = new Button { Name = "btnRead_PowerTempHighProtectDelay" };
-            this.btnSet_PowerTempHighProtectDelay = new Button { Name = "btnSet_PowerTempHighProtectDelay" };
-            this.txtb_PowerTempHighProtectReDelay = new TextBox { Name = "txtb_PowerTempHighProtectReDelay" };
-            this.btnRead_PowerTempHighProtectReDelay = new Button { Name = "btnRead_PowerTempHighProtectReDelay" };
-            this.btnSet_PowerTempHighProtectReDelay = new Button { Name = "btnSet_PowerTempHighProtectReDelay" };
-            this.RTB_help = new RichTextBox { Name = "RTB_help" };
-            this.statusStrip1 = new StatusStrip { Name = "statusStrip1" };
-            this.label_Status = new ToolStripStatusLabel { Name = "label_Status" };
-            this.ProgressBar_Refresh = new ToolStripProgressBar { Name = "ProgressBar_Refresh" };
-            this.statusStrip1.SuspendLayout();
-            this.SuspendLayout();
-            //
-            // 顶部工具栏
-            //
-            this.Caption(this, "串口", 8, 12);
-            this.Place(this, this.cmb_SerialPort, null, 44, 8, 130);
-            this.Caption(this, "波特率", 184, 12);
-            this.Place(this, this.cmb_BaudRate, null, 234, 8, 80);
-            this.Place(this, this.btn_OpenSerialPort, "打开串口", 322, 6, 90);
-            this.Caption(this, "BMU", 424, 12);
-            this.Place(this, this.cmb_BMUSelect, null, 460, 8, 80);
-            this.Place(this, this.btnRead, "读取", 550, 6, 70);
-            this.Place(this, this.btn_Start, "开始读取", 628, 6, 80);
-            this.Caption(this, "间隔(秒)", 716, 12);
-            this.Place(this, this.cmb_ReadIntervalTime, null, 776, 8, 50);
-            this.Place(this, this.btn_Clear, "清除", 836, 6, 70);
-            this.Place(this, this.btn_SaveLog, "开始记录", 914, 6, 80);
-            this.Place(this, this.btnRead_AllMasterConfig, "读取全部配置", 8, 38, 130);
-            this.Place(this, this.btnRead_AllVoltOffset, "读取全部电压校准", 146, 38, 130);
-            this.Place(this, this.btnRead_AllTempAndLineOffset, "读取全部温度/采样线偏移", 284, 38, 170);
-            this.Place(this, this.btnRead_AllAlarmAndProtectPara, "读取全部告警保护参数", 462, 38, 150);
-            this.Caption(this, "刷新时间：", 636, 42);
-            this.Place(this, this.label_RefreshTime, "--", 706, 42, 220);
+            InitializeComponent();
 
-            //
-            // 实时数据
-            //
-            this.PlaceGroup(this.tabPage1, this.groupBox4, "电池组数据", 8, 8, 650, 340);
-            this.Caption(this.groupBox4, "总电压(V)", 10, 25);
-            this.Place(this.groupBox4, this.txtb_Volt, null, 142, 22, 72);
-            this.Caption(this.groupBox4, "总电流(A)", 10, 53);
-            this.Place(this.groupBox4, this.txtb_Current, null, 142, 50, 72);
-            this.Caption(this.groupBox4, "充放电指示", 10, 81);
-            this.Place(this.groupBox4, this.txtb_ChgDsgIndicate, null, 142, 78, 72);
-            this.Caption(this.groupBox4, "SOC(%)", 10, 109);
-            this.Place(this.groupBox4, this.txtb_SOC, null, 142, 106, 72);
-            this.Caption(this.groupBox4, "显示SOC(%)", 10, 137);
-            this.Place(this.groupBox4, this.txtb_DisplaySOC, null, 142, 134, 72);
-            this.Caption(this.groupBox4, "SOH(%)", 10, 165);
-            this.Place(this.groupBox4, this.txtb_SOH, null, 142, 162, 72);
-            this.Caption(this.groupBox4, "最大单体电压(mV)", 10, 193);
-            this.Place(this.groupBox4, this.txtb_MAXCellVolt, null, 142, 190, 72);
-            this.Caption(this.groupBox4, "最大单体电压编号", 10, 221);
-            this.Place(this.groupBox4, this.txtb_MAXCellVoltNum, null, 142, 218, 72);
-            this.Caption(this.groupBox4, "最小单体电压(mV)", 10, 249);
-            this.Place(this.groupBox4, this.txtb_MINCellVolt, null, 142, 246, 72);
-            this.Caption(this.groupBox4, "最小单体电压编号", 10, 277);
-            this.Place(this.groupBox4, this.txtb_MINCellVoltNum, null, 142, 274, 72);
-            this.Caption(this.groupBox4, "最高单体温度(℃)", 222, 25);
-            this.Place(this.groupBox4, this.txtb_MAXCellTemp, null, 354, 22, 72);
-            this.Caption(this.groupBox4, "最高单体温度编号", 222, 53);
-            this.Place(this.groupBox4, this.txtb_MAXCellTempNum, null, 354, 50, 72);
-            this.Caption(this.groupBox4, "最低温度(℃)", 222, 81);
-            this.Place(this.groupBox4, this.txtb_MINCellTemp, null, 354, 78, 72);
-            this.Caption(this.groupBox4, "最低单体温度编号", 222, 109);
-            this.Place(this.groupBox4, this.txtb_MINCellTempNum, null, 354, 106, 72);
-            this.Caption(this.groupBox4, "最大充电电流(A)", 222, 137);
-            this.Place(this.groupBox4, this.txtb_MAXChgCurrent, null, 354, 134, 72);
-            this.Caption(this.groupBox4, "最大放电电流(A)", 222, 165);
-            this.Place(this.groupBox4, this.txtb_MAXDsgCurrent, null, 354, 162, 72);
-            this.Caption(this.groupBox4, "复位次数(T)", 222, 193);
-            this.Place(this.groupBox4, this.txtb_ResetNum, null, 354, 190, 72);
-            this.Caption(this.groupBox4, "平均电压(mV)", 222, 221);
-            this.Place(this.groupBox4, this.txtb_AveVolt, null, 354, 218, 72);
-            this.Caption(this.groupBox4, "最大压差(mV)", 222, 249);
-            this.Place(this.groupBox4, this.txtb_MAXDiffVolt, null, 354, 246, 72);
-            this.Caption(this.groupBox4, "MOS温度(℃)", 222, 277);
-            this.Place(this.groupBox4, this.txtb_MosTemp, null, 354, 274, 72);
-            this.Caption(this.groupBox4, "环境温度(℃)", 434, 25);
-            this.Place(this.groupBox4, this.txtb_EnvTemp, null, 566, 22, 72);
-            this.Caption(this.groupBox4, "均衡温度(℃)", 434, 53);
-            this.Place(this.groupBox4, this.txtb_EquTemp, null, 566, 50, 72);
-            this.Caption(this.groupBox4, "限流板温度值(℃)", 434, 81);
-            this.Place(this.groupBox4, this.txtb_ResTemp, null, 566, 78, 72);
-            this.Caption(this.groupBox4, "功能安全异常", 434, 109);
-            this.Place(this.groupBox4, this.txtb_FSA, null, 566, 106, 72);
-            this.Caption(this.groupBox4, "第2路采样电流(A)", 434, 137);
-            this.Place(this.groupBox4, this.txtb_SampleCurrent2, null, 566, 134, 72);
-            this.Caption(this.groupBox4, "功能安全故障", 434, 165);
-            this.Place(this.groupBox4, this.txtb_FSF, null, 566, 162, 72);
-            this.Caption(this.groupBox4, "功能安全温度值(℃)", 434, 193);
-            this.Place(this.groupBox4, this.txtb_FSTV, null, 566, 190, 72);
-            this.Caption(this.groupBox4, "第9节电压实际值(mV)", 434, 221);
-            this.Place(this.groupBox4, this.txtb_RealCell9Volt, null, 566, 218, 72);
-            this.Caption(this.groupBox4, "实际电压最高值(mV)", 434, 249);
-            this.Place(this.groupBox4, this.txtb_RealMAXCellVolt, null, 566, 246, 72);
-            this.Caption(this.groupBox4, "SOC", 222, 304);
-            this.Place(this.groupBox4, this.ProgressBar_SOC, null, 264, 300, 372, 20);
-            this.PlaceGroup(this.tabPage1, this.groupBox1, "单体电压(mV)", 668, 8, 570, 150);
-            this.Caption(this.groupBox1, "单体1", 10, 25);
-            this.Place(this.groupBox1, this.txtb_Cell1Volt, null, 70, 22, 70);
-            this.Caption(this.groupBox1, "单体2", 150, 25);
-            this.Place(this.groupBox1, this.txtb_Cell2Volt, null, 210, 22, 70);
-            this.Caption(this.groupBox1, "单体3", 290, 25);
-            this.Place(this.groupBox1, this.txtb_Cell3Volt, null, 350, 22, 70);
-            this.Caption(this.groupBox1, "单体4", 430, 25);
-            this.Place(this.groupBox1, this.txtb_Cell4Volt, null, 490, 22, 70);
-            this.Caption(this.groupBox1, "单体5", 10, 55);
-            this.Place(this.groupBox1, this.txtb_Cell5Volt, null, 70, 52, 70);
-            this.Caption(this.groupBox1, "单体6", 150, 55);
-            this.Place(this.groupBox1, this.txtb_Cell6Volt, null, 210, 52, 70);
-            this.Caption(this.groupBox1, "单体7", 290, 55);
-            this.Place(this.groupBox1, this.txtb_Cell7Volt, null, 350, 52, 70);
-            this.Caption(this.groupBox1, "单体8", 430, 55);
-            this.Place(this.groupBox1, this.txtb_Cell8Volt, null, 490, 52, 70);
-            this.Caption(this.groupBox1, "单体9", 10, 85);
-            this.Place(this.groupBox1, this.txtb_Cell9Volt, null, 70, 82, 70);
-            this.Caption(this.groupBox1, "单体10", 150, 85);
-            this.Place(this.groupBox1, this.txtb_Cell10Volt, null, 210, 82, 70);
-            this.Caption(this.groupBox1, "单体11", 290, 85);
-            this.Place(this.groupBox1, this.txtb_Cell11Volt, null, 350, 82, 70);
-            this.Caption(this.groupBox1, "单体12", 430, 85);
-            this.Place(this.groupBox1, this.txtb_Cell12Volt, null, 490, 82, 70);
-            this.Caption(this.groupBox1, "单体13", 10, 115);
-            this.Place(this.groupBox1, this.txtb_Cell13Volt, null, 70, 112, 70);
-            this.Caption(this.groupBox1, "单体14", 150, 115);
-            this.Place(this.groupBox1, this.txtb_Cell14Volt, null, 210, 112, 70);
-            this.Caption(this.groupBox1, "单体15", 290, 115);
-            this.Place(this.groupBox1, this.txtb_Cell15Volt, null, 350, 112, 70);
-            this.Caption(this.groupBox1, "单体16", 430, 115);
-            this.Place(this.groupBox1, this.txtb_Cell16Volt, null, 490, 112, 70);
-            this.PlaceGroup(this.tabPage1, this.groupBox3, "温度(℃)", 668, 164, 570, 88);
-            this.Caption(this.groupBox3, "温度1", 10, 25);
-            this.Place(this.groupBox3, this.txtb_Cell1Temp, null, 70, 22, 70);
-            this.Caption(this.groupBox3, "温度2", 150, 25);
-            this.Place(this.groupBox3, this.txtb_Cell2Temp, null, 210, 22, 70);
-            this.Caption(this.groupBox3, "温度3", 290, 25);
-            this.Place(this.groupBox3, this.txtb_Cell3Temp, null, 350, 22, 70);
-            this.Caption(this.groupBox3, "温度4", 430, 25);
-            this.Place(this.groupBox3, this.txtb_Cell4Temp, null, 490, 22, 70);
-            this.Caption(this.groupBox3, "温度5", 10, 55);
-            this.Place(this.groupBox3, this.txtb_Cell5Temp, null, 70, 52, 70);
-            this.Caption(this.groupBox3, "温度6", 150, 55);
-            this.Place(this.groupBox3, this.txtb_Cell6Temp, null, 210, 52, 70);
-            this.Caption(this.groupBox3, "温度7", 290, 55);
-            this.Place(this.groupBox3, this.txtb_Cell7Temp, null, 350, 52, 70);
-            this.Caption(this.groupBox3, "温度8", 430, 55);
-            this.Place(this.groupBox3, this.txtb_Cell8Temp, null, 490, 52, 70);
-            this.PlaceGroup(this.tabPage1, this.groupBox2, "版本号", 668, 258, 300, 112);
-            this.Caption(this.groupBox2, "软件版本", 10, 25);
-            this.Place(this.groupBox2, this.txtb_SoftwareVer, null, 90, 22, 180);
-            this.Caption(this.groupBox2, "硬件版本", 10, 53);
-            this.Place(this.groupBox2, this.txtb_HardwareVer, null, 90, 50, 180);
-            this.Caption(this.groupBox2, "Boot版本", 10, 81);
-            this.Place(this.groupBox2, this.txtb_BootVer, null, 90, 78, 180);
-            this.PlaceGroup(this.tabPage1, this.groupBox8, "RTC时间", 976, 258, 262, 112);
-            this.Place(this.groupBox8, this.lab_YearMonthDayWeek, "----年--月--日-周--", 14, 30, 230);
-            this.Place(this.groupBox8, this.lab_HourMinuteSecond, "--：--：--", 14, 64, 230);
-            this.PlaceGroup(this.tabPage1, this.groupBox9, "MOS状态", 8, 354, 650, 120);
-            this.Place(this.groupBox9, this.label_ChgMos, "充电MOS", 10, 26, 96);
-            this.Place(this.groupBox9, this.label_DsgMOS, "放电MOS", 114, 26, 96);
-            this.Place(this.groupBox9, this.label_PreChgMOS, "预充MOS", 218, 26, 96);
-            this.Place(this.groupBox9, this.label_EffChg, "充电", 322, 26, 96);
-            this.Place(this.groupBox9, this.label_EffDsg, "放电", 426, 26, 96);
-            this.Place(this.groupBox9, this.label_CYTERIAProt, "协议", 530, 26, 96);
-            this.Place(this.groupBox9, this.btn_ForcedChgMOS, "强制充电MOS", 10, 64, 118, 30);
-            this.Place(this.groupBox9, this.btn_ForcedDsgMOS, "强制放电MOS", 136, 64, 118, 30);
-            this.Place(this.groupBox9, this.btn_ForcedChgDsgMOS, "强制充放电MOS", 262, 64, 118, 30);
-            this.Place(this.groupBox9, this.btn_DisForceChgDsgMOS, "取消强制MOS", 388, 64, 118, 30);
-            this.Place(this.groupBox9, this.btn_BMSRestart, "重启BMS", 514, 64, 118, 30);
-            this.PlaceGroup(this.tabPage1, this.groupBox5, "告警信息", 668, 376, 186, 240);
-            this.Place(this.groupBox5, this.txtb_AlarmBox, null, 8, 20, 170, 210);
-            this.PlaceGroup(this.tabPage1, this.groupBox6, "保护信息", 860, 376, 186, 240);
-            this.Place(this.groupBox6, this.txtb_ProtectBox, null, 8, 20, 170, 210);
-            this.PlaceGroup(this.tabPage1, this.groupBox7, "故障信息", 1052, 376, 186, 240);
-            this.Place(this.groupBox7, this.txtb_FaultBox, null, 8, 20, 170, 210);
+            cmb_SerialPort.Items.AddRange(System.IO.Ports.SerialPort.GetPortNames());
+            if (cmb_SerialPort.Items.Count > 0)
+                cmb_SerialPort.SelectedIndex = 0;
+            cmb_BaudRate.SelectedIndex = 0;
+            cmb_BMUSelect.SelectedIndex = 0;
+            // Index 1 is selected before the interval is read so the timer starts with that item's
+            // period. The SelectedIndexChanged handler covers any later change.
+            cmb_ReadIntervalTime.SelectedIndex = 1;
+            ReadTimer.Interval = GetSelectedInterval();
 
-            //
-            // 参数设置
-            //
-            this.PlaceGroup(this.tabPage6, this.groupBox10, "RTC时间", 8, 8, 392, 262);
-            this.PlaceRow(this.groupBox10, 0, 0, "Year", this.txtb_Year, this.btnRead_Year, this.btnSet_Year);
-            this.PlaceRow(this.groupBox10, 0, 1, "Month", this.txtb_Month, this.btnRead_Month, this.btnSet_Month);
-            this.PlaceRow(this.groupBox10, 0, 2, "Day", this.txtb_Day, this.btnRead_Day, this.btnSet_Day);
-            this.PlaceRow(this.groupBox10, 0, 3, "Week", this.txtb_Week, this.btnRead_Week, this.btnSet_Week);
-            this.PlaceRow(this.groupBox10, 0, 4, "Hour", this.txtb_Hour, this.btnRead_Hour, this.btnSet_Hour);
-            this.PlaceRow(this.groupBox10, 0, 5, "Minute", this.txtb_Minute, this.btnRead_Minute, this.btnSet_Minute);
-            this.PlaceRow(this.groupBox10, 0, 6, "Second", this.txtb_Second, this.btnRead_Second, this.btnSet_Second);
-            this.Place(this.groupBox10, this.btnSet_RTCSysTime, "同步电脑时间", 200, 222, 160, 28);
-            this.PlaceGroup(this.tabPage6, this.groupBox11, "容量与SOC", 8, 276, 392, 170);
-            this.PlaceRow(this.groupBox11, 0, 0, "SysNominalTotalCapacity", this.txtb_SysNominalTotalCapacity, this.btnRead_SysNominalTotalCapacity, this.btnSet_SysNominalTotalCapacity);
-            this.PlaceRow(this.groupBox11, 0, 1, "SysTotalCapacity", this.txtb_SysTotalCapacity, this.btnRead_SysTotalCapacity, this.btnSet_SysTotalCapacity);
-            this.PlaceRow(this.groupBox11, 0, 2, "SysSOC", this.txtb_SysSOC, this.btnRead_SysSOC, this.btnSet_SysSOC);
-            this.PlaceRow(this.groupBox11, 0, 3, "SysTotalDsgCapacity", this.txtb_SysTotalDsgCapacity, this.btnRead_SysTotalDsgCapacity, this.btnSet_SysTotalDsgCapacity);
-            this.PlaceRow(this.groupBox11, 0, 4, "SysTotalChgCapacity", this.txtb_SysTotalChgCapacity, this.btnRead_SysTotalChgCapacity, this.btnSet_SysTotalChgCapacity);
-            this.PlaceGroup(this.tabPage6, this.groupBox12, "休眠与唤醒", 408, 8, 392, 226);
-            this.PlaceRow(this.groupBox12, 0, 0, "StaticSleepVolt", this.txtb_StaticSleepVolt, this.btnRead_StaticSleepVolt, this.btnSet_StaticSleepVolt);
-            this.PlaceRow(this.groupBox12, 0, 1, "RestingSleepDelayTime", this.txtb_RestingSleepDelayTime, this.btnRead_RestingSleepDelayTime, this.btnSet_RestingSleepDelayTime);
-            this.PlaceRow(this.groupBox12, 0, 2, "NormalSleepTime", this.txtb_NormalSleepTime, this.btnRead_NormalSleepTime, this.btnSet_NormalSleepTime);
-            this.PlaceRow(this.groupBox12, 0, 3, "UndervoltSleepTime", this.txtb_UndervoltSleepTime, this.btnRead_UndervoltSleepTime, this.btnSet_UndervoltSleepTime);
-            this.PlaceRow(this.groupBox12, 0, 4, "ManualSleepTime", this.txtb_ManualSleepTime, this.btnRead_ManualSleepTime, this.btnSet_ManualSleepTime);
-            this.PlaceRow(this.groupBox12, 0, 5, "SleepingMode", this.txtb_SleepingMode, this.btnRead_SleepingMode, this.btnSet_SleepingMode);
-            this.PlaceRow(this.groupBox12, 0, 6, "AwakMode", this.txtb_AwakMode, this.btnRead_AwakMode, this.btnSet_AwakMode);
-            this.PlaceGroup(this.tabPage6, this.groupBox13, "电流校准", 408, 240, 392, 86);
-            this.PlaceRow(this.groupBox13, 0, 0, "CurrentCalibrationFactor", this.txtb_CurrentCalibrationFactor, this.btnRead_CurrentCalibrationFactor, this.btnSet_CurrentCalibrationFactor);
-            this.PlaceRow(this.groupBox13, 0, 1, "CurrentCalibrationOffset", this.txtb_CurrentCalibrationOffset, this.btnRead_CurrentCalibrationOffset, this.btnSet_CurrentCalibrationOffset);
-            this.PlaceGroup(this.tabPage6, this.groupBox14, "均衡参数", 808, 8, 392, 340);
-            this.PlaceRow(this.groupBox14, 0, 0, "DynaEqualOpenVolt", this.txtb_DynaEqualOpenVolt, this.btnRead_DynaEqualOpenVolt, this.btnSet_DynaEqualOpenVolt);
-            this.PlaceRow(this.groupBox14, 0, 1, "DynaEqualOpenDiffVolt", this.txtb_DynaEqualOpenDiffVolt, this.btnRead_DynaEqualOpenDiffVolt, this.btnSet_DynaEqualOpenDiffVolt);
-            this.PlaceRow(this.groupBox14, 0, 2, "EqualCloseDiffVolt", this.txtb_EqualCloseDiffVolt, this.btnRead_EqualCloseDiffVolt, this.btnSet_EqualCloseDiffVolt);
-            this.PlaceRow(this.groupBox14, 0, 3, "EqualCellVoltHighProtect", this.txtb_EqualCellVoltHighProtect, this.btnRead_EqualCellVoltHighProtect, this.btnSet_EqualCellVoltHighProtect);
-            this.PlaceRow(this.groupBox14, 0, 4, "EqualCellVoltLowProtect", this.txtb_EqualCellVoltLowProtect, this.btnRead_EqualCellVoltLowProtect, this.btnSet_EqualCellVoltLowProtect);
-            this.PlaceRow(this.groupBox14, 0, 5, "EqualCellDiffVoltHighProtect", this.txtb_EqualCellDiffVoltHighProtect, this.btnRead_EqualCellDiffVoltHighProtect, this.btnSet_EqualCellDiffVoltHighProtect);
-            this.PlaceRow(this.groupBox14, 0, 6, "EqualTempHighProtect", this.txtb_EqualTempHighProtect, this.btnRead_EqualTempHighProtect, this.btnSet_EqualTempHighProtect);
-            this.PlaceRow(this.groupBox14, 0, 7, "EqualEnableFlags", this.txtb_EqualEnableFlags, this.btnRead_EqualEnableFlags, this.btnSet_EqualEnableFlags);
-            this.PlaceRow(this.groupBox14, 0, 8, "ForceEquilFlags", this.txtb_ForceEquilFlags, this.btnRead_ForceEquilFlags, this.btnSet_ForceEquilFlags);
-            this.PlaceRow(this.groupBox14, 0, 9, "SysTotalDsgCapacity1", this.txtb_SysTotalDsgCapacity1, this.btnRead_SysTotalDsgCapacity1, this.btnSet_SysTotalDsgCapacity1);
-            this.PlaceRow(this.groupBox14, 0, 10, "SysTotalChgCapacity1", this.txtb_SysTotalChgCapacity1, this.btnRead_SysTotalChgCapacity1, this.btnSet_SysTotalChgCapacity1);
-            this.PlaceGroup(this.tabPage7, this.groupBox15, "控制命令", 8, 8, 780, 310);
-            this.PlaceRow(this.groupBox15, 0, 0, "SysReStart", this.txtb_SysReStart, this.btnRead_SysReStart, this.btnSet_SysReStart);
-            this.PlaceRow(this.groupBox15, 0, 1, "MOSStatu", this.txtb_MOSStatu, this.btnRead_MOSStatu, this.btnSet_MOSStatu);
-            this.PlaceRow(this.groupBox15, 0, 2, "ThrottlingStatus", this.txtb_ThrottlingStatus, this.btnRead_ThrottlingStatus, this.btnSet_ThrottlingStatus);
-            this.PlaceRow(this.groupBox15, 0, 3, "BuzzerAlarmEnableSwitch", this.txtb_BuzzerAlarmEnableSwitch, this.btnRead_BuzzerAlarmEnableSwitch, this.btnSet_BuzzerAlarmEnableSwitch);
-            this.PlaceRow(this.groupBox15, 0, 4, "EnterSleepingFunc", this.txtb_EnterSleepingFunc, this.btnRead_EnterSleepingFunc, this.btnSet_EnterSleepingFunc);
-            this.PlaceRow(this.groupBox15, 0, 5, "ForceControl", this.txtb_ForceControl, this.btnRead_ForceControl, this.btnSet_ForceControl);
-            this.PlaceRow(this.groupBox15, 0, 6, "ExternalControl", this.txtb_ExternalControl, this.btnRead_ExternalControl, this.btnSet_ExternalControl);
-            this.PlaceRow(this.groupBox15, 0, 7, "ParallelChgState", this.txtb_ParallelChgState, this.btnRead_ParallelChgState, this.btnSet_ParallelChgState);
-            this.PlaceRow(this.groupBox15, 0, 8, "CommunicationTesting", this.txtb_CommunicationTesting, this.btnRead_CommunicationTesting, this.btnSet_CommunicationTesting);
-            this.PlaceRow(this.groupBox15, 0, 9, "LEDTesting", this.txtb_LEDTesting, this.btnRead_LEDTesting, this.btnSet_LEDTesting);
-            this.PlaceRow(this.groupBox15, 1, 0, "ClearLog", this.txtb_ClearLog, this.btnRead_ClearLog, this.btnSet_ClearLog);
-            this.PlaceRow(this.groupBox15, 1, 1, "ForceEquil", this.txtb_ForceEquil, this.btnRead_ForceEquil, this.btnSet_ForceEquil);
-            this.PlaceRow(this.groupBox15, 1, 2, "ParallelAddre", this.txtb_ParallelAddre, this.btnRead_ParallelAddre, this.btnSet_ParallelAddre);
-            this.PlaceRow(this.groupBox15, 1, 3, "LEDType", this.txtb_LEDType, this.btnRead_LEDType, this.btnSet_LEDType);
-            this.PlaceRow(this.groupBox15, 1, 4, "FSTDPV", this.txtb_FSTDPV, this.btnRead_FSTDPV, this.btnSet_FSTDPV);
-            this.PlaceRow(this.groupBox15, 1, 5, "ForceMOS", this.txtb_ForceMOS, this.btnRead_ForceMOS, this.btnSet_ForceMOS);
-            this.PlaceRow(this.groupBox15, 1, 6, "ForcedDryContact1", this.txtb_ForcedDryContact1, this.btnRead_ForcedDryContact1, this.btnSet_ForcedDryContact1);
-            this.PlaceRow(this.groupBox15, 1, 7, "ForcedDryContact2", this.txtb_ForcedDryContact2, this.btnRead_ForcedDryContact2, this.btnSet_ForcedDryContact2);
-            this.PlaceRow(this.groupBox15, 1, 8, "CommuniProtocolVer", this.txtb_CommuniProtocolVer, this.btnRead_CommuniProtocolVer, this.btnSet_CommuniProtocolVer);
-            this.PlaceGroup(this.tabPage8, this.groupBox16, "主控配置", 8, 8, 392, 198);
-            this.PlaceRow(this.groupBox16, 0, 0, "AlarmFunctionSwitch", this.txtb_AlarmFunctionSwitch, this.btnRead_AlarmFunctionSwitch, this.btnSet_AlarmFunctionSwitch);
-            this.PlaceRow(this.groupBox16, 0, 1, "ProtecFunctionSwitch", this.txtb_ProtecFunctionSwitch, this.btnRead_ProtecFunctionSwitch, this.btnSet_ProtecFunctionSwitch);
-            this.PlaceRow(this.groupBox16, 0, 2, "ReEeprom", this.txtb_ReEeprom, this.btnRead_ReEeprom, this.btnSet_ReEeprom);
-            this.PlaceRow(this.groupBox16, 0, 3, "SysRunningMode", this.txtb_SysRunningMode, this.btnRead_SysRunningMode, this.btnSet_SysRunningMode);
-            this.PlaceRow(this.groupBox16, 0, 4, "CellVoltNum", this.txtb_CellVoltNum, this.btnRead_CellVoltNum, this.btnSet_CellVoltNum);
-            this.PlaceRow(this.groupBox16, 0, 5, "TempNum", this.txtb_TempNum, this.btnRead_TempNum, this.btnSet_TempNum);
-            this.PlaceGroup(this.tabPage8, this.groupBox17, "限流模式", 408, 8, 392, 114);
-            this.PlaceRow(this.groupBox17, 0, 0, "ChgCLMode", this.txtb_ChgCLMode, this.btnRead_ChgCLMode, this.btnSet_ChgCLMode);
-            this.PlaceRow(this.groupBox17, 0, 1, "YJXLZYMX", this.txtb_YJXLZYMX, this.btnRead_YJXLZYMX, this.btnSet_YJXLZYMX);
-            this.PlaceRow(this.groupBox17, 0, 2, "EJXLZYMX", this.txtb_EJXLZYMX, this.btnRead_EJXLZYMX, this.btnSet_EJXLZYMX);
-            this.PlaceGroup(this.tabPage8, this.groupBox18, "存储", 408, 128, 392, 58);
-            this.PlaceRow(this.groupBox18, 0, 0, "StorageTime", this.txtb_StorageTime, this.btnRead_StorageTime, this.btnSet_StorageTime);
-            this.PlaceGroup(this.tabPage9, this.groupBox19, "PACK参数", 8, 8, 780, 226);
-            this.PlaceRow(this.groupBox19, 0, 0, "FullChgVolt", this.txtb_FullChgVolt, this.btnRead_FullChgVolt, this.btnSet_FullChgVolt);
-            this.PlaceRow(this.groupBox19, 0, 1, "FullChgCurr", this.txtb_FullChgCurr, this.btnRead_FullChgCurr, this.btnSet_FullChgCurr);
-            this.PlaceRow(this.groupBox19, 0, 2, "ChgOCRetryCount", this.txtb_ChgOCRetryCount, this.btnRead_ChgOCRetryCount, this.btnSet_ChgOCRetryCount);
-            this.PlaceRow(this.groupBox19, 0, 3, "RTDSHCO", this.txtb_RTDSHCO, this.btnRead_RTDSHCO, this.btnSet_RTDSHCO);
-            this.PlaceRow(this.groupBox19, 0, 4, "DsgOCRetryCount", this.txtb_DsgOCRetryCount, this.btnRead_DsgOCRetryCount, this.btnSet_DsgOCRetryCount);
-            this.PlaceRow(this.groupBox19, 0, 5, "RTFSTDD", this.txtb_RTFSTDD, this.btnRead_RTFSTDD, this.btnSet_RTFSTDD);
-            this.PlaceRow(this.groupBox19, 0, 6, "ChgTimingRecoveryTime", this.txtb_ChgTimingRecoveryTime, this.btnRead_ChgTimingRecoveryTime, this.btnSet_ChgTimingRecoveryTime);
-            this.PlaceRow(this.groupBox19, 1, 0, "DsgTimingRecoveryTime", this.txtb_DsgTimingRecoveryTime, this.btnRead_DsgTimingRecoveryTime, this.btnSet_DsgTimingRecoveryTime);
-            this.PlaceRow(this.groupBox19, 1, 1, "ChgCOVoltage", this.txtb_ChgCOVoltage, this.btnRead_ChgCOVoltage, this.btnSet_ChgCOVoltage);
-            this.PlaceRow(this.groupBox19, 1, 2, "SmallCurrentValue", this.txtb_SmallCurrentValue, this.btnRead_SmallCurrentValue, this.btnSet_SmallCurrentValue);
-            this.PlaceRow(this.groupBox19, 1, 3, "SmallCurrentEnterNum", this.txtb_SmallCurrentEnterNum, this.btnRead_SmallCurrentEnterNum, this.btnSet_SmallCurrentEnterNum);
-            this.PlaceRow(this.groupBox19, 1, 4, "DurSmallCurrent", this.txtb_DurSmallCurrent, this.btnRead_DurSmallCurrent, this.btnSet_DurSmallCurrent);
-            this.PlaceRow(this.groupBox19, 1, 5, "PCSType", this.txtb_PCSType, this.btnRead_PCSType, this.btnSet_PCSType);
-            this.PlaceRow(this.groupBox19, 1, 6, "ChgDownCurrentVolt", this.txtb_ChgDownCurrentVolt, this.btnRead_ChgDownCurrentVolt, this.btnSet_ChgDownCurrentVolt);
-            this.PlaceGroup(this.tabPage9, this.groupBox20, "工厂参数", 796, 8, 392, 170);
-            this.PlaceRow(this.groupBox20, 0, 0, "ShortCircuitProtectionDelay", this.txtb_ShortCircuitProtectionDelay, this.btnRead_ShortCircuitProtectionDelay, this.btnSet_ShortCircuitProtectionDelay);
-            this.PlaceRow(this.groupBox20, 0, 1, "RCProtectionDelay", this.txtb_RCProtectionDelay, this.btnRead_RCProtectionDelay, this.btnSet_RCProtectionDelay);
-            this.PlaceRow(this.groupBox20, 0, 2, "CurrentZeroRange", this.txtb_CurrentZeroRange, this.btnRead_CurrentZeroRange, this.btnSet_CurrentZeroRange);
-            this.PlaceRow(this.groupBox20, 0, 3, "ClearCalibrationPara", this.txtb_ClearCalibrationPara, this.btnRead_ClearCalibrationPara, this.btnSet_ClearCalibrationPara);
-            this.PlaceRow(this.groupBox20, 0, 4, "FactoryMode", this.txtb_FactoryMode, this.btnRead_FactoryMode, this.btnSet_FactoryMode);
+            // Called directly because the help text must be loaded at construction. If the
+            // designer also wires Load, it runs a second time.
+            this.Form1_Load(this, null);
 
-            //
-            // 校准
-            //
-            this.PlaceGroup(this.tabPage10, this.groupBox21, "单体电压校准", 8, 8, 780, 526);
-            this.PlaceRow(this.groupBox21, 0, 0, "Cell1OffsetFactor", this.txtb_Cell1OffsetFactor, this.btnRead_Cell1OffsetFactor, this.btnSet_Cell1OffsetFactor);
-            this.PlaceRow(this.groupBox21, 0, 1, "Cell2OffsetFactor", this.txtb_Cell2OffsetFactor, this.btnRead_Cell2OffsetFactor, this.btnSet_Cell2OffsetFactor);
-            this.PlaceRow(this.groupBox21, 0, 2, "Cell3OffsetFactor", this.txtb_Cell3OffsetFactor, this.btnRead_Cell3OffsetFactor, this.btnSet_Cell3OffsetFactor);
-            this.PlaceRow(this.groupBox21, 0, 3, "Cell4OffsetFactor", this.txtb_Cell4OffsetFactor, this.btnRead_Cell4OffsetFactor, this.btnSet_Cell4OffsetFactor);
-            this.PlaceRow(this.groupBox21, 0, 4, "Cell5OffsetFactor", this.txtb_Cell5OffsetFactor, this.btnRead_Cell5OffsetFactor, this.btnSet_Cell5OffsetFactor);
-            this.PlaceRow(this.groupBox21, 0, 5, "Cell6OffsetFactor", this.txtb_Cell6OffsetFactor, this.btnRead_Cell6OffsetFactor, this.btnSet_Cell6OffsetFactor);
-            this.PlaceRow(this.groupBox21, 0, 6, "Cell7OffsetFactor", this.txtb_Cell7OffsetFactor, this.btnRead_Cell7OffsetFactor, this.btnSet_Cell7OffsetFactor);
-            this.PlaceRow(this.groupBox21, 0, 7, "Cell8OffsetFactor", this.txtb_Cell8OffsetFactor, this.btnRead_Cell8OffsetFactor, this.btnSet_Cell8OffsetFactor);
-            this.PlaceRow(this.groupBox21, 0, 8, "Cell9OffsetFactor", this.txtb_Cell9OffsetFactor, this.btnRead_Cell9OffsetFactor, this.btnSet_Cell9OffsetFactor);
-            this.PlaceRow(this.groupBox21, 0, 9, "Cell10OffsetFactor", this.txtb_Cell10OffsetFactor, this.btnRead_Cell10OffsetFactor, this.btnSet_Cell10OffsetFactor);
-            this.PlaceRow(this.groupBox21, 0, 10, "Cell11OffsetFactor", this.txtb_Cell11OffsetFactor, this.btnRead_Cell11OffsetFactor, this.btnSet_Cell11OffsetFactor);
-            this.PlaceRow(this.groupBox21, 0, 11, "Cell12OffsetFactor", this.txtb_Cell12OffsetFactor, this.btnRead_Cell12OffsetFactor, this.btnSet_Cell12OffsetFactor);
-            this.PlaceRow(this.groupBox21, 0, 12, "Cell13OffsetFactor", this.txtb_Cell13OffsetFactor, this.btnRead_Cell13OffsetFactor, this.btnSet_Cell13OffsetFactor);
-            this.PlaceRow(this.groupBox21, 0, 13, "Cell14OffsetFactor", this.txtb_Cell14OffsetFactor, this.btnRead_Cell14OffsetFactor, this.btnSet_Cell14OffsetFactor);
-            this.PlaceRow(this.groupBox21, 0, 14, "Cell15OffsetFactor", this.txtb_Cell15OffsetFactor, this.btnRead_Cell15OffsetFactor, this.btnSet_Cell15OffsetFactor);
-            this.PlaceRow(this.groupBox21, 0, 15, "Cell16OffsetFactor", this.txtb_Cell16OffsetFactor, this.btnRead_Cell16OffsetFactor, this.btnSet_Cell16OffsetFactor);
-            this.PlaceRow(this.groupBox21, 1, 0, "Cell1VoltOffset", this.txtb_Cell1VoltOffset, this.btnRead_Cell1VoltOffset, this.btnSet_Cell1VoltOffset);
-            this.PlaceRow(this.groupBox21, 1, 1, "Cell2VoltOffset", this.txtb_Cell2VoltOffset, this.btnRead_Cell2VoltOffset, this.btnSet_Cell2VoltOffset);
-            this.PlaceRow(this.groupBox21, 1, 2, "Cell3VoltOffset", this.txtb_Cell3VoltOffset, this.btnRead_Cell3VoltOffset, this.btnSet_Cell3VoltOffset);
-            this.PlaceRow(this.groupBox21, 1, 3, "Cell4VoltOffset", this.txtb_Cell4VoltOffset, this.btnRead_Cell4VoltOffset, this.btnSet_Cell4VoltOffset);
-            this.PlaceRow(this.groupBox21, 1, 4, "Cell5VoltOffset", this.txtb_Cell5VoltOffset, this.btnRead_Cell5VoltOffset, this.btnSet_Cell5VoltOffset);
-            this.PlaceRow(this.groupBox21, 1, 5, "Cell6VoltOffset", this.txtb_Cell6VoltOffset, this.btnRead_Cell6VoltOffset, this.btnSet_Cell6VoltOffset);
-            this.PlaceRow(this.groupBox21, 1, 6, "Cell7VoltOffset", this.txtb_Cell7VoltOffset, this.btnRead_Cell7VoltOffset, this.btnSet_Cell7VoltOffset);
-            this.PlaceRow(this.groupBox21, 1, 7, "Cell8VoltOffset", this.txtb_Cell8VoltOffset, this.btnRead_Cell8VoltOffset, this.btnSet_Cell8VoltOffset);
-            this.PlaceRow(this.groupBox21, 1, 8, "Cell9VoltOffset", this.txtb_Cell9VoltOffset, this.btnRead_Cell9VoltOffset, this.btnSet_Cell9VoltOffset);
-            this.PlaceRow(this.groupBox21, 1, 9, "Cell10VoltOffset", this.txtb_Cell10VoltOffset, this.btnRead_Cell10VoltOffset, this.btnSet_Cell10VoltOffset);
-            this.PlaceRow(this.groupBox21, 1, 10, "Cell11VoltOffset", this.txtb_Cell11VoltOffset, this.btnRead_Cell11VoltOffset, this.btnSet_Cell11VoltOffset);
-            this.PlaceRow(this.groupBox21, 1, 11, "Cell12VoltOffset", this.txtb_Cell12VoltOffset, this.btnRead_Cell12VoltOffset, this.btnSet_Cell12VoltOffset);
-            this.PlaceRow(this.groupBox21, 1, 12, "Cell13VoltOffset", this.txtb_Cell13VoltOffset, this.btnRead_Cell13VoltOffset, this.btnSet_Cell13VoltOffset);
-            this.PlaceRow(this.groupBox21, 1, 13, "Cell14VoltOffset", this.txtb_Cell14VoltOffset, this.btnRead_Cell14VoltOffset, this.btnSet_Cell14VoltOffset);
-            this.PlaceRow(this.groupBox21, 1, 14, "Cell15VoltOffset", this.txtb_Cell15VoltOffset, this.btnRead_Cell15VoltOffset, this.btnSet_Cell15VoltOffset);
-            this.PlaceRow(this.groupBox21, 1, 15, "Cell16VoltOffset", this.txtb_Cell16VoltOffset, this.btnRead_Cell16VoltOffset, this.btnSet_Cell16VoltOffset);
-            this.Place(this.groupBox21, this.btnSet_AllVoltOffset, "设置全部电压校准", 10, 478, 160, 28);
-            this.PlaceGroup(this.tabPage10, this.groupBox22, "温度偏移", 796, 8, 392, 254);
-            this.PlaceRow(this.groupBox22, 0, 0, "Temp1Offset", this.txtb_Temp1Offset, this.btnRead_Temp1Offset, this.btnSet_Temp1Offset);
-            this.PlaceRow(this.groupBox22, 0, 1, "Temp2Offset", this.txtb_Temp2Offset, this.btnRead_Temp2Offset, this.btnSet_Temp2Offset);
-            this.PlaceRow(this.groupBox22, 0, 2, "Temp3Offset", this.txtb_Temp3Offset, this.btnRead_Temp3Offset, this.btnSet_Temp3Offset);
-            this.PlaceRow(this.groupBox22, 0, 3, "Temp4Offset", this.txtb_Temp4Offset, this.btnRead_Temp4Offset, this.btnSet_Temp4Offset);
-            this.PlaceRow(this.groupBox22, 0, 4, "Temp5Offset", this.txtb_Temp5Offset, this.btnRead_Temp5Offset, this.btnSet_Temp5Offset);
-            this.PlaceRow(this.groupBox22, 0, 5, "Temp6Offset", this.txtb_Temp6Offset, this.btnRead_Temp6Offset, this.btnSet_Temp6Offset);
-            this.PlaceRow(this.groupBox22, 0, 6, "Temp7Offset", this.txtb_Temp7Offset, this.btnRead_Temp7Offset, this.btnSet_Temp7Offset);
-            this.PlaceRow(this.groupBox22, 0, 7, "Temp8Offset", this.txtb_Temp8Offset, this.btnRead_Temp8Offset, this.btnSet_Temp8Offset);
-            this.PlaceGroup(this.tabPage10, this.groupBox23, "采样线偏移 / 温度偏移", 8, 540, 780, 402);
-            this.PlaceRow(this.groupBox23, 0, 0, "Line1Offset", this.txtb_Line1Offset, this.btnRead_Line1Offset, this.btnSet_Line1Offset);
-            this.PlaceRow(this.groupBox23, 0, 1, "Line2Offset", this.txtb_Line2Offset, this.btnRead_Line2Offset, this.btnSet_Line2Offset);
-            this.PlaceRow(this.groupBox23, 0, 2, "Line3Offset", this.txtb_Line3Offset, this.btnRead_Line3Offset, this.btnSet_Line3Offset);
-            this.PlaceRow(this.groupBox23, 0, 3, "Line4Offset", this.txtb_Line4Offset, this.btnRead_Line4Offset, this.btnSet_Line4Offset);
-            this.PlaceRow(this.groupBox23, 0, 4, "Line5Offset", this.txtb_Line5Offset, this.btnRead_Line5Offset, this.btnSet_Line5Offset);
-            this.PlaceRow(this.groupBox23, 0, 5, "Line6Offset", this.txtb_Line6Offset, this.btnRead_Line6Offset, this.btnSet_Line6Offset);
-            this.PlaceRow(this.groupBox23, 0, 6, "Line7Offset", this.txtb_Line7Offset, this.btnRead_Line7Offset, this.btnSet_Line7Offset);
-            this.PlaceRow(this.groupBox23, 0, 7, "Line8Offset", this.txtb_Line8Offset, this.btnRead_Line8Offset, this.btnSet_Line8Offset);
-            this.PlaceRow(this.groupBox23, 0, 8, "Line9Offset", this.txtb_Line9Offset, this.btnRead_Line9Offset, this.btnSet_Line9Offset);
-            this.PlaceRow(this.groupBox23, 0, 9, "Line10Offset", this.txtb_Line10Offset, this.btnRead_Line10Offset, this.btnSet_Line10Offset);
-            this.PlaceRow(this.groupBox23, 0, 10, "Line11Offset", this.txtb_Line11Offset, this.btnRead_Line11Offset, this.btnSet_Line11Offset);
-            this.PlaceRow(this.groupBox23, 0, 11, "Line12Offset", this.txtb_Line12Offset, this.btnRead_Line12Offset, this.btnSet_Line12Offset);
-            this.PlaceRow(this.groupBox23, 1, 0, "Line13Offset", this.txtb_Line13Offset, this.btnRead_Line13Offset, this.btnSet_Line13Offset);
-            this.PlaceRow(this.groupBox23, 1, 1, "Line14Offset", this.txtb_Line14Offset, this.btnRead_Line14Offset, this.btnSet_Line14Offset);
-            this.PlaceRow(this.groupBox23, 1, 2, "Line15Offset", this.txtb_Line15Offset, this.btnRead_Line15Offset, this.btnSet_Line15Offset);
-            this.PlaceRow(this.groupBox23, 1, 3, "Line16Offset", this.txtb_Line16Offset, this.btnRead_Line16Offset, this.btnSet_Line16Offset);
-            this.PlaceRow(this.groupBox23, 1, 4, "Temp9Offset", this.txtb_Temp9Offset, this.btnRead_Temp9Offset, this.btnSet_Temp9Offset);
-            this.PlaceRow(this.groupBox23, 1, 5, "Temp10Offset", this.txtb_Temp10Offset, this.btnRead_Temp10Offset, this.btnSet_Temp10Offset);
-            this.PlaceRow(this.groupBox23, 1, 6, "Temp11Offset", this.txtb_Temp11Offset, this.btnRead_Temp11Offset, this.btnSet_Temp11Offset);
-            this.PlaceRow(this.groupBox23, 1, 7, "Temp12Offset", this.txtb_Temp12Offset, this.btnRead_Temp12Offset, this.btnSet_Temp12Offset);
-            this.PlaceRow(this.groupBox23, 1, 8, "Temp13Offset", this.txtb_Temp13Offset, this.btnRead_Temp13Offset, this.btnSet_Temp13Offset);
-            this.PlaceRow(this.groupBox23, 1, 9, "Temp14Offset", this.txtb_Temp14Offset, this.btnRead_Temp14Offset, this.btnSet_Temp14Offset);
-            this.PlaceRow(this.groupBox23, 1, 10, "Temp15Offset", this.txtb_Temp15Offset, this.btnRead_Temp15Offset, this.btnSet_Temp15Offset);
-            this.PlaceRow(this.groupBox23, 1, 11, "Temp16Offset", this.txtb_Temp16Offset, this.btnRead_Temp16Offset, this.btnSet_Temp16Offset);
-            this.Place(this.groupBox23, this.btnSet_AllTempAndLineOffset, "设置全部温度/采样线偏移", 10, 364, 200, 28);
+            InitToolTips();
+            // Caption check against the designer text; with the port still closed, polling and
+            // manual reading start disabled.
+            if (btn_OpenSerialPort.Text == "打开串口")
+            {
+                btnRead.Enabled = false;
+                btn_Start.Enabled = false;
+            }
+        }
 
-            //
-            // 告警保护
-            //
-            this.PlaceGroup(this.tabPage11, this.groupBox24, "单体过压", 8, 8, 392, 254);
-            this.PlaceRow(this.groupBox24, 0, 0, "CellOverVoltAlarm", this.txtb_CellOverVoltAlarm, this.btnRead_CellOverVoltAlarm, this.btnSet_CellOverVoltAlarm);
-            this.PlaceRow(this.groupBox24, 0, 1, "CellOverVoltAlarmRe", this.txtb_CellOverVoltAlarmRe, this.btnRead_CellOverVoltAlarmRe, this.btnSet_CellOverVoltAlarmRe);
-            this.PlaceRow(this.groupBox24, 0, 2, "CellOverVoltAlarmDelay", this.txtb_CellOverVoltAlarmDelay, this.btnRead_CellOverVoltAlarmDelay, this.btnSet_CellOverVoltAlarmDelay);
-            this.PlaceRow(this.groupBox24, 0, 3, "CellOverVoltAlarmReDelay", this.txtb_CellOverVoltAlarmReDelay, this.btnRead_CellOverVoltAlarmReDelay, this.btnSet_CellOverVoltAlarmReDelay);
-            this.PlaceRow(this.groupBox24, 0, 4, "CellOverVoltProtect", this.txtb_CellOverVoltProtect, this.btnRead_CellOverVoltProtect, this.btnSet_CellOverVoltProtect);
-            this.PlaceRow(this.groupBox24, 0, 5, "CellOverVoltProtectRe", this.txtb_CellOverVoltProtectRe, this.btnRead_CellOverVoltProtectRe, this.btnSet_CellOverVoltProtectRe);
-            this.PlaceRow(this.groupBox24, 0, 6, "CellOverVoltProtectDelay", this.txtb_CellOverVoltProtectDelay, this.btnRead_CellOverVoltProtectDelay, this.btnSet_CellOverVoltProtectDelay);
-            this.PlaceRow(this.groupBox24, 0, 7, "CellOverVoltProtectReDelay", this.txtb_CellOverVoltProtectReDelay, this.btnRead_CellOverVoltProtectReDelay, this.btnSet_CellOverVoltProtectReDelay);
-            this.PlaceGroup(this.tabPage11, this.groupBox25, "单体欠压", 408, 8, 392, 254);
-            this.PlaceRow(this.groupBox25, 0, 0, "CellUnderVoltAlarm", this.txtb_CellUnderVoltAlarm, this.btnRead_CellUnderVoltAlarm, this.btnSet_CellUnderVoltAlarm);
-            this.PlaceRow(this.groupBox25, 0, 1, "CellUnderVoltAlarmRe", this.txtb_CellUnderVoltAlarmRe, this.btnRead_CellUnderVoltAlarmRe, this.btnSet_CellUnderVoltAlarmRe);
-            this.PlaceRow(this.groupBox25, 0, 2, "CellUnderVoltAlarmDelay", this.txtb_CellUnderVoltAlarmDelay, this.btnRead_CellUnderVoltAlarmDelay, this.btnSet_CellUnderVoltAlarmDelay);
-            this.PlaceRow(this.groupBox25, 0, 3, "CellUnderVoltAlarmReDelay", this.txtb_CellUnderVoltAlarmReDelay, this.btnRead_CellUnderVoltAlarmReDelay, this.btnSet_CellUnderVoltAlarmReDelay);
-            this.PlaceRow(this.groupBox25, 0, 4, "CellUnderVoltProtect", this.txtb_CellUnderVoltProtect, this.btnRead_CellUnderVoltProtect, this.btnSet_CellUnderVoltProtect);
-            this.PlaceRow(this.groupBox25, 0, 5, "CellUnderVoltProtectRe", this.txtb_CellUnderVoltProtectRe, this.btnRead_CellUnderVoltProtectRe, this.btnSet_CellUnderVoltProtectRe);
-            this.PlaceRow(this.groupBox25, 0, 6, "CellUnderVoltProtectDelay", this.txtb_CellUnderVoltProtectDelay, this.btnRead_CellUnderVoltProtectDelay, this.btnSet_CellUnderVoltProtectDelay);
-            this.PlaceRow(this.groupBox25, 0, 7, "CellUnderVoltProtectReDelay", this.txtb_CellUnderVoltProtectReDelay, this.btnRead_CellUnderVoltProtectReDelay, this.btnSet_CellUnderVoltProtectReDelay);
-            this.PlaceGroup(this.tabPage11, this.groupBox27, "总压过压", 8, 278, 392, 254);
-            this.PlaceRow(this.groupBox27, 0, 0, "TotalOverVoltAlarm", this.txtb_TotalOverVoltAlarm, this.btnRead_TotalOverVoltAlarm, this.btnSet_TotalOverVoltAlarm);
-            this.PlaceRow(this.groupBox27, 0, 1, "TotalOverVoltAlarmRe", this.txtb_TotalOverVoltAlarmRe, this.btnRead_TotalOverVoltAlarmRe, this.btnSet_TotalOverVoltAlarmRe);
-            this.PlaceRow(this.groupBox27, 0, 2, "TotalOverVoltAlarmDelay", this.txtb_TotalOverVoltAlarmDelay, this.btnRead_TotalOverVoltAlarmDelay, this.btnSet_TotalOverVoltAlarmDelay);
-            this.PlaceRow(this.groupBox27, 0, 3, "TotalOverVoltAlarmReDelay", this.txtb_TotalOverVoltAlarmReDelay, this.btnRead_TotalOverVoltAlarmReDelay, this.btnSet_TotalOverVoltAlarmReDelay);
-            this.PlaceRow(this.groupBox27, 0, 4, "TotalOverVoltPortect", this.txtb_TotalOverVoltProtect, this.btnRead_TotalOverVoltProtect, this.btnSet_TotalOverVoltProtect);
-            this.PlaceRow(this.groupBox27, 0, 5, "TotalOverVoltPortectRe", this.txtb_TotalOverVoltProtectRe, this.btnRead_TotalOverVoltProtectRe, this.btnSet_TotalOverVoltProtectRe);
-            this.PlaceRow(this.groupBox27, 0, 6, "TotalOverVoltPortectDelay", this.txtb_TotalOverVoltProtectDelay, this.btnRead_TotalOverVoltProtectDelay, this.btnSet_TotalOverVoltProtectDelay);
-            this.PlaceRow(this.groupBox27, 0, 7, "TotalOverVoltPortectReDelay", this.txtb_TotalOverVoltProtectReDelay, this.btnRead_TotalOverVoltProtectReDelay, this.btnSet_TotalOverVoltProtectReDelay);
-            this.PlaceGroup(this.tabPage11, this.groupBox28, "总压欠压", 408, 278, 392, 254);
-            this.PlaceRow(this.groupBox28, 0, 0, "TotalUnderVoltAlarm", this.txtb_TotalUnderVoltAlarm, this.btnRead_TotalUnderVoltAlarm, this.btnSet_TotalUnderVoltAlarm);
-            this.PlaceRow(this.groupBox28, 0, 1, "TotalUnderVoltAlarmRe", this.txtb_TotalUnderVoltAlarmRe, this.btnRead_TotalUnderVoltAlarmRe, this.btnSet_TotalUnderVoltAlarmRe);
-            this.PlaceRow(this.groupBox28, 0, 2, "TotalUnderVoltAlarmDelay", this.txtb_TotalUnderVoltAlarmDelay, this.btnRead_TotalUnderVoltAlarmDelay, this.btnSet_TotalUnderVoltAlarmDelay);
-            this.PlaceRow(this.groupBox28, 0, 3, "TotalUnderVoltAlarmReDelay", this.txtb_TotalUnderVoltAlarmReDelay, this.btnRead_TotalUnderVoltAlarmReDelay, this.btnSet_TotalUnderVoltAlarmReDelay);
-            this.PlaceRow(this.groupBox28, 0, 4, "TotalUnderVoltProtect", this.txtb_TotalUnderVoltProtect, this.btnRead_TotalUnderVoltProtect, this.btnSet_TotalUnderVoltProtect);
-            this.PlaceRow(this.groupBox28, 0, 5, "TotalUnderVoltProtectRe", this.txtb_TotalUnderVoltProtectRe, this.btnRead_TotalUnderVoltProtectRe, this.btnSet_TotalUnderVoltProtectRe);
-            this.PlaceRow(this.groupBox28, 0, 6, "TotalUnderVoltProtectDelay", this.txtb_TotalUnderVoltProtectDelay, this.btnRead_TotalUnderVoltProtectDelay, this.btnSet_TotalUnderVoltProtectDelay);
-            this.PlaceRow(this.groupBox28, 0, 7, "TotalUnderVoltProtectReDelay", this.txtb_TotalUnderVoltProtectReDelay, this.btnRead_TotalUnderVoltProtectReDelay, this.btnSet_TotalUnderVoltProtectReDelay);
-            this.PlaceGroup(this.tabPage12, this.groupBox29, "充电高温", 8, 8, 392, 254);
-            this.PlaceRow(this.groupBox29, 0, 0, "ChgHighTempAlarm", this.txtb_ChgHighTempAlarm, this.btnRead_ChgHighTempAlarm, this.btnSet_ChgHighTempAlarm);
-            this.PlaceRow(this.groupBox29, 0, 1, "ChgHighTempAlarmRe", this.txtb_ChgHighTempAlarmRe, this.btnRead_ChgHighTempAlarmRe, this.btnSet_ChgHighTempAlarmRe);
-            this.PlaceRow(this.groupBox29, 0, 2, "ChgHighTempAlarmDelay", this.txtb_ChgHighTempAlarmDelay, this.btnRead_ChgHighTempAlarmDelay, this.btnSet_ChgHighTempAlarmDelay);
-            this.PlaceRow(this.groupBox29, 0, 3, "ChgHighTempAlarmReDelay", this.txtb_ChgHighTempAlarmReDelay, this.btnRead_ChgHighTempAlarmReDelay, this.btnSet_ChgHighTempAlarmReDelay);
-            this.PlaceRow(this.groupBox29, 0, 4, "ChgHighTempProtect", this.txtb_ChgHighTempProtect, this.btnRead_ChgHighTempProtect, this.btnSet_ChgHighTempProtect);
-            this.PlaceRow(this.groupBox29, 0, 5, "ChgHighTempProtectRe", this.txtb_ChgHighTempProtectRe, this.btnRead_ChgHighTempProtectRe, this.btnSet_ChgHighTempProtectRe);
-            this.PlaceRow(this.groupBox29, 0, 6, "ChgHighTempProtectDelay", this.txtb_ChgHighTempProtectDelay, this.btnRead_ChgHighTempProtectDelay, this.btnSet_ChgHighTempProtectDelay);
-            this.PlaceRow(this.groupBox29, 0, 7, "ChgHighTempProtectReDelay", this.txtb_ChgHighTempProtectReDelay, this.btnRead_ChgHighTempProtectReDelay, this.btnSet_ChgHighTempProtectReDelay);
-            this.PlaceGroup(this.tabPage12, this.groupBox30, "放电高温", 408, 8, 392, 254);
-            this.PlaceRow(this.groupBox30, 0, 0, "DsgHighTempAlarm", this.txtb_DsgHighTempAlarm, this.btnRead_DsgHighTempAlarm, this.btnSet_DsgHighTempAlarm);
-            this.PlaceRow(this.groupBox30, 0, 1, "DsgHighTempAlarmRe", this.txtb_DsgHighTempAlarmRe, this.btnRead_DsgHighTempAlarmRe, this.btnSet_DsgHighTempAlarmRe);
-            this.PlaceRow(this.groupBox30, 0, 2, "DsgHighTempAlarmDelay", this.txtb_DsgHighTempAlarmDelay, this.btnRead_DsgHighTempAlarmDelay, this.btnSet_DsgHighTempAlarmDelay);
-            this.PlaceRow(this.groupBox30, 0, 3, "DsgHighTempAlarmReDelay", this.txtb_DsgHighTempAlarmReDelay, this.btnRead_DsgHighTempAlarmReDelay, this.btnSet_DsgHighTempAlarmReDelay);
-            this.PlaceRow(this.groupBox30, 0, 4, "DsgHighTempProtect", this.txtb_DsgHighTempProtect, this.btnRead_DsgHighTempProtect, this.btnSet_DsgHighTempProtect);
-            this.PlaceRow(this.groupBox30, 0, 5, "DsgHighTempProtectRe", this.txtb_DsgHighTempProtectRe, this.btnRead_DsgHighTempProtectRe, this.btnSet_DsgHighTempProtectRe);
-            this.PlaceRow(this.groupBox30, 0, 6, "DsgHighTempProtectDelay", this.txtb_DsgHighTempProtectDelay, this.btnRead_DsgHighTempProtectDelay, this.btnSet_DsgHighTempProtectDelay);
-            this.PlaceRow(this.groupBox30, 0, 7, "DsgHighTempProtectReDelay", this.txtb_DsgHighTempProtectReDelay, this.btnRead_DsgHighTempProtectReDelay, this.btnSet_DsgHighTempProtectReDelay);
-            this.PlaceGroup(this.tabPage12, this.groupBox31, "充电低温", 8, 278, 392, 254);
-            this.PlaceRow(this.groupBox31, 0, 0, "ChgLowTempAlarm", this.txtb_ChgLowTempAlarm, this.btnRead_ChgLowTempAlarm, this.btnSet_ChgLowTempAlarm);
-            this.PlaceRow(this.groupBox31, 0, 1, "ChgLowTempAlarmRe", this.txtb_ChgLowTempAlarmRe, this.btnRead_ChgLowTempAlarmRe, this.btnSet_ChgLowTempAlarmRe);
-            this.PlaceRow(this.groupBox31, 0, 2, "ChgLowTempAlarmDelay", this.txtb_ChgLowTempAlarmDelay, this.btnRead_ChgLowTempAlarmDelay, this.btnSet_ChgLowTempAlarmDelay);
-            this.PlaceRow(this.groupBox31, 0, 3, "ChgLowTempAlarmReDelay", this.txtb_ChgLowTempAlarmReDelay, this.btnRead_ChgLowTempAlarmReDelay, this.btnSet_ChgLowTempAlarmReDelay);
-            this.PlaceRow(this.groupBox31, 0, 4, "ChgLowTempProtect", this.txtb_ChgLowTempProtect, this.btnRead_ChgLowTempProtect, this.btnSet_ChgLowTempProtect);
-            this.PlaceRow(this.groupBox31, 0, 5, "ChgLowTempProtectRe", this.txtb_ChgLowTempProtectRe, this.btnRead_ChgLowTempProtectRe, this.btnSet_ChgLowTempProtectRe);
-            this.PlaceRow(this.groupBox31, 0, 6, "ChgLowTempProtectDelay", this.txtb_ChgLowTempProtectDelay, this.btnRead_ChgLowTempProtectDelay, this.btnSet_ChgLowTempProtectDelay);
-            this.PlaceRow(this.groupBox31, 0, 7, "ChgLowTempProtectReDelay", this.txtb_ChgLowTempProtectReDelay, this.btnRead_ChgLowTempProtectReDelay, this.btnSet_ChgLowTempProtectReDelay);
-            this.PlaceGroup(this.tabPage12, this.groupBox32, "放电低温", 408, 278, 392, 254);
-            this.PlaceRow(this.groupBox32, 0, 0, "DsgLowTempAlarm", this.txtb_DsgLowTempAlarm, this.btnRead_DsgLowTempAlarm, this.btnSet_DsgLowTempAlarm);
-            this.PlaceRow(this.groupBox32, 0, 1, "DsgLowTempAlarmRe", this.txtb_DsgLowTempAlarmRe, this.btnRead_DsgLowTempAlarmRe, this.btnSet_DsgLowTempAlarmRe);
-            this.PlaceRow(this.groupBox32, 0, 2, "DsgLowTempAlarmDelay", this.txtb_DsgLowTempAlarmDelay, this.btnRead_DsgLowTempAlarmDelay, this.btnSet_DsgLowTempAlarmDelay);
-            this.PlaceRow(this.groupBox32, 0, 3, "DsgLowTempAlarmReDelay", this.txtb_DsgLowTempAlarmReDelay, this.btnRead_DsgLowTempAlarmReDelay, this.btnSet_DsgLowTempAlarmReDelay);
-            this.PlaceRow(this.groupBox32, 0, 4, "DsgLowTempProtect", this.txtb_DsgLowTempProtect, this.btnRead_DsgLowTempProtect, this.btnSet_DsgLowTempProtect);
-            this.PlaceRow(this.groupBox32, 0, 5, "DsgLowTempProtectRe", this.txtb_DsgLowTempProtectRe, this.btnRead_DsgLowTempProtectRe, this.btnSet_DsgLowTempProtectRe);
-            this.PlaceRow(this.groupBox32, 0, 6, "DsgLowTempProtectDelay", this.txtb_DsgLowTempProtectDelay, this.btnRead_DsgLowTempProtectDelay, this.btnSet_DsgLowTempProtectDelay);
-            this.PlaceRow(this.groupBox32, 0, 7, "DsgLowTempProtectReDelay", this.txtb_DsgLowTempProtectReDelay, this.btnRead_DsgLowTempProtectReDelay, this.btnSet_DsgLowTempProtectReDelay);
-            this.PlaceGroup(this.tabPage13, this.groupBox33, "单体压差", 8, 8, 392, 254);
-            this.PlaceRow(this.groupBox33, 0, 0, "CellDiffVoltAlarm", this.txtb_CellDiffVoltAlarm, this.btnRead_CellDiffVoltAlarm, this.btnSet_CellDiffVoltAlarm);
-            this.PlaceRow(this.groupBox33, 0, 1, "CellDiffVoltAlarmRe", this.txtb_CellDiffVoltAlarmRe, this.btnRead_CellDiffVoltAlarmRe, this.btnSet_CellDiffVoltAlarmRe);
-            this.PlaceRow(this.groupBox33, 0, 2, "CellDiffVoltAlarmDelay", this.txtb_CellDiffVoltAlarmDelay, this.btnRead_CellDiffVoltAlarmDelay, this.btnSet_CellDiffVoltAlarmDelay);
-            this.PlaceRow(this.groupBox33, 0, 3, "CellDiffVoltAlarmReDelay", this.txtb_CellDiffVoltAlarmReDelay, this.btnRead_CellDiffVoltAlarmReDelay, this.btnSet_CellDiffVoltAlarmReDelay);
-            this.PlaceRow(this.groupBox33, 0, 4, "CellDiffVoltProtect", this.txtb_CellDiffVoltProtect, this.btnRead_CellDiffVoltProtect, this.btnSet_CellDiffVoltProtect);
-            this.PlaceRow(this.groupBox33, 0, 5, "CellDiffVoltProtectRe", this.txtb_CellDiffVoltProtectRe, this.btnRead_CellDiffVoltProtectRe, this.btnSet_CellDiffVoltProtectRe);
-            this.PlaceRow(this.groupBox33, 0, 6, "CellDiffVoltProtectDelay", this.txtb_CellDiffVoltProtectDelay, this.btnRead_CellDiffVoltProtectDelay, this.btnSet_CellDiffVoltProtectDelay);
-            this.PlaceRow(this.groupBox33, 0, 7, "CellDiffVoltProtectReDelay", this.txtb_CellDiffVoltProtectReDelay, this.btnRead_CellDiffVoltProtectReDelay, this.btnSet_CellDiffVoltProtectReDelay);
-            this.PlaceGroup(this.tabPage13, this.groupBox36, "限流板高温", 408, 8, 392, 254);
-            this.PlaceRow(this.groupBox36, 0, 0, "CLTempHighAlarm", this.txtb_CLTempHighAlarm, this.btnRead_CLTempHighAlarm, this.btnSet_CLTempHighAlarm);
-            this.PlaceRow(this.groupBox36, 0, 1, "CLTempHighAlarmRe", this.txtb_CLTempHighAlarmRe, this.btnRead_CLTempHighAlarmRe, this.btnSet_CLTempHighAlarmRe);
-            this.PlaceRow(this.groupBox36, 0, 2, "CLTempHighAlarmDelay", this.txtb_CLTempHighAlarmDelay, this.btnRead_CLTempHighAlarmDelay, this.btnSet_CLTempHighAlarmDelay);
-            this.PlaceRow(this.groupBox36, 0, 3, "CLTempHighAlarmReDelay", this.txtb_CLTempHighAlarmReDelay, this.btnRead_CLTempHighAlarmReDelay, this.btnSet_CLTempHighAlarmReDelay);
-            this.PlaceRow(this.groupBox36, 0, 4, "CLTempHighProtect", this.txtb_CLTempHighProtect, this.btnRead_CLTempHighProtect, this.btnSet_CLTempHighProtect);
-            this.PlaceRow(this.groupBox36, 0, 5, "CLTempHighProtectRe", this.txtb_CLTempHighProtectRe, this.btnRead_CLTempHighProtectRe, this.btnSet_CLTempHighProtectRe);
-            this.PlaceRow(this.groupBox36, 0, 6, "CLTempHighProtectDelay", this.txtb_CLTempHighProtectDelay, this.btnRead_CLTempHighProtectDelay, this.btnSet_CLTempHighProtectDelay);
-            this.PlaceRow(this.groupBox36, 0, 7, "CLTempHighProtectReDelay", this.txtb_CLTempHighProtectReDelay, this.btnRead_CLTempHighProtectReDelay, this.btnSet_CLTempHighProtectReDelay);
-            this.PlaceGroup(this.tabPage14, this.groupBox37, "充电过流", 8, 8, 392, 366);
-            this.PlaceRow(this.groupBox37, 0, 0, "ChgOCAlarm", this.txtb_ChgOCAlarm, this.btnRead_ChgOCAlarm, this.btnSet_ChgOCAlarm);
-            this.PlaceRow(this.groupBox37, 0, 1, "ChgOCAlarmRe", this.txtb_ChgOCAlarmRe, this.btnRead_ChgOCAlarmRe, this.btnSet_ChgOCAlarmRe);
-            this.PlaceRow(this.groupBox37, 0, 2, "ChgOCAlarmDelay", this.txtb_ChgOCAlarmDelay, this.btnRead_ChgOCAlarmDelay, this.btnSet_ChgOCAlarmDelay);
-            this.PlaceRow(this.groupBox37, 0, 3, "ChgOCAlarmReDelay", this.txtb_ChgOCAlarmReDelay, this.btnRead_ChgOCAlarmReDelay, this.btnSet_ChgOCAlarmReDelay);
-            this.PlaceRow(this.groupBox37, 0, 4, "ChgOCProtect1", this.txtb_ChgOCProtect1, this.btnRead_ChgOCProtect1, this.btnSet_ChgOCProtect1);
-            this.PlaceRow(this.groupBox37, 0, 5, "ChgOCProtect1Re", this.txtb_ChgOCProtect1Re, this.btnRead_ChgOCProtect1Re, this.btnSet_ChgOCProtect1Re);
-            this.PlaceRow(this.groupBox37, 0, 6, "ChgOCProtect1Delay", this.txtb_ChgOCProtect1Delay, this.btnRead_ChgOCProtect1Delay, this.btnSet_ChgOCProtect1Delay);
-            this.PlaceRow(this.groupBox37, 0, 7, "ChgOCProtect1ReDelay", this.txtb_ChgOCProtect1ReDelay, this.btnRead_ChgOCProtect1ReDelay, this.btnSet_ChgOCProtect1ReDelay);
-            this.PlaceRow(this.groupBox37, 0, 8, "ChgOCProtect2", this.txtb_ChgOCProtect2, this.btnRead_ChgOCProtect2, this.btnSet_ChgOCProtect2);
-            this.PlaceRow(this.groupBox37, 0, 9, "ChgOCProtect2Re", this.txtb_ChgOCProtect2Re, this.btnRead_ChgOCProtect2Re, this.btnSet_ChgOCProtect2Re);
-            this.PlaceRow(this.groupBox37, 0, 10, "ChgOCProtect2Delay", this.txtb_ChgOCProtect2Delay, this.btnRead_ChgOCProtect2Delay, this.btnSet_ChgOCProtect2Delay);
-            this.PlaceRow(this.groupBox37, 0, 11, "ChgOCProtect2ReDelay", this.txtb_ChgOCProtect2ReDelay, this.btnRead_ChgOCProtect2ReDelay, this.btnSet_ChgOCProtect2ReDelay);
-            this.PlaceGroup(this.tabPage14, this.groupBox38, "放电过流", 408, 8, 392, 366);
-            this.PlaceRow(this.groupBox38, 0, 0, "DsgOCAlarm", this.txtb_DsgOCAlarm, this.btnRead_DsgOCAlarm, this.btnSet_DsgOCAlarm);
-            this.PlaceRow(this.groupBox38, 0, 1, "DsgOCAlarmRe", this.txtb_DsgOCAlarmRe, this.btnRead_DsgOCAlarmRe, this.btnSet_DsgOCAlarmRe);
-            this.PlaceRow(this.groupBox38, 0, 2, "DsgOCAlarmDelay", this.txtb_DsgOCAlarmDelay, this.btnRead_DsgOCAlarmDelay, this.btnSet_DsgOCAlarmDelay);
-            this.PlaceRow(this.groupBox38, 0, 3, "DsgOCAlarmReDelay", this.txtb_DsgOCAlarmReDelay, this.btnRead_DsgOCAlarmReDelay, this.btnSet_DsgOCAlarmReDelay);
-            this.PlaceRow(this.groupBox38, 0, 4, "DsgOCProtect1", this.txtb_DsgOCProtect1, this.btnRead_DsgOCProtect1, this.btnSet_DsgOCProtect1);
-            this.PlaceRow(this.groupBox38, 0, 5, "DsgOCProtect1Re", this.txtb_DsgOCProtect1Re, this.btnRead_DsgOCProtect1Re, this.btnSet_DsgOCProtect1Re);
-            this.PlaceRow(this.groupBox38, 0, 6, "DsgOCProtect1Delay", this.txtb_DsgOCProtect1Delay, this.btnRead_DsgOCProtect1Delay, this.btnSet_DsgOCProtect1Delay);
-            this.PlaceRow(this.groupBox38, 0, 7, "DsgOCProtect1ReDelay", this.txtb_DsgOCProtect1ReDelay, this.btnRead_DsgOCProtect1ReDelay, this.btnSet_DsgOCProtect1ReDelay);
-            this.PlaceRow(this.groupBox38, 0, 8, "DsgOCProtect2", this.txtb_DsgOCProtect2, this.btnRead_DsgOCProtect2, this.btnSet_DsgOCProtect2);
-            this.PlaceRow(this.groupBox38, 0, 9, "DsgOCProtect2Re", this.txtb_DsgOCProtect2Re, this.btnRead_DsgOCProtect2Re, this.btnSet_DsgOCProtect2Re);
-            this.PlaceRow(this.groupBox38, 0, 10, "DsgOCProtect2Delay", this.txtb_DsgOCProtect2Delay, this.btnRead_DsgOCProtect2Delay, this.btnSet_DsgOCProtect2Delay);
-            this.PlaceRow(this.groupBox38, 0, 11, "DsgOCProtect2ReDelay", this.txtb_DsgOCProtect2ReDelay, this.btnRead_DsgOCProtect2ReDelay, this.btnSet_DsgOCProtect2ReDelay);
-            this.PlaceGroup(this.tabPage14, this.groupBox34, "低SOC", 808, 8, 392, 142);
-            this.PlaceRow(this.groupBox34, 0, 0, "LowSOCAlm", this.txtb_LowSOCAlm, this.btnRead_LowSOCAlm, this.btnSet_LowSOCAlm);
-            this.PlaceRow(this.groupBox34, 0, 1, "LowSOCAlmRe", this.txtb_LowSOCAlmRe, this.btnRead_LowSOCAlmRe, this.btnSet_LowSOCAlmRe);
-            this.PlaceRow(this.groupBox34, 0, 2, "LowSOCAlmDelay", this.txtb_LowSOCAlmDelay, this.btnRead_LowSOCAlmDelay, this.btnSet_LowSOCAlmDelay);
-            this.PlaceRow(this.groupBox34, 0, 3, "LowSOCAlmReDelay", this.txtb_LowSOCAlmReDelay, this.btnRead_LowSOCAlmReDelay, this.btnSet_LowSOCAlmReDelay);
-            this.PlaceGroup(this.tabPage15, this.groupBox35, "环境高温", 8, 8, 392, 254);
-            this.PlaceRow(this.groupBox35, 0, 0, "EnvirTempHighAlarm", this.txtb_EnvirTempHighAlarm, this.btnRead_EnvirTempHighAlarm, this.btnSet_EnvirTempHighAlarm);
-            this.PlaceRow(this.groupBox35, 0, 1, "EnvirTempHighAlarmRe", this.txtb_EnvirTempHighAlarmRe, this.btnRead_EnvirTempHighAlarmRe, this.btnSet_EnvirTempHighAlarmRe);
-            this.PlaceRow(this.groupBox35, 0, 2, "EnvirTempHighAlarmDelay", this.txtb_EnvirTempHighAlarmDelay, this.btnRead_EnvirTempHighAlarmDelay, this.btnSet_EnvirTempHighAlarmDelay);
-            this.PlaceRow(this.groupBox35, 0, 3, "EnvirTempHighAlarmReDelay", this.txtb_EnvirTempHighAlarmReDelay, this.btnRead_EnvirTempHighAlarmReDelay, this.btnSet_EnvirTempHighAlarmReDelay);
-            this.PlaceRow(this.groupBox35, 0, 4, "EnvirTempHighProtect", this.txtb_EnvirTempHighProtect, this.btnRead_EnvirTempHighProtect, this.btnSet_EnvirTempHighProtect);
-            this.PlaceRow(this.groupBox35, 0, 5, "EnvirTempHighProtectRe", this.txtb_EnvirTempHighProtectRe, this.btnRead_EnvirTempHighProtectRe, this.btnSet_EnvirTempHighProtectRe);
-            this.PlaceRow(this.groupBox35, 0, 6, "EnvirTempHighProtectDelay", this.txtb_EnvirTempHighProtectDelay, this.btnRead_EnvirTempHighProtectDelay, this.btnSet_EnvirTempHighProtectDelay);
-            this.PlaceRow(this.groupBox35, 0, 7, "EnvirTempHighProtectReDelay", this.txtb_EnvirTempHighProtectReDelay, this.btnRead_EnvirTempHighProtectReDelay, this.btnSet_EnvirTempHighProtectReDelay);
-            this.PlaceGroup(this.tabPage15, this.groupBox49, "环境低温", 408, 8, 392, 254);
-            this.PlaceRow(this.groupBox49, 0, 0, "EnvirTempLowAlarm", this.txtb_EnvirTempLowAlarm, this.btnRead_EnvirTempLowAlarm, this.btnSet_EnvirTempLowAlarm);
-            this.PlaceRow(this.groupBox49, 0, 1, "EnvirTempLowAlarmRe", this.txtb_EnvirTempLowAlarmRe, this.btnRead_EnvirTempLowAlarmRe, this.btnSet_EnvirTempLowAlarmRe);
-            this.PlaceRow(this.groupBox49, 0, 2, "EnvirTempLowAlarmDelay", this.txtb_EnvirTempLowAlarmDelay, this.btnRead_EnvirTempLowAlarmDelay, this.btnSet_EnvirTempLowAlarmDelay);
-            this.PlaceRow(this.groupBox49, 0, 3, "EnvirTempLowAlarmReDelay", this.txtb_EnvirTempLowAlarmReDelay, this.btnRead_EnvirTempLowAlarmReDelay, this.btnSet_EnvirTempLowAlarmReDelay);
-            this.PlaceRow(this.groupBox49, 0, 4, "EnvirTempLowProtect", this.txtb_EnvirTempLowProtect, this.btnRead_EnvirTempLowProtect, this.btnSet_EnvirTempLowProtect);
-            this.PlaceRow(this.groupBox49, 0, 5, "EnvirTempLowProtectRe", this.txtb_EnvirTempLowProtectRe, this.btnRead_EnvirTempLowProtectRe, this.btnSet_EnvirTempLowProtectRe);
-            this.PlaceRow(this.groupBox49, 0, 6, "EnvirTempLowProtectDelay", this.txtb_EnvirTempLowProtectDelay, this.btnRead_EnvirTempLowProtectDelay, this.btnSet_EnvirTempLowProtectDelay);
-            this.PlaceRow(this.groupBox49, 0, 7, "EnvirTempLowProtectReDelay", this.txtb_EnvirTempLowProtectReDelay, this.btnRead_EnvirTempLowProtectReDelay, this.btnSet_EnvirTempLowProtectReDelay);
-            this.PlaceGroup(this.tabPage15, this.groupBox39, "功率高温", 8, 278, 392, 254);
-            this.PlaceRow(this.groupBox39, 0, 0, "PowerTempHighAlarm", this.txtb_PowerTempHighAlarm, this.btnRead_PowerTempHighAlarm, this.btnSet_PowerTempHighAlarm);
-            this.PlaceRow(this.groupBox39, 0, 1, "PowerTempHighAlarmRe", this.txtb_PowerTempHighAlarmRe, this.btnRead_PowerTempHighAlarmRe, this.btnSet_PowerTempHighAlarmRe);
-            this.PlaceRow(this.groupBox39, 0, 2, "PowerTempHighAlarmDelay", this.txtb_PowerTempHighAlarmDelay, this.btnRead_PowerTempHighAlarmDelay, this.btnSet_PowerTempHighAlarmDelay);
-            this.PlaceRow(this.groupBox39, 0, 3, "PowerTempHighAlarmReDelay", this.txtb_PowerTempHighAlarmReDelay, this.btnRead_PowerTempHighAlarmReDelay, this.btnSet_PowerTempHighAlarmReDelay);
-            this.PlaceRow(this.groupBox39, 0, 4, "PowerTempHighProtect", this.txtb_PowerTempHighProtect, this.btnRead_PowerTempHighProtect, this.btnSet_PowerTempHighProtect);
-            this.PlaceRow(this.groupBox39, 0, 5, "PowerTempHighProtectRe", this.txtb_PowerTempHighProtectRe, this.btnRead_PowerTempHighProtectRe, this.btnSet_PowerTempHighProtectRe);
-            this.PlaceRow(this.groupBox39, 0, 6, "PowerTempHighProtectDelay", this.txtb_PowerTempHighProtectDelay, this.btnRead_PowerTempHighProtectDelay, this.btnSet_PowerTempHighProtectDelay);
-            this.PlaceRow(this.groupBox39, 0, 7, "PowerTempHighProtectReDelay", this.txtb_PowerTempHighProtectReDelay, this.btnRead_PowerTempHighProtectReDelay, this.btnSet_PowerTempHighProtectReDelay);
+        private void Form1_Load(object sender, EventArgs e)
+        {
+            // Looked up beside the executable in an "instruction" folder. When the file is missing
+            // or unreadable, the reason is shown instead of throwing.
+            string path = Path.Combine(Application.StartupPath, "instruction", "help.rtf");
 
-            //
-            // 页面
-            //
-            this.PlacePage(this.tabControl1, this.tabPage1, "实时数据");
-            this.PlacePage(this.tabControl1, this.tabPage2, "参数设置");
-            this.PlacePage(this.tabControl1, this.tabPage10, "校准");
-            this.PlacePage(this.tabControl1, this.tabPage3, "告警保护");
-            this.PlacePage(this.tabControl1, this.tabPage4, "帮助");
-            this.PlacePage(this.tabControl2, this.tabPage6, "RTC/容量/休眠/均衡");
-            this.PlacePage(this.tabControl2, this.tabPage7, "控制命令");
-            this.PlacePage(this.tabControl2, this.tabPage8, "主控配置");
-            this.PlacePage(this.tabControl2, this.tabPage9, "PACK/工厂参数");
-            this.PlacePage(this.tabControl3, this.tabPage11, "电压");
-            this.PlacePage(this.tabControl3, this.tabPage12, "温度");
-            this.PlacePage(this.tabControl3, this.tabPage13, "压差/限流板");
-            this.PlacePage(this.tabControl3, this.tabPage14, "电流/SOC");
-            this.PlacePage(this.tabControl3, this.tabPage15, "环境/功率温度");
-            this.tabControl1.Location = new System.Drawing.Point(8, 70);
-            this.tabControl1.Size = new System.Drawing.Size(1264, 700);
-            this.tabControl1.Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
-            this.tabControl2.Dock = DockStyle.Fill;
-            this.tabControl3.Dock = DockStyle.Fill;
-            this.tabPage2.Controls.Add(this.tabControl2);
-            this.tabPage3.Controls.Add(this.tabControl3);
-            this.RTB_help.Dock = DockStyle.Fill;
-            this.RTB_help.ReadOnly = true;
-            this.tabPage4.Controls.Add(this.RTB_help);
-            //
-            // 下拉框
-            //
-            this.cmb_BaudRate.DropDownStyle = ComboBoxStyle.DropDownList;
-            this.cmb_BaudRate.Items.AddRange(new object[] { 9600, 19200, 38400, 57600, 115200 });
-            this.cmb_BMUSelect.DropDownStyle = ComboBoxStyle.DropDownList;
-            this.cmb_BMUSelect.Items.AddRange(new object[] { "BMU1", "BMU2", "BMU3", "BMU4", "BMU5", "BMU6", "BMU7", "BMU8", "BMU9", "BMU10", "BMU11", "BMU12", "BMU13", "BMU14", "BMU15", "BMU16" });
-            this.cmb_ReadIntervalTime.DropDownStyle = ComboBoxStyle.DropDownList;
-            this.cmb_ReadIntervalTime.Items.AddRange(new object[] { "1", "2", "3", "5", "10" });
-            //
-            // 状态显示
-            //
-            this.label_ChgMos.BorderStyle = BorderStyle.FixedSingle;
-            this.label_DsgMOS.BorderStyle = BorderStyle.FixedSingle;
-            this.label_PreChgMOS.BorderStyle = BorderStyle.FixedSingle;
-            this.label_EffChg.BorderStyle = BorderStyle.FixedSingle;
-            this.label_EffDsg.BorderStyle = BorderStyle.FixedSingle;
-            this.label_CYTERIAProt.BorderStyle = BorderStyle.FixedSingle;
-            this.txtb_AlarmBox.Multiline = true;
-            this.txtb_AlarmBox.ScrollBars = ScrollBars.Vertical;
-            this.txtb_ProtectBox.Multiline = true;
-            this.txtb_ProtectBox.ScrollBars = ScrollBars.Vertical;
-            this.txtb_FaultBox.Multiline = true;
-            this.txtb_FaultBox.ScrollBars = ScrollBars.Vertical;
-            this.label_Status.Text = "就绪";
-            this.statusStrip1.Items.AddRange(new ToolStripItem[] { this.label_Status, this.ProgressBar_Refresh });
-            //
-            // 事件
-            //
-            this.ReadTimer.Tick += new System.EventHandler(this.ReadTimer_Tick);
-            this.cmb_ReadIntervalTime.SelectedIndexChanged += new System.EventHandler(this.cmb_ReadIntervalTime_SelectedIndexChanged);
-            this.btn_OpenSerialPort.Click += new System.EventHandler(this.btn_OpenSerialPort_Click);
-            this.btnRead.Click += new System.EventHandler(this.btnRead_Click);
-            this.btn_Start.Click += new System.EventHandler(this.btn_Start_Click);
-            this.btn_Clear.Click += new System.EventHandler(this.btn_Clear_Click);
-            this.btn_SaveLog.Click += new System.EventHandler(this.btn_SaveLog_Click);
-            this.btnRead_AllMasterConfig.Click += new System.EventHandler(this.btnRead_AllMasterConfig_Click);
-            this.btnRead_AllVoltOffset.Click += new System.EventHandler(this.btnRead_AllVoltOffset_Click);
-            this.btnRead_AllTempAndLineOffset.Click += new System.EventHandler(this.btnRead_AllTempAndLineOffset_Click);
-            this.btnRead_AllAlarmAndProtectPara.Click += new System.EventHandler(this.btnRead_AllAlarmAndProtectPara_Click);
-            this.btn_ForcedChgMOS.Click += new System.EventHandler(this.btn_ForcedChgMOS_Click);
-            this.btn_ForcedDsgMOS.Click += new System.EventHandler(this.btn_ForcedDsgMOS_Click);
-            this.btn_ForcedChgDsgMOS.Click += new System.EventHandler(this.btn_ForcedChgDsgMOS_Click);
-            this.btn_DisForceChgDsgMOS.Click += new System.EventHandler(this.btn_DisForceChgDsgMOS_Click);
-            this.btn_BMSRestart.Click += new System.EventHandler(this.btn_BMSRestart_Click);
-            this.btnRead_Year.Click += new System.EventHandler(this.btnRead_Year_Click);
-            this.btnSet_Year.Click += new System.EventHandler(this.btnSet_Year_Click);
-            this.btnRead_Month.Click += new System.EventHandler(this.btnRead_Month_Click);
-            this.btnSet_Month.Click += new System.EventHandler(this.btnSet_Month_Click);
-            this.btnRead_Day.Click += new System.EventHandler(this.btnRead_Day_Click);
-            this.btnSet_Day.Click += new System.EventHandler(this.btnSet_Day_Click);
-            this.btnRead_Week.Click += new System.EventHandler(this.btnRead_Week_Click);
-            this.btnSet_Week.Click += new System.EventHandler(this.btnSet_Week_Click);
-            this.btnRead_Hour.Click += new System.EventHandler(this.btnRead_Hour_Click);
-            this.btnSet_Hour.Click += new System.EventHandler(this.btnSet_Hour_Click);
-            this.btnRead_Minute.Click += new System.EventHandler(this.btnRead_Minute_Click);
-            this.btnSet_Minute.Click += new System.EventHandler(this.btnSet_Minute_Click);
-            this.btnRead_Second.Click += new System.EventHandler(this.btnRead_Second_Click);
-            this.btnSet_Second.Click += new System.EventHandler(this.btnSet_Second_Click);
-            this.btnSet_RTCSysTime.Click += new System.EventHandler(this.btnSet_RTCSysTime_Click);
-            this.btnRead_SysNominalTotalCapacity.Click += new System.EventHandler(this.btnRead_SysNominalTotalCapacity_Click);
-            this.btnSet_SysNominalTotalCapacity.Click += new System.EventHandler(this.btnSet_SysNominalTotalCapacity_Click);
-            this.btnRead_SysTotalCapacity.Click += new System.EventHandler(this.btnRead_SysTotalCapacity_Click);
-            this.btnSet_SysTotalCapacity.Click += new System.EventHandler(this.btnSet_SysTotalCapacity_Click);
-            this.btnRead_SysSOC.Click += new System.EventHandler(this.btnRead_SysSOC_Click);
-            this.btnSet_SysSOC.Click += new System.EventHandler(this.btnSet_SysSOC_Click);
-            this.btnRead_SysTotalDsgCapacity.Click += new System.EventHandler(this.btnRead_SysTotalDsgCapacity_Click);
-            this.btnSet_SysTotalDsgCapacity.Click += new System.EventHandler(this.btnSet_SysTotalDsgCapacity_Click);
-            this.btnRead_SysTotalChgCapacity.Click += new System.EventHandler(this.btnRead_SysTotalChgCapacity_Click);
-            this.btnSet_SysTotalChgCapacity.Click += new System.EventHandler(this.btnSet_SysTotalChgCapacity_Click);
-            this.btnRead_StaticSleepVolt.Click += new System.EventHandler(this.btnRead_StaticSleepVolt_Click);
-            this.btnSet_StaticSleepVolt.Click += new System.EventHandler(this.btnSet_StaticSleepVolt_Click);
-            this.btnRead_RestingSleepDelayTime.Click += new System.EventHandler(this.btnRead_RestingSleepDelayTime_Click);
-            this.btnSet_RestingSleepDelayTime.Click += new System.EventHandler(this.btnSet_RestingSleepDelayTime_Click);
-            this.btnRead_NormalSleepTime.Click += new System.EventHandler(this.btnRead_NormalSleepTime_Click);
-            this.btnSet_NormalSleepTime.Click += new System.EventHandler(this.btnSet_NormalSleepTime_Click);
-            this.btnRead_UndervoltSleepTime.Click += new System.EventHandler(this.btnRead_UndervoltSleepTime_Click);
-            this.btnSet_UndervoltSleepTime.Click += new System.EventHandler(this.btnSet_UndervoltSleepTime_Click);
-            this.btnRead_ManualSleepTime.Click += new System.EventHandler(this.btnRead_ManualSleepTime_Click);
-            this.btnSet_ManualSleepTime.Click += new System.EventHandler(this.btnSet_ManualSleepTime_Click);
-            this.btnRead_SleepingMode.Click += new System.EventHandler(this.btnRead_SleepingMode_Click);
-            this.btnSet_SleepingMode.Click += new System.EventHandler(this.btnSet_SleepingMode_Click);
-            this.btnRead_AwakMode.Click += new System.EventHandler(this.btnRead_AwakMode_Click);
-            this.btnSet_AwakMode.Click += new System.EventHandler(this.btnSet_AwakMode_Click);
-            this.btnRead_CurrentCalibrationFactor.Click += new System.EventHandler(this.btnRead_CurrentCalibrationFactor_Click);
-            this.btnSet_CurrentCalibrationFactor.Click += new System.EventHandler(this.btnSet_CurrentCalibrationFactor_Click);
-            this.btnRead_CurrentCalibrationOffset.Click += new System.EventHandler(this.btnRead_CurrentCalibrationOffset_Click);
-            this.btnSet_CurrentCalibrationOffset.Click += new System.EventHandler(this.btnSet_CurrentCalibrationOffset_Click);
-            this.btnRead_DynaEqualOpenVolt.Click += new System.EventHandler(this.btnRead_DynaEqualOpenVolt_Click);
-            this.btnSet_DynaEqualOpenVolt.Click += new System.EventHandler(this.btnSet_DynaEqualOpenVolt_Click);
-            this.btnRead_DynaEqualOpenDiffVolt.Click += new System.EventHandler(this.btnRead_DynaEqualOpenDiffVolt_Click);
-            this.btnSet_DynaEqualOpenDiffVolt.Click += new System.EventHandler(this.btnSet_DynaEqualOpenDiffVolt_Click);
-            this.btnRead_EqualCloseDiffVolt.Click += new System.EventHandler(this.btnRead_EqualCloseDiffVolt_Click);
-            this.btnSet_EqualCloseDiffVolt.Click += new System.EventHandler(this.btnSet_EqualCloseDiffVolt_Click);
-            this.btnRead_EqualCellVoltHighProtect.Click += new System.EventHandler(this.btnRead_EqualCellVoltHighProtect_Click);
-            this.btnSet_EqualCellVoltHighProtect.Click += new System.EventHandler(this.btnSet_EqualCellVoltHighProtect_Click);
-            this.btnRead_EqualCellVoltLowProtect.Click += new System.EventHandler(this.btnRead_EqualCellVoltLowProtect_Click);
-            this.btnSet_EqualCellVoltLowProtect.Click += new System.EventHandler(this.btnSet_EqualCellVoltLowProtect_Click);
-            this.btnRead_EqualCellDiffVoltHighProtect.Click += new System.EventHandler(this.btnRead_EqualCellDiffVoltHighProtect_Click);
-            this.btnSet_EqualCellDiffVoltHighProtect.Click += new System.EventHandler(this.btnSet_EqualCellDiffVoltHighProtect_Click);
-            this.btnRead_EqualTempHighProtect.Click += new System.EventHandler(this.btnRead_EqualTempHighProtect_Click);
-            this.btnSet_EqualTempHighProtect.Click += new System.EventHandler(this.btnSet_EqualTempHighProtect_Click);
-            this.btnRead_EqualEnableFlags.Click += new System.EventHandler(this.btnRead_EqualEnableFlags_Click);
-            this.btnSet_EqualEnableFlags.Click += new System.EventHandler(this.btnSet_EqualEnableFlags_Click);
-            this.btnRead_ForceEquilFlags.Click += new System.EventHandler(this.btnRead_ForceEquilFlags_Click);
-            this.btnSet_ForceEquilFlags.Click += new System.EventHandler(this.btnSet_ForceEquilFlags_Click);
-            this.btnRead_SysTotalDsgCapacity1.Click += new System.EventHandler(this.btnRead_SysTotalDsgCapacity1_Click);
-            this.btnSet_SysTotalDsgCapacity1.Click += new System.EventHandler(this.btnSet_SysTotalDsgCapacity1_Click);
-            this.btnRead_SysTotalChgCapacity1.Click += new System.EventHandler(this.btnRead_SysTotalChgCapacity1_Click);
-            this.btnSet_SysTotalChgCapacity1.Click += new System.EventHandler(this.btnSet_SysTotalChgCapacity1_Click);
-            this.btnRead_SysReStart.Click += new System.EventHandler(this.btnRead_SysReStart_Click);
-            this.btnSet_SysReStart.Click += new System.EventHandler(this.btnSet_SysReStart_Click);
-            this.btnRead_MOSStatu.Click += new System.EventHandler(this.btnRead_MOSStatu_Click);
-            this.btnSet_MOSStatu.Click += new System.EventHandler(this.btnSet_MOSStatu_Click);
-            this.btnRead_ThrottlingStatus.Click += new System.EventHandler(this.btnRead_ThrottlingStatus_Click);
-            this.btnSet_ThrottlingStatus.Click += new System.EventHandler(this.btnSet_ThrottlingStatus_Click);
-            this.btnRead_BuzzerAlarmEnableSwitch.Click += new System.EventHandler(this.btnRead_BuzzerAlarmEnableSwitch_Click);
-            this.btnSet_BuzzerAlarmEnableSwitch.Click += new System.EventHandler(this.btnSet_BuzzerAlarmEnableSwitch_Click);
-            this.btnRead_EnterSleepingFunc.Click += new System.EventHandler(this.btnRead_EnterSleepingFunc_Click);
-            this.btnSet_EnterSleepingFunc.Click += new System.EventHandler(this.btnSet_EnterSleepingFunc_Click);
-            this.btnRead_ForceControl.Click += new System.EventHandler(this.btnRead_ForceControl_Click);
-            this.btnSet_ForceControl.Click += new System.EventHandler(this.btnSet_ForceControl_Click);
-            this.btnRead_ExternalControl.Click += new System.EventHandler(this.btnRead_ExternalControl_Click);
-            this.btnSet_ExternalControl.Click += new System.EventHandler(this.btnSet_ExternalControl_Click);
-            this.btnRead_ParallelChgState.Click += new System.EventHandler(this.btnRead_ParallelChgState_Click);
-            this.btnSet_ParallelChgState.Click += new System.EventHandler(this.btnSet_ParallelChgState_Click);
-            this.btnRead_CommunicationTesting.Click += new System.EventHandler(this.btnRead_CommunicationTesting_Click);
-            this.btnSet_CommunicationTesting.Click += new System.EventHandler(this.btnSet_CommunicationTesting_Click);
-            this.btnRead_LEDTesting.Click += new System.EventHandler(this.btnRead_LEDTesting_Click);
-            this.btnSet_LEDTesting.Click += new System.EventHandler(this.btnSet_LEDTesting_Click);
-            this.btnRead_ClearLog.Click += new System.EventHandler(this.btnRead_ClearLog_Click);
-            this.btnSet_ClearLog.Click += new System.EventHandler(this.btnSet_ClearLog_Click);
-            this.btnRead_ForceEquil.Click += new System.EventHandler(this.btnRead_ForceEquil_Click);
-            this.btnSet_ForceEquil.Click += new System.EventHandler(this.btnSet_ForceEquil_Click);
-            this.btnRead_ParallelAddre.Click += new System.EventHandler(this.btnRead_ParallelAddre_Click);
-            this.btnSet_ParallelAddre.Click += new System.EventHandler(this.btnSet_ParallelAddre_Click);
-            this.btnRead_LEDType.Click += new System.EventHandler(this.btnRead_LEDType_Click);
-            this.btnSet_LEDType.Click += new System.EventHandler(this.btnSet_LEDType_Click);
-            this.btnRead_FSTDPV.Click += new System.EventHandler(this.btnRead_FSTDPV_Click);
-            this.btnSet_FSTDPV.Click += new System.EventHandler(this.btnSet_FSTDPV_Click);
-            this.btnRead_ForceMOS.Click += new System.EventHandler(this.btnRead_ForceMOS_Click);
-            this.btnSet_ForceMOS.Click += new System.EventHandler(this.btnSet_ForceMOS_Click);
-            this.btnRead_ForcedDryContact1.Click += new System.EventHandler(this.btnRead_ForcedDryContact1_Click);
-            this.btnSet_ForcedDryContact1.Click += new System.EventHandler(this.btnSet_ForcedDryContact1_Click);
-            this.btnRead_ForcedDryContact2.Click += new System.EventHandler(this.btnRead_ForcedDryContact2_Click);
-            this.btnSet_ForcedDryContact2.Click += new System.EventHandler(this.btnSet_ForcedDryContact2_Click);
-            this.btnRead_CommuniProtocolVer.Click += new System.EventHandler(this.btnRead_CommuniProtocolVer_Click);
-            this.btnSet_CommuniProtocolVer.Click += new System.EventHandler(this.btnSet_CommuniProtocolVer_Click);
-            this.btnRead_AlarmFunctionSwitch.Click += new System.EventHandler(this.btnRead_AlarmFunctionSwitch_Click);
-            this.btnSet_AlarmFunctionSwitch.Click += new System.EventHandler(this.btnSet_AlarmFunctionSwitch_Click);
-            this.btnRead_ProtecFunctionSwitch.Click += new System.EventHandler(this.btnRead_ProtecFunctionSwitch_Click);
-            this.btnSet_ProtecFunctionSwitch.Click += new System.EventHandler(this.btnSet_ProtecFunctionSwitch_Click);
-            this.btnRead_ReEeprom.Click += new System.EventHandler(this.btnRead_ReEeprom_Click);
-            this.btnSet_ReEeprom.Click += new System.EventHandler(this.btnSet_ReEeprom_Click);
-            this.btnRead_SysRunningMode.Click += new System.EventHandler(this.btnRead_SysRunningMode_Click);
-            this.btnSet_SysRunningMode.Click += new System.EventHandler(this.btnSet_SysRunningMode_Click);
-            this.btnRead_CellVoltNum.Click += new System.EventHandler(this.btnRead_CellVoltNum_Click);
-            this.btnSet_CellVoltNum.Click += new System.EventHandler(this.btnSet_CellVoltNum_Click);
-            this.btnRead_TempNum.Click += new System.EventHandler(this.btnRead_TempNum_Click);
-            this.btnSet_TempNum.Click += new System.EventHandler(this.btnSet_TempNum_Click);
-            this.btnRead_ChgCLMode.Click += new System.EventHandler(this.btnRead_ChgCLMode_Click);
-            this.btnSet_ChgCLMode.Click += new System.EventHandler(this.btnSet_ChgCLMode_Click);
-            this.btnRead_YJXLZYMX.Click += new System.EventHandler(this.btnRead_YJXLZYMX_Click);
-            this.btnSet_YJXLZYMX.Click += new System.EventHandler(this.btnSet_YJXLZYMX_Click);
-            this.btnRead_EJXLZYMX.Click += new System.EventHandler(this.btnRead_EJXLZYMX_Click);
-            this.btnSet_EJXLZYMX.Click += new System.EventHandler(this.btnSet_EJXLZYMX_Click);
-            this.btnRead_StorageTime.Click += new System.EventHandler(this.btnRead_StorageTime_Click);
-            this.btnSet_StorageTime.Click += new System.EventHandler(this.btnSet_StorageTime_Click);
-            this.btnRead_FullChgVolt.Click += new System.EventHandler(this.btnRead_FullChgVolt_Click);
-            this.btnSet_FullChgVolt.Click += new System.EventHandler(this.btnSet_FullChgVolt_Click);
-            this.btnRead_FullChgCurr.Click += new System.EventHandler(this.btnRead_FullChgCurr_Click);
-            this.btnSet_FullChgCurr.Click += new System.EventHandler(this.btnSet_FullChgCurr_Click);
-            this.btnRead_ChgOCRetryCount.Click += new System.EventHandler(this.btnRead_ChgOCRetryCount_Click);
-            this.btnSet_ChgOCRetryCount.Click += new System.EventHandler(this.btnSet_ChgOCRetryCount_Click);
-            this.btnRead_RTDSHCO.Click += new System.EventHandler(this.btnRead_RTDSHCO_Click);
-            this.btnSet_RTDSHCO.Click += new System.EventHandler(this.btnSet_RTDSHCO_Click);
-            this.btnRead_DsgOCRetryCount.Click += new System.EventHandler(this.btnRead_DsgOCRetryCount_Click);
-            this.btnSet_DsgOCRetryCount.Click += new System.EventHandler(this.btnSet_DsgOCRetryCount_Click);
-            this.btnRead_RTFSTDD.Click += new System.EventHandler(this.btnRead_RTFSTDD_Click);
-            this.btnSet_RTFSTDD.Click += new System.EventHandler(this.btnSet_RTFSTDD_Click);
-            this.btnRead_ChgTimingRecoveryTime.Click += new System.EventHandler(this.btnRead_ChgTimingRecoveryTime_Click);
-            this.btnSet_ChgTimingRecoveryTime.Click += new System.EventHandler(this.btnSet_ChgTimingRecoveryTime_Click);
-            this.btnRead_DsgTimingRecoveryTime.Click += new System.EventHandler(this.btnRead_DsgTimingRecoveryTime_Click);
-            this.btnSet_DsgTimingRecoveryTime.Click += new System.EventHandler(this.btnSet_DsgTimingRecoveryTime_Click);
-            this.btnRead_ChgCOVoltage.Click += new System.EventHandler(this.btnRead_ChgCOVoltage_Click);
-            this.btnSet_ChgCOVoltage.Click += new System.EventHandler(this.btnSet_ChgCOVoltage_Click);
-            this.btnRead_SmallCurrentValue.Click += new System.EventHandler(this.btnRead_SmallCurrentValue_Click);
-            this.btnSet_SmallCurrentValue.Click += new System.EventHandler(this.btnSet_SmallCurrentValue_Click);
-            this.btnRead_SmallCurrentEnterNum.Click += new System.EventHandler(this.btnRead_SmallCurrentEnterNum_Click);
-            this.btnSet_SmallCurrentEnterNum.Click += new System.EventHandler(this.btnSet_SmallCurrentEnterNum_Click);
-            this.btnRead_DurSmallCurrent.Click += new System.EventHandler(this.btnRead_DurSmallCurrent_Click);
-            this.btnSet_DurSmallCurrent.Click += new System.EventHandler(this.btnSet_DurSmallCurrent_Click);
-            this.btnRead_PCSType.Click += new System.EventHandler(this.btnRead_PCSType_Click);
-            this.btnSet_PCSType.Click += new System.EventHandler(this.btnSet_PCSType_Click);
-            this.btnRead_ChgDownCurrentVolt.Click += new System.EventHandler(this.btnRead_ChgDownCurrentVolt_Click);
-            this.btnSet_ChgDownCurrentVolt.Click += new System.EventHandler(this.btnSet_ChgDownCurrentVolt_Click);
-            this.btnRead_ShortCircuitProtectionDelay.Click += new System.EventHandler(this.btnRead_ShortCircuitProtectionDelay_Click);
-            this.btnSet_ShortCircuitProtectionDelay.Click += new System.EventHandler(this.btnSet_ShortCircuitProtectionDelay_Click);
-            this.btnRead_RCProtectionDelay.Click += new System.EventHandler(this.btnRead_RCProtectionDelay_Click);
-            this.btnSet_RCProtectionDelay.Click += new System.EventHandler(this.btnSet_RCProtectionDelay_Click);
-            this.btnRead_CurrentZeroRange.Click += new System.EventHandler(this.btnRead_CurrentZeroRange_Click);
-            this.btnSet_CurrentZeroRange.Click += new System.EventHandler(this.btnSet_CurrentZeroRange_Click);
-            this.btnRead_ClearCalibrationPara.Click += new System.EventHandler(this.btnRead_ClearCalibrationPara_Click);
-            this.btnSet_ClearCalibrationPara.Click += new System.EventHandler(this.btnSet_ClearCalibrationPara_Click);
-            this.btnRead_FactoryMode.Click += new System.EventHandler(this.btnRead_FactoryMode_Click);
-            this.btnSet_FactoryMode.Click += new System.EventHandler(this.btnSet_FactoryMode_Click);
-            this.btnRead_Cell1OffsetFactor.Click += new System.EventHandler(this.btnRead_Cell1OffsetFactor_Click);
-            this.btnSet_Cell1OffsetFactor.Click += new System.EventHandler(this.btnSet_Cell1OffsetFactor_Click);
-            this.btnRead_Cell2OffsetFactor.Click += new System.EventHandler(this.btnRead_Cell2OffsetFactor_Click);
-            this.btnSet_Cell2OffsetFactor.Click += new System.EventHandler(this.btnSet_Cell2OffsetFactor_Click);
-            this.btnRead_Cell3OffsetFactor.Click += new System.EventHandler(this.btnRead_Cell3OffsetFactor_Click);
-            this.btnSet_Cell3OffsetFactor.Click += new System.EventHandler(this.btnSet_Cell3OffsetFactor_Click);
-            this.btnRead_Cell4OffsetFactor.Click += new System.EventHandler(this.btnRead_Cell4OffsetFactor_Click);
-            this.btnSet_Cell4OffsetFactor.Click += new System.EventHandler(this.btnSet_Cell4OffsetFactor_Click);
-            this.btnRead_Cell5OffsetFactor.Click += new System.EventHandler(this.btnRead_Cell5OffsetFactor_Click);
-            this.btnSet_Cell5OffsetFactor.Click += new System.EventHandler(this.btnSet_Cell5OffsetFactor_Click);
-            this.btnRead_Cell6OffsetFactor.Click += new System.EventHandler(this.btnRead_Cell6OffsetFactor_Click);
-            this.btnSet_Cell6OffsetFactor.Click += new System.EventHandler(this.btnSet_Cell6OffsetFactor_Click);
-            this.btnRead_Cell7OffsetFactor.Click += new System.EventHandler(this.btnRead_Cell7OffsetFactor_Click);
-            this.btnSet_Cell7OffsetFactor.Click += new System.EventHandler(this.btnSet_Cell7OffsetFactor_Click);
-            this.btnRead_Cell8OffsetFactor.Click += new System.EventHandler(this.btnRead_Cell8OffsetFactor_Click);
-            this.btnSet_Cell8OffsetFactor.Click += new System.EventHandler(this.btnSet_Cell8OffsetFactor_Click);
-            this.btnRead_Cell9OffsetFactor.Click += new System.EventHandler(this.btnRead_Cell9OffsetFactor_Click);
-            this.btnSet_Cell9OffsetFactor.Click += new System.EventHandler(this.btnSet_Cell9OffsetFactor_Click);
-            this.btnRead_Cell10OffsetFactor.Click += new System.EventHandler(this.btnRead_Cell10OffsetFactor_Click);
-            this.btnSet_Cell10OffsetFactor.Click += new System.EventHandler(this.btnSet_Cell10OffsetFactor_Click);
-            this.btnRead_Cell11OffsetFactor.Click += new System.EventHandler(this.btnRead_Cell11OffsetFactor_Click);
-            this.btnSet_Cell11OffsetFactor.Click += new System.EventHandler(this.btnSet_Cell11OffsetFactor_Click);
-            this.btnRead_Cell12OffsetFactor.Click += new System.EventHandler(this.btnRead_Cell12OffsetFactor_Click);
-            this.btnSet_Cell12OffsetFactor.Click += new System.EventHandler(this.btnSet_Cell12OffsetFactor_Click);
-            this.btnRead_Cell13OffsetFactor.Click += new System.EventHandler(this.btnRead_Cell13OffsetFactor_Click);
-            this.btnSet_Cell13OffsetFactor.Click += new System.EventHandler(this.btnSet_Cell13OffsetFactor_Click);
-            this.btnRead_Cell14OffsetFactor.Click += new System.EventHandler(this.btnRead_Cell14OffsetFactor_Click);
-            this.btnSet_Cell14OffsetFactor.Click += new System.EventHandler(this.btnSet_Cell14OffsetFactor_Click);
-            this.btnRead_Cell15OffsetFactor.Click += new System.EventHandler(this.btnRead_Cell15OffsetFactor_Click);
-            this.btnSet_Cell15OffsetFactor.Click += new System.EventHandler(this.btnSet_Cell15OffsetFactor_Click);
-            this.btnRead_Cell16OffsetFactor.Click += new System.EventHandler(this.btnRead_Cell16OffsetFactor_Click);
-            this.btnSet_Cell16OffsetFactor.Click += new System.EventHandler(this.btnSet_Cell16OffsetFactor_Click);
-            this.btnRead_Cell1VoltOffset.Click += new System.EventHandler(this.btnRead_Cell1VoltOffset_Click);
-            this.btnSet_Cell1VoltOffset.Click += new System.EventHandler(this.btnSet_Cell1VoltOffset_Click);
-            this.btnRead_Cell2VoltOffset.Click += new System.EventHandler(this.btnRead_Cell2VoltOffset_Click);
-            this.btnSet_Cell2VoltOffset.Click += new System.EventHandler(this.btnSet_Cell2VoltOffset_Click);
-            this.btnRead_Cell3VoltOffset.Click += new System.EventHandler(this.btnRead_Cell3VoltOffset_Click);
-            this.btnSet_Cell3VoltOffset.Click += new System.EventHandler(this.btnSet_Cell3VoltOffset_Click);
-            this.btnRead_Cell4VoltOffset.Click += new System.EventHandler(this.btnRead_Cell4VoltOffset_Click);
-            this.btnSet_Cell4VoltOffset.Click += new System.EventHandler(this.btnSet_Cell4VoltOffset_Click);
-            this.btnRead_Cell5VoltOffset.Click += new System.EventHandler(this.btnRead_Cell5VoltOffset_Click);
-            this.btnSet_Cell5VoltOffset.Click += new System.EventHandler(this.btnSet_Cell5VoltOffset_Click);
-            this.btnRead_Cell6VoltOffset.Click += new System.EventHandler(this.btnRead_Cell6VoltOffset_Click);
-            this.btnSet_Cell6VoltOffset.Click += new System.EventHandler(this.btnSet_Cell6VoltOffset_Click);
-            this.btnRead_Cell7VoltOffset.Click += new System.EventHandler(this.btnRead_Cell7VoltOffset_Click);
-            this.btnSet_Cell7VoltOffset.Click += new System.EventHandler(this.btnSet_Cell7VoltOffset_Click);
-            this.btnRead_Cell8VoltOffset.Click += new System.EventHandler(this.btnRead_Cell8VoltOffset_Click);
-            this.btnSet_Cell8VoltOffset.Click += new System.EventHandler(this.btnSet_Cell8VoltOffset_Click);
-            this.btnRead_Cell9VoltOffset.Click += new System.EventHandler(this.btnRead_Cell9VoltOffset_Click);
-            this.btnSet_Cell9VoltOffset.Click += new System.EventHandler(this.btnSet_Cell9VoltOffset_Click);
-            this.btnRead_Cell10VoltOffset.Click += new System.EventHandler(this.btnRead_Cell10VoltOffset_Click);
-            this.btnSet_Cell10VoltOffset.Click += new System.EventHandler(this.btnSet_Cell10VoltOffset_Click);
-            this.btnRead_Cell11VoltOffset.Click += new System.EventHandler(this.btnRead_Cell11VoltOffset_Click);
-            this.btnSet_Cell11VoltOffset.Click += new System.EventHandler(this.btnSet_Cell11VoltOffset_Click);
-            this.btnRead_Cell12VoltOffset.Click += new System.EventHandler(this.btnRead_Cell12VoltOffset_Click);
-            this.btnSet_Cell12VoltOffset.Click += new System.EventHandler(this.btnSet_Cell12VoltOffset_Click);
-            this.btnRead_Cell13VoltOffset.Click += new System.EventHandler(this.btnRead_Cell13VoltOffset_Click);
-            this.btnSet_Cell13VoltOffset.Click += new System.EventHandler(this.btnSet_Cell13VoltOffset_Click);
-            this.btnRead_Cell14VoltOffset.Click += new System.EventHandler(this.btnRead_Cell14VoltOffset_Click);
-            this.btnSet_Cell14VoltOffset.Click += new System.EventHandler(this.btnSet_Cell14VoltOffset_Click);
-            this.btnRead_Cell15VoltOffset.Click += new System.EventHandler(this.btnRead_Cell15VoltOffset_Click);
-            this.btnSet_Cell15VoltOffset.Click += new System.EventHandler(this.btnSet_Cell15VoltOffset_Click);
-            this.btnRead_Cell16VoltOffset.Click += new System.EventHandler(this.btnRead_Cell16VoltOffset_Click);
-            this.btnSet_Cell16VoltOffset.Click += new System.EventHandler(this.btnSet_Cell16VoltOffset_Click);
-            this.btnSet_AllVoltOffset.Click += new System.EventHandler(this.btnSet_AllVoltOffset_Click);
-            this.btnRead_Temp1Offset.Click += new System.EventHandler(this.btnRead_Temp1Offset_Click);
-            this.btnSet_Temp1Offset.Click += new System.EventHandler(this.btnSet_Temp1Offset_Click);
-            this.btnRead_Temp2Offset.Click += new System.EventHandler(this.btnRead_Temp2Offset_Click);
-            this.btnSet_Temp2Offset.Click += new System.EventHandler(this.btnSet_Temp2Offset_Click);
-            this.btnRead_Temp3Offset.Click += new System.EventHandler(this.btnRead_Temp3Offset_Click);
-            this.btnSet_Temp3Offset.Click += new System.EventHandler(this.btnSet_Temp3Offset_Click);
-            this.btnRead_Temp4Offset.Click += new System.EventHandler(this.btnRead_Temp4Offset_Click);
-            this.btnSet_Temp4Offset.Click += new System.EventHandler(this.btnSet_Temp4Offset_Click);
-            this.btnRead_Temp5Offset.Click += new System.EventHandler(this.btnRead_Temp5Offset_Click);
-            this.btnSet_Temp5Offset.Click += new System.EventHandler(this.btnSet_Temp5Offset_Click);
-            this.btnRead_Temp6Offset.Click += new System.EventHandler(this.btnRead_Temp6Offset_Click);
-            this.btnSet_Temp6Offset.Click += new System.EventHandler(this.btnSet_Temp6Offset_Click);
-            this.btnRead_Temp7Offset.Click += new System.EventHandler(this.btnRead_Temp7Offset_Click);
-            this.btnSet_Temp7Offset.Click += new System.EventHandler(this.btnSet_Temp7Offset_Click);
-            this.btnRead_Temp8Offset.Click += new System.EventHandler(this.btnRead_Temp8Offset_Click);
-            this.btnSet_Temp8Offset.Click += new System.EventHandler(this.btnSet_Temp8Offset_Click);
-            this.btnRead_Line1Offset.Click += new System.EventHandler(this.btnRead_Line1Offset_Click);
-            this.btnSet_Line1Offset.Click += new System.EventHandler(this.btnSet_Line1Offset_Click);
-            this.btnRead_Line2Offset.Click += new System.EventHandler(this.btnRead_Line2Offset_Click);
-            this.btnSet_Line2Offset.Click += new System.EventHandler(this.btnSet_Line2Offset_Click);
-            this.btnRead_Line3Offset.Click += new System.EventHandler(this.btnRead_Line3Offset_Click);
-            this.btnSet_Line3Offset.Click += new System.EventHandler(this.btnSet_Line3Offset_Click);
-            this.btnRead_Line4Offset.Click += new System.EventHandler(this.btnRead_Line4Offset_Click);
-            this.btnSet_Line4Offset.Click += new System.EventHandler(this.btnSet_Line4Offset_Click);
-            this.btnRead_Line5Offset.Click += new System.EventHandler(this.btnRead_Line5Offset_Click);
-            this.btnSet_Line5Offset.Click += new System.EventHandler(this.btnSet_Line5Offset_Click);
-            this.btnRead_Line6Offset.Click += new System.EventHandler(this.btnRead_Line6Offset_Click);
-            this.btnSet_Line6Offset.Click += new System.EventHandler(this.btnSet_Line6Offset_Click);
-            this.btnRead_Line7Offset.Click += new System.EventHandler(this.btnRead_Line7Offset_Click);
-            this.btnSet_Line7Offset.Click += new System.EventHandler(this.btnSet_Line7Offset_Click);
-            this.btnRead_Line8Offset.Click += new System.EventHandler(this.btnRead_Line8Offset_Click);
-            this.btnSet_Line8Offset.Click += new System.EventHandler(this.btnSet_Line8Offset_Click);
-            this.btnRead_Line9Offset.Click += new System.EventHandler(this.btnRead_Line9Offset_Click);
-            this.btnSet_Line9Offset.Click += new System.EventHandler(this.btnSet_Line9Offset_Click);
-            this.btnRead_Line10Offset.Click += new System.EventHandler(this.btnRead_Line10Offset_Click);
-            this.btnSet_Line10Offset.Click += new System.EventHandler(this.btnSet_Line10Offset_Click);
-            this.btnRead_Line11Offset.Click += new System.EventHandler(this.btnRead_Line11Offset_Click);
-            this.btnSet_Line11Offset.Click += new System.EventHandler(this.btnSet_Line11Offset_Click);
-            this.btnRead_Line12Offset.Click += new System.EventHandler(this.btnRead_Line12Offset_Click);
-            this.btnSet_Line12Offset.Click += new System.EventHandler(this.btnSet_Line12Offset_Click);
-            this.btnRead_Line13Offset.Click += new System.EventHandler(this.btnRead_Line13Offset_Click);
-            this.btnSet_Line13Offset.Click += new System.EventHandler(this.btnSet_Line13Offset_Click);
-            this.btnRead_Line14Offset.Click += new System.EventHandler(this.btnRead_Line14Offset_Click);
-            this.btnSet_Line14Offset.Click += new System.EventHandler(this.btnSet_Line14Offset_Click);
-            this.btnRead_Line15Offset.Click += new System.EventHandler(this.btnRead_Line15Offset_Click);
-            this.btnSet_Line15Offset.Click += new System.EventHandler(this.btnSet_Line15Offset_Click);
-            this.btnRead_Line16Offset.Click += new System.EventHandler(this.btnRead_Line16Offset_Click);
-            this.btnSet_Line16Offset.Click += new System.EventHandler(this.btnSet_Line16Offset_Click);
-            this.btnRead_Temp9Offset.Click += new System.EventHandler(this.btnRead_Temp9Offset_Click);
-            this.btnSet_Temp9Offset.Click += new System.EventHandler(this.btnSet_Temp9Offset_Click);
-            this.btnRead_Temp10Offset.Click += new System.EventHandler(this.btnRead_Temp10Offset_Click);
-            this.btnSet_Temp10Offset.Click += new System.EventHandler(this.btnSet_Temp10Offset_Click);
-            this.btnRead_Temp11Offset.Click += new System.EventHandler(this.btnRead_Temp11Offset_Click);
-            this.btnSet_Temp11Offset.Click += new System.EventHandler(this.btnSet_Temp11Offset_Click);
-            this.btnRead_Temp12Offset.Click += new System.EventHandler(this.btnRead_Temp12Offset_Click);
-            this.btnSet_Temp12Offset.Click += new System.EventHandler(this.btnSet_Temp12Offset_Click);
-            this.btnRead_Temp13Offset.Click += new System.EventHandler(this.btnRead_Temp13Offset_Click);
-            this.btnSet_Temp13Offset.Click += new System.EventHandler(this.btnSet_Temp13Offset_Click);
-            this.btnRead_Temp14Offset.Click += new System.EventHandler(this.btnRead_Temp14Offset_Click);
-            this.btnSet_Temp14Offset.Click += new System.EventHandler(this.btnSet_Temp14Offset_Click);
-            this.btnRead_Temp15Offset.Click += new System.EventHandler(this.btnRead_Temp15Offset_Click);
-            this.btnSet_Temp15Offset.Click += new System.EventHandler(this.btnSet_Temp15Offset_Click);
-            this.btnRead_Temp16Offset.Click += new System.EventHandler(this.btnRead_Temp16Offset_Click);
-            this.btnSet_Temp16Offset.Click += new System.EventHandler(this.btnSet_Temp16Offset_Click);
-            this.btnSet_AllTempAndLineOffset.Click += new System.EventHandler(this.btnSet_AllTempAndLineOffset_Click);
-            this.btnRead_CellOverVoltAlarm.Click += new System.EventHandler(this.btnRead_CellOverVoltAlarm_Click);
-            this.btnSet_CellOverVoltAlarm.Click += new System.EventHandler(this.btnSet_CellOverVoltAlarm_Click);
-            this.btnRead_CellOverVoltAlarmRe.Click += new System.EventHandler(this.btnRead_CellOverVoltAlarmRe_Click);
-            this.btnSet_CellOverVoltAlarmRe.Click += new System.EventHandler(this.btnSet_CellOverVoltAlarmRe_Click);
-            this.btnRead_CellOverVoltAlarmDelay.Click += new System.EventHandler(this.btnRead_CellOverVoltAlarmDelay_Click);
-            this.btnSet_CellOverVoltAlarmDelay.Click += new System.EventHandler(this.btnSet_CellOverVoltAlarmDelay_Click);
-            this.btnRead_CellOverVoltAlarmReDelay.Click += new System.EventHandler(this.btnRead_CellOverVoltAlarmReDelay_Click);
-            this.btnSet_CellOverVoltAlarmReDelay.Click += new System.EventHandler(this.btnSet_CellOverVoltAlarmReDelay_Click);
-            this.btnRead_CellOverVoltProtect.Click += new System.EventHandler(this.btnRead_CellOverVoltProtect_Click);
-            this.btnSet_CellOverVoltProtect.Click += new System.EventHandler(this.btnSet_CellOverVoltProtect_Click);
-            this.btnRead_CellOverVoltProtectRe.Click += new System.EventHandler(this.btnRead_CellOverVoltProtectRe_Click);
-            this.btnSet_CellOverVoltProtectRe.Click += new System.EventHandler(this.btnSet_CellOverVoltProtectRe_Click);
-            this.btnRead_CellOverVoltProtectDelay.Click += new System.EventHandler(this.btnRead_CellOverVoltProtectDelay_Click);
-            this.btnSet_CellOverVoltProtectDelay.Click += new System.EventHandler(this.btnSet_CellOverVoltProtectDelay_Click);
-            this.btnRead_CellOverVoltProtectReDelay.Click += new System.EventHandler(this.btnRead_CellOverVoltProtectReDelay_Click);
-            this.btnSet_CellOverVoltProtectReDelay.Click += new System.EventHandler(this.btnSet_CellOverVoltProtectReDelay_Click);
-            this.btnRead_CellUnderVoltAlarm.Click += new System.EventHandler(this.btnRead_CellUnderVoltAlarm_Click);
-            this.btnSet_CellUnderVoltAlarm.Click += new System.EventHandler(this.btnSet_CellUnderVoltAlarm_Click);
-            this.btnRead_CellUnderVoltAlarmRe.Click += new System.EventHandler(this.btnRead_CellUnderVoltAlarmRe_Click);
-            this.btnSet_CellUnderVoltAlarmRe.Click += new System.EventHandler(this.btnSet_CellUnderVoltAlarmRe_Click);
-            this.btnRead_CellUnderVoltAlarmDelay.Click += new System.EventHandler(this.btnRead_CellUnderVoltAlarmDelay_Click);
-            this.btnSet_CellUnderVoltAlarmDelay.Click += new System.EventHandler(this.btnSet_CellUnderVoltAlarmDelay_Click);
-            this.btnRead_CellUnderVoltAlarmReDelay.Click += new System.EventHandler(this.btnRead_CellUnderVoltAlarmReDelay_Click);
-            this.btnSet_CellUnderVoltAlarmReDelay.Click += new System.EventHandler(this.btnSet_CellUnderVoltAlarmReDelay_Click);
-            this.btnRead_CellUnderVoltProtect.Click += new System.EventHandler(this.btnRead_CellUnderVoltProtect_Click);
-            this.btnSet_CellUnderVoltProtect.Click += new System.EventHandler(this.btnSet_CellUnderVoltProtect_Click);
-            this.btnRead_CellUnderVoltProtectRe.Click += new System.EventHandler(this.btnRead_CellUnderVoltProtectRe_Click);
-            this.btnSet_CellUnderVoltProtectRe.Click += new System.EventHandler(this.btnSet_CellUnderVoltProtectRe_Click);
-            this.btnRead_CellUnderVoltProtectDelay.Click += new System.EventHandler(this.btnRead_CellUnderVoltProtectDelay_Click);
-            this.btnSet_CellUnderVoltProtectDelay.Click += new System.EventHandler(this.btnSet_CellUnderVoltProtectDelay_Click);
-            this.btnRead_CellUnderVoltProtectReDelay.Click += new System.EventHandler(this.btnRead_CellUnderVoltProtectReDelay_Click);
-            this.btnSet_CellUnderVoltProtectReDelay.Click += new System.EventHandler(this.btnSet_CellUnderVoltProtectReDelay_Click);
-            this.btnRead_TotalOverVoltAlarm.Click += new System.EventHandler(this.btnRead_TotalOverVoltAlarm_Click);
-            this.btnSet_TotalOverVoltAlarm.Click += new System.EventHandler(this.btnSet_TotalOverVoltAlarm_Click);
-            this.btnRead_TotalOverVoltAlarmRe.Click += new System.EventHandler(this.btnRead_TotalOverVoltAlarmRe_Click);
-            this.btnSet_TotalOverVoltAlarmRe.Click += new System.EventHandler(this.btnSet_TotalOverVoltAlarmRe_Click);
-            this.btnRead_TotalOverVoltAlarmDelay.Click += new System.EventHandler(this.btnRead_TotalOverVoltAlarmDelay_Click);
-            this.btnSet_TotalOverVoltAlarmDelay.Click += new System.EventHandler(this.btnSet_TotalOverVoltAlarmDelay_Click);
-            this.btnRead_TotalOverVoltAlarmReDelay.Click += new System.EventHandler(this.btnRead_TotalOverVoltAlarmReDelay_Click);
-            this.btnSet_TotalOverVoltAlarmReDelay.Click += new System.EventHandler(this.btnSet_TotalOverVoltAlarmReDelay_Click);
-            this.btnRead_TotalOverVoltProtect.Click += new System.EventHandler(this.btnRead_TotalOverVoltProtect_Click);
-            this.btnSet_TotalOverVoltProtect.Click += new System.EventHandler(this.btnSet_TotalOverVoltProtect_Click);
-            this.btnRead_TotalOverVoltProtectRe.Click += new System.EventHandler(this.btnRead_TotalOverVoltProtectRe_Click);
-            this.btnSet_TotalOverVoltProtectRe.Click += new System.EventHandler(this.btnSet_TotalOverVoltProtectRe_Click);
-            this.btnRead_TotalOverVoltProtectDelay.Click += new System.EventHandler(this.btnRead_TotalOverVoltProtectDelay_Click);
-            this.btnSet_TotalOverVoltProtectDelay.Click += new System.EventHandler(this.btnSet_TotalOverVoltProtectDelay_Click);
-            this.btnRead_TotalOverVoltProtectReDelay.Click += new System.EventHandler(this.btnRead_TotalOverVoltProtectReDelay_Click);
-            this.btnSet_TotalOverVoltProtectReDelay.Click += new System.EventHandler(this.btnSet_TotalOverVoltProtectReDelay_Click);
-            this.btnRead_TotalUnderVoltAlarm.Click += new System.EventHandler(this.btnRead_TotalUnderVoltAlarm_Click);
-            this.btnSet_TotalUnderVoltAlarm.Click += new System.EventHandler(this.btnSet_TotalUnderVoltAlarm_Click);
-            this.btnRead_TotalUnderVoltAlarmRe.Click += new System.EventHandler(this.btnRead_TotalUnderVoltAlarmRe_Click);
-            this.btnSet_TotalUnderVoltAlarmRe.Click += new System.EventHandler(this.btnSet_TotalUnderVoltAlarmRe_Click);
-            this.btnRead_TotalUnderVoltAlarmDelay.Click += new System.EventHandler(this.btnRead_TotalUnderVoltAlarmDelay_Click);
-            this.btnSet_TotalUnderVoltAlarmDelay.Click += new System.EventHandler(this.btnSet_TotalUnderVoltAlarmDelay_Click);
-            this.btnRead_TotalUnderVoltAlarmReDelay.Click += new System.EventHandler(this.btnRead_TotalUnderVoltAlarmReDelay_Click);
-            this.btnSet_TotalUnderVoltAlarmReDelay.Click += new System.EventHandler(this.btnSet_TotalUnderVoltAlarmReDelay_Click);
-            this.btnRead_TotalUnderVoltProtect.Click += new System.EventHandler(this.btnRead_TotalUnderVoltProtect_Click);
-            this.btnSet_TotalUnderVoltProtect.Click += new System.EventHandler(this.btnSet_TotalUnderVoltProtect_Click);
-            this.btnRead_TotalUnderVoltProtectRe.Click += new System.EventHandler(this.btnRead_TotalUnderVoltProtectRe_Click);
-            this.btnSet_TotalUnderVoltProtectRe.Click += new System.EventHandler(this.btnSet_TotalUnderVoltProtectRe_Click);
-            this.btnRead_TotalUnderVoltProtectDelay.Click += new System.EventHandler(this.btnRead_TotalUnderVoltProtectDelay_Click);
-            this.btnSet_TotalUnderVoltProtectDelay.Click += new System.EventHandler(this.btnSet_TotalUnderVoltProtectDelay_Click);
-            this.btnRead_TotalUnderVoltProtectReDelay.Click += new System.EventHandler(this.btnRead_TotalUnderVoltProtectReDelay_Click);
-            this.btnSet_TotalUnderVoltProtectReDelay.Click += new System.EventHandler(this.btnSet_TotalUnderVoltProtectReDelay_Click);
-            this.btnRead_ChgHighTempAlarm.Click += new System.EventHandler(this.btnRead_ChgHighTempAlarm_Click);
-            this.btnSet_ChgHighTempAlarm.Click += new System.EventHandler(this.btnSet_ChgHighTempAlarm_Click);
-            this.btnRead_ChgHighTempAlarmRe.Click += new System.EventHandler(this.btnRead_ChgHighTempAlarmRe_Click);
-            this.btnSet_ChgHighTempAlarmRe.Click += new System.EventHandler(this.btnSet_ChgHighTempAlarmRe_Click);
-            this.btnRead_ChgHighTempAlarmDelay.Click += new System.EventHandler(this.btnRead_ChgHighTempAlarmDelay_Click);
-            this.btnSet_ChgHighTempAlarmDelay.Click += new System.EventHandler(this.btnSet_ChgHighTempAlarmDelay_Click);
-            this.btnRead_ChgHighTempAlarmReDelay.Click += new System.EventHandler(this.btnRead_ChgHighTempAlarmReDelay_Click);
-            this.btnSet_ChgHighTempAlarmReDelay.Click += new System.EventHandler(this.btnSet_ChgHighTempAlarmReDelay_Click);
-            this.btnRead_ChgHighTempProtect.Click += new System.EventHandler(this.btnRead_ChgHighTempProtect_Click);
-            this.btnSet_ChgHighTempProtect.Click += new System.EventHandler(this.btnSet_ChgHighTempProtect_Click);
-            this.btnRead_ChgHighTempProtectRe.Click += new System.EventHandler(this.btnRead_ChgHighTempProtectRe_Click);
-            this.btnSet_ChgHighTempProtectRe.Click += new System.EventHandler(this.btnSet_ChgHighTempProtectRe_Click);
-            this.btnRead_ChgHighTempProtectDelay.Click += new System.EventHandler(this.btnRead_ChgHighTempProtectDelay_Click);
-            this.btnSet_ChgHighTempProtectDelay.Click += new System.EventHandler(this.btnSet_ChgHighTempProtectDelay_Click);
-            this.btnRead_ChgHighTempProtectReDelay.Click += new System.EventHandler(this.btnRead_ChgHighTempProtectReDelay_Click);
-            this.btnSet_ChgHighTempProtectReDelay.Click += new System.EventHandler(this.btnSet_ChgHighTempProtectReDelay_Click);
-            this.btnRead_DsgHighTempAlarm.Click += new System.EventHandler(this.btnRead_DsgHighTempAlarm_Click);
-            this.btnSet_DsgHighTempAlarm.Click += new System.EventHandler(this.btnSet_DsgHighTempAlarm_Click);
-            this.btnRead_DsgHighTempAlarmRe.Click += new System.EventHandler(this.btnRead_DsgHighTempAlarmRe_Click);
-            this.btnSet_DsgHighTempAlarmRe.Click += new System.EventHandler(this.btnSet_DsgHighTempAlarmRe_Click);
-            this.btnRead_DsgHighTempAlarmDelay.Click += new System.EventHandler(this.btnRead_DsgHighTempAlarmDelay_Click);
-            this.btnSet_DsgHighTempAlarmDelay.Click += new System.EventHandler(this.btnSet_DsgHighTempAlarmDelay_Click);
-            this.btnRead_DsgHighTempAlarmReDelay.Click += new System.EventHandler(this.btnRead_DsgHighTempAlarmReDelay_Click);
-            this.btnSet_DsgHighTempAlarmReDelay.Click += new System.EventHandler(this.btnSet_DsgHighTempAlarmReDelay_Click);
-            this.btnRead_DsgHighTempProtect.Click += new System.EventHandler(this.btnRead_DsgHighTempProtect_Click);
-            this.btnSet_DsgHighTempProtect.Click += new System.EventHandler(this.btnSet_DsgHighTempProtect_Click);
-            this.btnRead_DsgHighTempProtectRe.Click += new System.EventHandler(this.btnRead_DsgHighTempProtectRe_Click);
-            this.btnSet_DsgHighTempProtectRe.Click += new System.EventHandler(this.btnSet_DsgHighTempProtectRe_Click);
-            this.btnRead_DsgHighTempProtectDelay.Click += new System.EventHandler(this.btnRead_DsgHighTempProtectDelay_Click);
-            this.btnSet_DsgHighTempProtectDelay.Click += new System.EventHandler(this.btnSet_DsgHighTempProtectDelay_Click);
-            this.btnRead_DsgHighTempProtectReDelay.Click += new System.EventHandler(this.btnRead_DsgHighTempProtectReDelay_Click);
-            this.btnSet_DsgHighTempProtectReDelay.Click += new System.EventHandler(this.btnSet_DsgHighTempProtectReDelay_Click);
-            this.btnRead_ChgLowTempAlarm.Click += new System.EventHandler(this.btnRead_ChgLowTempAlarm_Click);
-            this.btnSet_ChgLowTempAlarm.Click += new System.EventHandler(this.btnSet_ChgLowTempAlarm_Click);
-            this.btnRead_ChgLowTempAlarmRe.Click += new System.EventHandler(this.btnRead_ChgLowTempAlarmRe_Click);
-            this.btnSet_ChgLowTempAlarmRe.Click += new System.EventHandler(this.btnSet_ChgLowTempAlarmRe_Click);
-            this.btnRead_ChgLowTempAlarmDelay.Click += new System.EventHandler(this.btnRead_ChgLowTempAlarmDelay_Click);
-            this.btnSet_ChgLowTempAlarmDelay.Click += new System.EventHandler(this.btnSet_ChgLowTempAlarmDelay_Click);
-            this.btnRead_ChgLowTempAlarmReDelay.Click += new System.EventHandler(this.btnRead_ChgLowTempAlarmReDelay_Click);
-            this.btnSet_ChgLowTempAlarmReDelay.Click += new System.EventHandler(this.btnSet_ChgLowTempAlarmReDelay_Click);
-            this.btnRead_ChgLowTempProtect.Click += new System.EventHandler(this.btnRead_ChgLowTempProtect_Click);
-            this.btnSet_ChgLowTempProtect.Click += new System.EventHandler(this.btnSet_ChgLowTempProtect_Click);
-            this.btnRead_ChgLowTempProtectRe.Click += new System.EventHandler(this.btnRead_ChgLowTempProtectRe_Click);
-            this.btnSet_ChgLowTempProtectRe.Click += new System.EventHandler(this.btnSet_ChgLowTempProtectRe_Click);
-            this.btnRead_ChgLowTempProtectDelay.Click += new System.EventHandler(this.btnRead_ChgLowTempProtectDelay_Click);
-            this.btnSet_ChgLowTempProtectDelay.Click += new System.EventHandler(this.btnSet_ChgLowTempProtectDelay_Click);
-            this.btnRead_ChgLowTempProtectReDelay.Click += new System.EventHandler(this.btnRead_ChgLowTempProtectReDelay_Click);
-            this.btnSet_ChgLowTempProtectReDelay.Click += new System.EventHandler(this.btnSet_ChgLowTempProtectReDelay_Click);
-            this.btnRead_DsgLowTempAlarm.Click += new System.EventHandler(this.btnRead_DsgLowTempAlarm_Click);
-            this.btnSet_DsgLowTempAlarm.Click += new System.EventHandler(this.btnSet_DsgLowTempAlarm_Click);
-            this.btnRead_DsgLowTempAlarmRe.Click += new System.EventHandler(this.btnRead_DsgLowTempAlarmRe_Click);
-            this.btnSet_DsgLowTempAlarmRe.Click += new System.EventHandler(this.btnSet_DsgLowTempAlarmRe_Click);
-            this.btnRead_DsgLowTempAlarmDelay.Click += new System.EventHandler(this.btnRead_DsgLowTempAlarmDelay_Click);
-            this.btnSet_DsgLowTempAlarmDelay.Click += new System.EventHandler(this.btnSet_DsgLowTempAlarmDelay_Click);
-            this.btnRead_DsgLowTempAlarmReDelay.Click += new System.EventHandler(this.btnRead_DsgLowTempAlarmReDelay_Click);
-            this.btnSet_DsgLowTempAlarmReDelay.Click += new System.EventHandler(this.btnSet_DsgLowTempAlarmReDelay_Click);
-            this.btnRead_DsgLowTempProtect.Click += new System.EventHandler(this.btnRead_DsgLowTempProtect_Click);
-            this.btnSet_DsgLowTempProtect.Click += new System.EventHandler(this.btnSet_DsgLowTempProtect_Click);
-            this.btnRead_DsgLowTempProtectRe.Click += new System.EventHandler(this.btnRead_DsgLowTempProtectRe_Click);
-            this.btnSet_DsgLowTempProtectRe.Click += new System.EventHandler(this.btnSet_DsgLowTempProtectRe_Click);
-            this.btnRead_DsgLowTempProtectDelay.Click += new System.EventHandler(this.btnRead_DsgLowTempProtectDelay_Click);
-            this.btnSet_DsgLowTempProtectDelay.Click += new System.EventHandler(this.btnSet_DsgLowTempProtectDelay_Click);
-            this.btnRead_DsgLowTempProtectReDelay.Click += new System.EventHandler(this.btnRead_DsgLowTempProtectReDelay_Click);
-            this.btnSet_DsgLowTempProtectReDelay.Click += new System.EventHandler(this.btnSet_DsgLowTempProtectReDelay_Click);
-            this.btnRead_CellDiffVoltAlarm.Click += new System.EventHandler(this.btnRead_CellDiffVoltAlarm_Click);
-            this.btnSet_CellDiffVoltAlarm.Click += new System.EventHandler(this.btnSet_CellDiffVoltAlarm_Click);
-            this.btnRead_CellDiffVoltAlarmRe.Click += new System.EventHandler(this.btnRead_CellDiffVoltAlarmRe_Click);
-            this.btnSet_CellDiffVoltAlarmRe.Click += new System.EventHandler(this.btnSet_CellDiffVoltAlarmRe_Click);
-            this.btnRead_CellDiffVoltAlarmDelay.Click += new System.EventHandler(this.btnRead_CellDiffVoltAlarmDelay_Click);
-            this.btnSet_CellDiffVoltAlarmDelay.Click += new System.EventHandler(this.btnSet_CellDiffVoltAlarmDelay_Click);
-            this.btnRead_CellDiffVoltAlarmReDelay.Click += new System.EventHandler(this.btnRead_CellDiffVoltAlarmReDelay_Click);
-            this.btnSet_CellDiffVoltAlarmReDelay.Click += new System.EventHandler(this.btnSet_CellDiffVoltAlarmReDelay_Click);
-            this.btnRead_CellDiffVoltProtect.Click += new System.EventHandler(this.btnRead_CellDiffVoltProtect_Click);
-            this.btnSet_CellDiffVoltProtect.Click += new System.EventHandler(this.btnSet_CellDiffVoltProtect_Click);
-            this.btnRead_CellDiffVoltProtectRe.Click += new System.EventHandler(this.btnRead_CellDiffVoltProtectRe_Click);
-            this.btnSet_CellDiffVoltProtectRe.Click += new System.EventHandler(this.btnSet_CellDiffVoltProtectRe_Click);
-            this.btnRead_CellDiffVoltProtectDelay.Click += new System.EventHandler(this.btnRead_CellDiffVoltProtectDelay_Click);
-            this.btnSet_CellDiffVoltProtectDelay.Click += new System.EventHandler(this.btnSet_CellDiffVoltProtectDelay_Click);
-            this.btnRead_CellDiffVoltProtectReDelay.Click += new System.EventHandler(this.btnRead_CellDiffVoltProtectReDelay_Click);
-            this.btnSet_CellDiffVoltProtectReDelay.Click += new System.EventHandler(this.btnSet_CellDiffVoltProtectReDelay_Click);
-            this.btnRead_CLTempHighAlarm.Click += new System.EventHandler(this.btnRead_CLTempHighAlarm_Click);
-            this.btnSet_CLTempHighAlarm.Click += new System.EventHandler(this.btnSet_CLTempHighAlarm_Click);
-            this.btnRead_CLTempHighAlarmRe.Click += new System.EventHandler(this.btnRead_CLTempHighAlarmRe_Click);
-            this.btnSet_CLTempHighAlarmRe.Click += new System.EventHandler(this.btnSet_CLTempHighAlarmRe_Click);
-            this.btnRead_CLTempHighAlarmDelay.Click += new System.EventHandler(this.btnRead_CLTempHighAlarmDelay_Click);
-            this.btnSet_CLTempHighAlarmDelay.Click += new System.EventHandler(this.btnSet_CLTempHighAlarmDelay_Click);
-            this.btnRead_CLTempHighAlarmReDelay.Click += new System.EventHandler(this.btnRead_CLTempHighAlarmReDelay_Click);
-            this.btnSet_CLTempHighAlarmReDelay.Click += new System.EventHandler(this.btnSet_CLTempHighAlarmReDelay_Click);
-            this.btnRead_CLTempHighProtect.Click += new System.EventHandler(this.btnRead_CLTempHighProtect_Click);
-            this.btnSet_CLTempHighProtect.Click += new System.EventHandler(this.btnSet_CLTempHighProtect_Click);
-            this.btnRead_CLTempHighProtectRe.Click += new System.EventHandler(this.btnRead_CLTempHighProtectRe_Click);
-            this.btnSet_CLTempHighProtectRe.Click += new System.EventHandler(this.btnSet_CLTempHighProtectRe_Click);
-            this.btnRead_CLTempHighProtectDelay.Click += new System.EventHandler(this.btnRead_CLTempHighProtectDelay_Click);
-            this.btnSet_CLTempHighProtectDelay.Click += new System.EventHandler(this.btnSet_CLTempHighProtectDelay_Click);
-            this.btnRead_CLTempHighProtectReDelay.Click += new System.EventHandler(this.btnRead_CLTempHighProtectReDelay_Click);
-            this.btnSet_CLTempHighProtectReDelay.Click += new System.EventHandler(this.btnSet_CLTempHighProtectReDelay_Click);
-            this.btnRead_ChgOCAlarm.Click += new System.EventHandler(this.btnRead_ChgOCAlarm_Click);
-            this.btnSet_ChgOCAlarm.Click += new System.EventHandler(this.btnSet_ChgOCAlarm_Click);
-            this.btnRead_ChgOCAlarmRe.Click += new System.EventHandler(this.btnRead_ChgOCAlarmRe_Click);
-            this.btnSet_ChgOCAlarmRe.Click += new System.EventHandler(this.btnSet_ChgOCAlarmRe_Click);
-            this.btnRead_ChgOCAlarmDelay.Click += new System.EventHandler(this.btnRead_ChgOCAlarmDelay_Click);
-            this.btnSet_ChgOCAlarmDelay.Click += new System.EventHandler(this.btnSet_ChgOCAlarmDelay_Click);
-            this.btnRead_ChgOCAlarmReDelay.Click += new System.EventHandler(this.btnRead_ChgOCAlarmReDelay_Click);
-            this.btnSet_ChgOCAlarmReDelay.Click += new System.EventHandler(this.btnSet_ChgOCAlarmReDelay_Click);
-            this.btnRead_ChgOCProtect1.Click += new System.EventHandler(this.btnRead_ChgOCProtect1_Click);
-            this.btnSet_ChgOCProtect1.Click += new System.EventHandler(this.btnSet_ChgOCProtect1_Click);
-            this.btnRead_ChgOCProtect1Re.Click += new System.EventHandler(this.btnRead_ChgOCProtect1Re_Click);
-            this.btnSet_ChgOCProtect1Re.Click += new System.EventHandler(this.btnSet_ChgOCProtect1Re_Click);
-            this.btnRead_ChgOCProtect1Delay.Click += new System.EventHandler(this.btnRead_ChgOCProtect1Delay_Click);
-            this.btnSet_ChgOCProtect1Delay.Click += new System.EventHandler(this.btnSet_ChgOCProtect1Delay_Click);
-            this.btnRead_ChgOCProtect1ReDelay.Click += new System.EventHandler(this.btnRead_ChgOCProtect1ReDelay_Click);
-            this.btnSet_ChgOCProtect1ReDelay.Click += new System.EventHandler(this.btnSet_ChgOCProtect1ReDelay_Click);
-            this.btnRead_ChgOCProtect2.Click += new System.EventHandler(this.btnRead_ChgOCProtect2_Click);
-            this.btnSet_ChgOCProtect2.Click += new System.EventHandler(this.btnSet_ChgOCProtect2_Click);
-            this.btnRead_ChgOCProtect2Re.Click += new System.EventHandler(this.btnRead_ChgOCProtect2Re_Click);
-            this.btnSet_ChgOCProtect2Re.Click += new System.EventHandler(this.btnSet_ChgOCProtect2Re_Click);
-            this.btnRead_ChgOCProtect2Delay.Click += new System.EventHandler(this.btnRead_ChgOCProtect2Delay_Click);
-            this.btnSet_ChgOCProtect2Delay.Click += new System.EventHandler(this.btnSet_ChgOCProtect2Delay_Click);
-            this.btnRead_ChgOCProtect2ReDelay.Click += new System.EventHandler(this.btnRead_ChgOCProtect2ReDelay_Click);
-            this.btnSet_ChgOCProtect2ReDelay.Click += new System.EventHandler(this.btnSet_ChgOCProtect2ReDelay_Click);
-            this.btnRead_DsgOCAlarm.Click += new System.EventHandler(this.btnRead_DsgOCAlarm_Click);
-            this.btnSet_DsgOCAlarm.Click += new System.EventHandler(this.btnSet_DsgOCAlarm_Click);
-            this.btnRead_DsgOCAlarmRe.Click += new System.EventHandler(this.btnRead_DsgOCAlarmRe_Click);
-            this.btnSet_DsgOCAlarmRe.Click += new System.EventHandler(this.btnSet_DsgOCAlarmRe_Click);
-            this.btnRead_DsgOCAlarmDelay.Click += new System.EventHandler(this.btnRead_DsgOCAlarmDelay_Click);
-            this.btnSet_DsgOCAlarmDelay.Click += new System.EventHandler(this.btnSet_DsgOCAlarmDelay_Click);
-            this.btnRead_DsgOCAlarmReDelay.Click += new System.EventHandler(this.btnRead_DsgOCAlarmReDelay_Click);
-            this.btnSet_DsgOCAlarmReDelay.Click += new System.EventHandler(this.btnSet_DsgOCAlarmReDelay_Click);
-            this.btnRead_DsgOCProtect1.Click += new System.EventHandler(this.btnRead_DsgOCProtect1_Click);
-            this.btnSet_DsgOCProtect1.Click += new System.EventHandler(this.btnSet_DsgOCProtect1_Click);
-            this.btnRead_DsgOCProtect1Re.Click += new System.EventHandler(this.btnRead_DsgOCProtect1Re_Click);
-            this.btnSet_DsgOCProtect1Re.Click += new System.EventHandler(this.btnSet_DsgOCProtect1Re_Click);
-            this.btnRead_DsgOCProtect1Delay.Click += new System.EventHandler(this.btnRead_DsgOCProtect1Delay_Click);
-            this.btnSet_DsgOCProtect1Delay.Click += new System.EventHandler(this.btnSet_DsgOCProtect1Delay_Click);
-            this.btnRead_DsgOCProtect1ReDelay.Click += new System.EventHandler(this.btnRead_DsgOCProtect1ReDelay_Click);
-            this.btnSet_DsgOCProtect1ReDelay.Click += new System.EventHandler(this.btnSet_DsgOCProtect1ReDelay_Click);
-            this.btnRead_DsgOCProtect2.Click += new System.EventHandler(this.btnRead_DsgOCProtect2_Click);
-            this.btnSet_DsgOCProtect2.Click += new System.EventHandler(this.btnSet_DsgOCProtect2_Click);
-            this.btnRead_DsgOCProtect2Re.Click += new System.EventHandler(this.btnRead_DsgOCProtect2Re_Click);
-            this.btnSet_DsgOCProtect2Re.Click += new System.EventHandler(this.btnSet_DsgOCProtect2Re_Click);
-            this.btnRead_DsgOCProtect2Delay.Click += new System.EventHandler(this.btnRead_DsgOCProtect2Delay_Click);
-            this.btnSet_DsgOCProtect2Delay.Click += new System.EventHandler(this.btnSet_DsgOCProtect2Delay_Click);
-            this.btnRead_DsgOCProtect2ReDelay.Click += new System.EventHandler(this.btnRead_DsgOCProtect2ReDelay_Click);
-            this.btnSet_DsgOCProtect2ReDelay.Click += new System.EventHandler(this.btnSet_DsgOCProtect2ReDelay_Click);
-            this.btnRead_LowSOCAlm.Click += new System.EventHandler(this.btnRead_LowSOCAlm_Click);
-            this.btnSet_LowSOCAlm.Click += new System.EventHandler(this.btnSet_LowSOCAlm_Click);
-            this.btnRead_LowSOCAlmRe.Click += new System.EventHandler(this.btnRead_LowSOCAlmRe_Click);
-            this.btnSet_LowSOCAlmRe.Click += new System.EventHandler(this.btnSet_LowSOCAlmRe_Click);
-            this.btnRead_LowSOCAlmDelay.Click += new System.EventHandler(this.btnRead_LowSOCAlmDelay_Click);
-            this.btnSet_LowSOCAlmDelay.Click += new System.EventHandler(this.btnSet_LowSOCAlmDelay_Click);
-            this.btnRead_LowSOCAlmReDelay.Click += new System.EventHandler(this.btnRead_LowSOCAlmReDelay_Click);
-            this.btnSet_LowSOCAlmReDelay.Click += new System.EventHandler(this.btnSet_LowSOCAlmReDelay_Click);
-            this.btnRead_EnvirTempHighAlarm.Click += new System.EventHandler(this.btnRead_EnvirTempHighAlarm_Click);
-            this.btnSet_EnvirTempHighAlarm.Click += new System.EventHandler(this.btnSet_EnvirTempHighAlarm_Click);
-            this.btnRead_EnvirTempHighAlarmRe.Click += new System.EventHandler(this.btnRead_EnvirTempHighAlarmRe_Click);
-            this.btnSet_EnvirTempHighAlarmRe.Click += new System.EventHandler(this.btnSet_EnvirTempHighAlarmRe_Click);
-            this.btnRead_EnvirTempHighAlarmDelay.Click += new System.EventHandler(this.btnRead_EnvirTempHighAlarmDelay_Click);
-            this.btnSet_EnvirTempHighAlarmDelay.Click += new System.EventHandler(this.btnSet_EnvirTempHighAlarmDelay_Click);
-            this.btnRead_EnvirTempHighAlarmReDelay.Click += new System.EventHandler(this.btnRead_EnvirTempHighAlarmReDelay_Click);
-            this.btnSet_EnvirTempHighAlarmReDelay.Click += new System.EventHandler(this.btnSet_EnvirTempHighAlarmReDelay_Click);
-            this.btnRead_EnvirTempHighProtect.Click += new System.EventHandler(this.btnRead_EnvirTempHighProtect_Click);
-            this.btnSet_EnvirTempHighProtect.Click += new System.EventHandler(this.btnSet_EnvirTempHighProtect_Click);
-            this.btnRead_EnvirTempHighProtectRe.Click += new System.EventHandler(this.btnRead_EnvirTempHighProtectRe_Click);
-            this.btnSet_EnvirTempHighProtectRe.Click += new System.EventHandler(this.btnSet_EnvirTempHighProtectRe_Click);
-            this.btnRead_EnvirTempHighProtectDelay.Click += new System.EventHandler(this.btnRead_EnvirTempHighProtectDelay_Click);
-            this.btnSet_EnvirTempHighProtectDelay.Click += new System.EventHandler(this.btnSet_EnvirTempHighProtectDelay_Click);
-            this.btnRead_EnvirTempHighProtectReDelay.Click += new System.EventHandler(this.btnRead_EnvirTempHighProtectReDelay_Click);
-            this.btnSet_EnvirTempHighProtectReDelay.Click += new System.EventHandler(this.btnSet_EnvirTempHighProtectReDelay_Click);
-            this.btnRead_EnvirTempLowAlarm.Click += new System.EventHandler(this.btnRead_EnvirTempLowAlarm_Click);
-            this.btnSet_EnvirTempLowAlarm.Click += new System.EventHandler(this.btnSet_EnvirTempLowAlarm_Click);
-            this.btnRead_EnvirTempLowAlarmRe.Click += new System.EventHandler(this.btnRead_EnvirTempLowAlarmRe_Click);
-            this.btnSet_EnvirTempLowAlarmRe.Click += new System.EventHandler(this.btnSet_EnvirTempLowAlarmRe_Click);
-            this.btnRead_EnvirTempLowAlarmDelay.Click += new System.EventHandler(this.btnRead_EnvirTempLowAlarmDelay_Click);
-            this.btnSet_EnvirTempLowAlarmDelay.Click += new System.EventHandler(this.btnSet_EnvirTempLowAlarmDelay_Click);
-            this.btnRead_EnvirTempLowAlarmReDelay.Click += new System.EventHandler(this.btnRead_EnvirTempLowAlarmReDelay_Click);
-            this.btnSet_EnvirTempLowAlarmReDelay.Click += new System.EventHandler(this.btnSet_EnvirTempLowAlarmReDelay_Click);
-            this.btnRead_EnvirTempLowProtect.Click += new System.EventHandler(this.btnRead_EnvirTempLowProtect_Click);
-            this.btnSet_EnvirTempLowProtect.Click += new System.EventHandler(this.btnSet_EnvirTempLowProtect_Click);
-            this.btnRead_EnvirTempLowProtectRe.Click += new System.EventHandler(this.btnRead_EnvirTempLowProtectRe_Click);
-            this.btnSet_EnvirTempLowProtectRe.Click += new System.EventHandler(this.btnSet_EnvirTempLowProtectRe_Click);
-            this.btnRead_EnvirTempLowProtectDelay.Click += new System.EventHandler(this.btnRead_EnvirTempLowProtectDelay_Click);
-            this.btnSet_EnvirTempLowProtectDelay.Click += new System.EventHandler(this.btnSet_EnvirTempLowProtectDelay_Click);
-            this.btnRead_EnvirTempLowProtectReDelay.Click += new System.EventHandler(this.btnRead_EnvirTempLowProtectReDelay_Click);
-            this.btnSet_EnvirTempLowProtectReDelay.Click += new System.EventHandler(this.btnSet_EnvirTempLowProtectReDelay_Click);
-            this.btnRead_PowerTempHighAlarm.Click += new System.EventHandler(this.btnRead_PowerTempHighAlarm_Click);
-            this.btnSet_PowerTempHighAlarm.Click += new System.EventHandler(this.btnSet_PowerTempHighAlarm_Click);
-            this.btnRead_PowerTempHighAlarmRe.Click += new System.EventHandler(this.btnRead_PowerTempHighAlarmRe_Click);
-            this.btnSet_PowerTempHighAlarmRe.Click += new System.EventHandler(this.btnSet_PowerTempHighAlarmRe_Click);
-            this.btnRead_PowerTempHighAlarmDelay.Click += new System.EventHandler(this.btnRead_PowerTempHighAlarmDelay_Click);
-            this.btnSet_PowerTempHighAlarmDelay.Click += new System.EventHandler(this.btnSet_PowerTempHighAlarmDelay_Click);
-            this.btnRead_PowerTempHighAlarmReDelay.Click += new System.EventHandler(this.btnRead_PowerTempHighAlarmReDelay_Click);
-            this.btnSet_PowerTempHighAlarmReDelay.Click += new System.EventHandler(this.btnSet_PowerTempHighAlarmReDelay_Click);
-            this.btnRead_PowerTempHighProtect.Click += new System.EventHandler(this.btnRead_PowerTempHighProtect_Click);
-            this.btnSet_PowerTempHighProtect.Click += new System.EventHandler(this.btnSet_PowerTempHighProtect_Click);
-            this.btnRead_PowerTempHighProtectRe.Click += new System.EventHandler(this.btnRead_PowerTempHighProtectRe_Click);
-            this.btnSet_PowerTempHighProtectRe.Click += new System.EventHandler(this.btnSet_PowerTempHighProtectRe_Click);
-            this.btnRead_PowerTempHighProtectDelay.Click += new System.EventHandler(this.btnRead_PowerTempHighProtectDelay_Click);
-            this.btnSet_PowerTempHighProtectDelay.Click += new System.EventHandler(this.btnSet_PowerTempHighProtectDelay_Click);
-            this.btnRead_PowerTempHighProtectReDelay.Click += new System.EventHandler(this.btnRead_PowerTempHighProtectReDelay_Click);
-            this.btnSet_PowerTempHighProtectReDelay.Click += new System.EventHandler(this.btnSet_PowerTempHighProtectReDelay_Click);
-            //
-            // Form1
-            //
-            this.ClientSize = new System.Drawing.Size(1280, 800);
-            this.Controls.Add(this.tabControl1);
-            this.Controls.Add(this.statusStrip1);
-            this.Name = "Form1";
-            this.Text = "ModbusTXandTx";
-            this.statusStrip1.ResumeLayout(false);
-            this.statusStrip1.PerformLayout();
-            this.ResumeLayout(false);
-            this.PerformLayout();
+            try
+            {
+                if (File.Exists(path))
+                {
+                    RTB_help.LoadFile(path, RichTextBoxStreamType.RichText);
+                }
+                else
+                {
+                    RTB_help.Text = "说明文件未找到：" + path;
+                }
+            }
+            catch (Exception ex)
+            {
+                RTB_help.Text = "加载说明失败：" + ex.Message;
+            }
         }
 
         /// <summary>
-        /// 添加页面到选项卡，页面内容过长时可滚动。
+        /// Items are whole seconds as text, so "5" becomes 5000 ms. A non-numeric item throws
+        /// FormatException. With nothing selected the default is 2000 ms.
         /// </summary>
-        private void PlacePage(TabControl tabControl, TabPage page, string text)
+        private int GetSelectedInterval()
         {
-            page.Text = text;
-            page.AutoScroll = true;
-            tabControl.TabPages.Add(page);
+            if (cmb_ReadIntervalTime.SelectedItem != null)
+            {
+                int seconds = Convert.ToInt32(cmb_ReadIntervalTime.SelectedItem.ToString());
+                return seconds * 1000; // 转换为毫秒
+            }
+            return 2000; // 默认值
         }
 
-        private void PlaceGroup(Control parent, GroupBox group, string text, int x, int y, int width, int height)
+        // 时间间隔选择改变时更新定时器周期
+        private void cmb_ReadIntervalTime_SelectedIndexChanged(object sender, EventArgs e)
         {
-            group.Text = text;
-            group.Location = new System.Drawing.Point(x, y);
-            group.Size = new System.Drawing.Size(width, height);
-            parent.Controls.Add(group);
+            ReadTimer.Interval = GetSelectedInterval();
         }
 
         /// <summary>
-        /// 一行参数：参数名、文本框、读取和设置按钮；每列宽386。
+        /// The first BMU in the list is slave 1, which keeps Modbus address 0, the broadcast
+        /// address, from being used.
         /// </summary>
-        private void PlaceRow(GroupBox group, int column, int row, string caption, TextBox box, Button read, Button set)
+        byte GetCurrentSlaveId()
         {
-            int x = 10 + column * 386;
-            int y = 22 + row * 28;
-            Caption(group, caption, x, y + 3);
-            Place(group, box, null, x + 190, y, 80);
-            Place(group, read, "读取", x + 274, y - 1, 48, 24);
-            Place(group, set, "设置", x + 324, y - 1, 48, 24);
+            return (byte)(cmb_BMUSelect.SelectedIndex + 1);
         }
 
-        private void Place(Control parent, Control control, string text, int x, int y, int width, int height = 0)
+        private void btn_OpenSerialPort_Click(object sender, EventArgs e)
         {
-            if (text != null)
-                control.Text = text;
-            control.Location = new System.Drawing.Point(x, y);
-            control.Size = new System.Drawing.Size(width, height > 0 ? height : control.Height);
-            parent.Controls.Add(control);
+            if (cmb_SerialPort.Text == "")
+            {
+                MessageBox.Show("请选择串口！");
+                return;
+            }
+
+            // The button caption doubles as the open/closed state. Renaming the texts here must
+            // match the constructor check and the else branch.
+            if (btn_OpenSerialPort.Text == "打开串口")
+            {
+                // The baud text goes through int.Parse, so a non-numeric entry throws here. The
+                // frame is fixed at 8 data bits, no parity and one stop bit.
+                bool result = modbusRTU.Connect(cmb_SerialPort.Text, int.Parse(cmb_BaudRate.Text), Parity.None, 8, StopBits.One);
+                if (result)
+                {
+                    // Reading is enabled only once the port is open.
+                    btnRead.Enabled = true;
+                    btn_Start.Enabled=true;
+                    cmb_SerialPort.Enabled = false;
+                    cmb_BaudRate.Enabled = false;
+                    btn_OpenSerialPort.BackColor = System.Drawing.Color.FromArgb(14, 218, 8);
+                    btn_OpenSerialPort.Text = "关闭串口";
+                }
+                else
+                {
+                    btn_OpenSerialPort.BackColor = Color.FromArgb(189, 21, 39);
+                    MessageBox.Show("串口打开失败！");
+                    // Releases any half-opened port so the next attempt starts from a closed
+                    // state.
+                    modbusRTU.DisConnect();
+                    btn_OpenSerialPort.BackColor = Color.FromArgb(253, 253, 253);
+                }
+            }
+            else if (btn_OpenSerialPort.Text == "关闭串口")
+            {
+                modbusRTU.DisConnect();
+                btn_OpenSerialPort.BackColor = Color.FromArgb(253, 253, 253);
+                btn_OpenSerialPort.Text = "打开串口";
+                cmb_SerialPort.Enabled = true;
+                cmb_BaudRate.Enabled = true;
+            }
+
+
+
         }
 
-        private void Caption(Control parent, string text, int x, int y)
+        /// <summary>
+        /// Same order as the timer poll but without progress or alarm, protect and fault reads. The
+        /// first failed step ends the chain silently, with no message.
+        /// </summary>
+        private void btnRead_Click(object sender, EventArgs e)
         {
-            parent.Controls.Add(new Label { Text = text, Location = new System.Drawing.Point(x, y), AutoSize = true });
+            btnRead.Enabled = false;
+
+            try
+            {
+                if (ReadBasicPara())
+                {
+                    // A 50 ms gap between requests blocks the UI thread.
+                    System.Threading.Thread.Sleep(50);
+                    if (ReadRTCTime())
+                    {
+                        System.Threading.Thread.Sleep(50);
+                        if (ReadCellVolt())
+                        {
+                            System.Threading.Thread.Sleep(50);
+                            if (ReadCellTemp())
+                            {
+                                System.Threading.Thread.Sleep(50);
+                                if (ReadVersion())
+                                {
+                                    System.Threading.Thread.Sleep(50);
+                                    ReadMOSStatusAndProtocol();
+                                }
+                            }
+                        }
+                    }
+                }
+            }
+            finally
+            {
+                // In finally, so the button comes back even if a read throws.
+                btnRead.Enabled = true;
+            }
         }
 
-        #endregion
 
         /// <summary>
-        /// Each field here is a control that belongs to the form. It is declared private, so only
-        /// code inside Form1's partial class can reach it. The field names are what the rest of the
-        /// partial class uses to find each control. Renaming a field means updating every use of it
-        /// in that class.
+        /// 更新进度条和状态显示
         /// </summary>
-        private System.Windows.Forms.Label label_serialPort;
-        private System.Windows.Forms.ComboBox cmb_SerialPort;
-        private System.Windows.Forms.Label label2;
-        private System.Windows.Forms.ComboBox cmb_BaudRate;
-        private System.Windows.Forms.Button btn_OpenSerialPort;
-        private System.Windows.Forms.Button btnRead;
-        private System.Windows.Forms.GroupBox groupBox1;
-        private System.Windows.Forms.Label label1;
-        private System.Windows.Forms.TextBox txtb_Cell1Volt;
-        private System.Windows.Forms.Label label3;
-        private System.Windows.Forms.TextBox txtb_Cell4Volt;
-        private System.Windows.Forms.TextBox txtb_Cell3Volt;
-        private System.Windows.Forms.TextBox txtb_Cell2Volt;
-        private System.Windows.Forms.Label label9;
-        private System.Windows.Forms.Label label8;
-        private System.Windows.Forms.Label label7;
-        private System.Windows.Forms.Label label6;
-        private System.Windows.Forms.Label label5;
-        private System.Windows.Forms.Label label4;
-        private System.Windows.Forms.TextBox txtb_Cell16Volt;
-        private System.Windows.Forms.TextBox txtb_Cell12Volt;
-        private System.Windows.Forms.TextBox txtb_Cell8Volt;
-        private System.Windows.Forms.TextBox txtb_Cell15Volt;
-        private System.Windows.Forms.TextBox txtb_Cell11Volt;
-        private System.Windows.Forms.TextBox txtb_Cell7Volt;
-        private System.Windows.Forms.TextBox txtb_Cell14Volt;
-        private System.Windows.Forms.TextBox txtb_Cell10Volt;
-        private System.Windows.Forms.TextBox txtb_Cell6Volt;
-        private System.Windows.Forms.TextBox txtb_Cell13Volt;
-        private System.Windows.Forms.TextBox txtb_Cell9Volt;
-        private System.Windows.Forms.TextBox txtb_Cell5Volt;
-        private System.Windows.Forms.Label label33;
-        private System.Windows.Forms.Label label25;
-        private System.Windows.Forms.Label label17;
-        private System.Windows.Forms.Label label32;
-        private System.Windows.Forms.Label label24;
-        private System.Windows.Forms.Label label16;
-        private System.Windows.Forms.Label label31;
-        private System.Windows.Forms.Label label23;
-        private System.Windows.Forms.Label label15;
-        private System.Windows.Forms.Label label30;
-        private System.Windows.Forms.Label label22;
-        private System.Windows.Forms.Label label14;
-        private System.Windows.Forms.Label label29;
-        private System.Windows.Forms.Label label21;
-        private System.Windows.Forms.Label label13;
-        private System.Windows.Forms.Label label28;
-        private System.Windows.Forms.Label label20;
-        private System.Windows.Forms.Label label12;
-        private System.Windows.Forms.Label label27;
-        private System.Windows.Forms.Label label26;
-        private System.Windows.Forms.Label label19;
-        private System.Windows.Forms.Label label18;
-        private System.Windows.Forms.Label label11;
-        private System.Windows.Forms.Label label10;
-        private System.Windows.Forms.Button btn_Start;
+        /// <param name="value">进度值</param>
+        /// <param name="message">状态消息</param>
+        /// <param name="color">文字颜色可选</param>
+        private void UpdateProgressBar(int value, string message, Color? color = null)
+        {
+            // Returns early if the controls are not yet created.
+            if (ProgressBar_Refresh == null || label_Status == null)
+                return;
+
+            // Clamped to Minimum..Maximum because setting Value outside that range throws.
+            ProgressBar_Refresh.Value = Math.Max(ProgressBar_Refresh.Minimum, Math.Min(value, ProgressBar_Refresh.Maximum));
+            label_Status.Text = message;
+            ProgressBar_Refresh.ForeColor = color ?? Color.DarkGreen;
+        }
+
         /// <summary>
-        /// This Timer is written with its full namespace on purpose. The file also has `using
-        /// System.Threading`, which contains its own `Timer` type. With both namespaces imported, a
-        /// bare `Timer` would be ambiguous and would not compile. System.Windows.Forms.Timer raises
-        /// its Tick event on the UI thread, so a Tick handler can update controls directly.
+        /// 定时器每次执行时，按顺序读取各模块数据，并在界面底部显示执行进度。
         /// </summary>
-        private System.Windows.Forms.Timer ReadTimer;
-        private System.Windows.Forms.Button btn_Clear;
-        private System.Windows.Forms.TabControl tabControl1;
-        private System.Windows.Forms.TabPage tabPage1;
-        private System.Windows.Forms.TabPage tabPage2;
-        private System.Windows.Forms.GroupBox groupBox2;
-        private System.Windows.Forms.TextBox txtb_BootVer;
-        private System.Windows.Forms.TextBox txtb_SoftwareVer;
-        private System.Windows.Forms.TextBox txtb_HardwareVer;
-        private System.Windows.Forms.Label label36;
-        private System.Windows.Forms.Label label35;
-        private System.Windows.Forms.Label label34;
-        private System.Windows.Forms.Label label37;
-        /// <summary>
-        /// This combo box is declared next to the version text boxes. Its name suggests it selects
-        /// which unit is being addressed. Nothing in these declarations shows how its value is
-        /// used.
-        /// </summary>
-        private System.Windows.Forms.ComboBox cmb_BMUSelect;
-        private System.Windows.Forms.GroupBox groupBox3;
-        private System.Windows.Forms.Label label38;
-        private System.Windows.Forms.Label label39;
-        private System.Windows.Forms.Label label41;
-        private System.Windows.Forms.TextBox txtb_Cell2Temp;
-        private System.Windows.Forms.TextBox txtb_Cell1Temp;
-        private System.Windows.Forms.Label label40;
-        private System.Windows.Forms.TextBox txtb_Cell8Temp;
-        private System.Windows.Forms.TextBox txtb_Cell6Temp;
-        private System.Windows.Forms.TextBox txtb_Cell4Temp;
-        private System.Windows.Forms.TextBox txtb_Cell7Temp;
-        private System.Windows.Forms.TextBox txtb_Cell5Temp;
-        private System.Windows.Forms.TextBox txtb_Cell3Temp;
-        private System.Windows.Forms.Label label53;
-        private System.Windows.Forms.Label label49;
-        private System.Windows.Forms.Label label45;
-        private System.Windows.Forms.Label label52;
-        private System.Windows.Forms.Label label51;
-        private System.Windows.Forms.Label label48;
-        private System.Windows.Forms.Label label47;
-        private System.Windows.Forms.Label label44;
-        private System.Windows.Forms.Label label50;
-        private System.Windows.Forms.Label label43;
-        private System.Windows.Forms.Label label46;
-        private System.Windows.Forms.Label label42;
-        private System.Windows.Forms.GroupBox groupBox4;
-        private System.Windows.Forms.Label label54;
-        private System.Windows.Forms.TextBox txtb_ResetNum;
-        private System.Windows.Forms.Label label55;
-        private System.Windows.Forms.Label label57;
-        private System.Windows.Forms.TextBox txtb_Volt;
-        private System.Windows.Forms.Label label56;
-        private System.Windows.Forms.Label label59;
-        private System.Windows.Forms.TextBox txtb_Current;
-        private System.Windows.Forms.Label label58;
-        private System.Windows.Forms.Label label61;
-        private System.Windows.Forms.TextBox txtb_MAXCellVolt;
-        private System.Windows.Forms.Label label60;
-        private System.Windows.Forms.Label label63;
-        private System.Windows.Forms.TextBox txtb_MINCellVolt;
-        private System.Windows.Forms.Label label62;
-        private System.Windows.Forms.Label label67;
-        private System.Windows.Forms.TextBox txtb_MINCellVoltNum;
-        private System.Windows.Forms.Label label65;
-        private System.Windows.Forms.TextBox txtb_MAXCellVoltNum;
-        private System.Windows.Forms.Label label66;
-        private System.Windows.Forms.TextBox txtb_AveVolt;
-        private System.Windows.Forms.Label label64;
-        private System.Windows.Forms.Label label71;
-        private System.Windows.Forms.Label label69;
-        private System.Windows.Forms.TextBox txtb_MINCellTemp;
-        private System.Windows.Forms.TextBox txtb_MAXCellTemp;
-        private System.Windows.Forms.Label label70;
-        private System.Windows.Forms.Label label68;
-        private System.Windows.Forms.Label label73;
-        private System.Windows.Forms.TextBox txtb_MINCellTempNum;
-        private System.Windows.Forms.Label label72;
-        private System.Windows.Forms.TextBox txtb_MAXCellTempNum;
-        private System.Windows.Forms.Label label75;
-        private System.Windows.Forms.TextBox txtb_SOC;
-        private System.Windows.Forms.Label label74;
-        private System.Windows.Forms.Label label77;
-        private System.Windows.Forms.TextBox txtb_DisplaySOC;
-        private System.Windows.Forms.Label label76;
-        private System.Windows.Forms.Label label79;
-        private System.Windows.Forms.TextBox txtb_SOH;
-        private System.Windows.Forms.Label label78;
-        private System.Windows.Forms.Label label80;
-        private System.Windows.Forms.TextBox txtb_ChgDsgIndicate;
-        private System.Windows.Forms.Label label82;
-        private System.Windows.Forms.TextBox txtb_MAXDiffVolt;
-        private System.Windows.Forms.Label label81;
-        private System.Windows.Forms.Label label84;
-        private System.Windows.Forms.TextBox txtb_MosTemp;
-        private System.Windows.Forms.Label label83;
-        private System.Windows.Forms.Label label86;
-        private System.Windows.Forms.TextBox txtb_EnvTemp;
-        private System.Windows.Forms.Label label85;
-        private System.Windows.Forms.Label label88;
-        private System.Windows.Forms.TextBox txtb_EquTemp;
-        private System.Windows.Forms.Label label87;
-        private System.Windows.Forms.Label label89;
-        private System.Windows.Forms.TextBox txtb_FSA;
-        private System.Windows.Forms.Label label90;
-        private System.Windows.Forms.TextBox txtb_SampleCurrent2;
-        private System.Windows.Forms.Label label92;
-        private System.Windows.Forms.TextBox txtb_MAXChgCurrent;
-        private System.Windows.Forms.Label label91;
-        private System.Windows.Forms.Label label94;
-        private System.Windows.Forms.TextBox txtb_MAXDsgCurrent;
-        private System.Windows.Forms.Label label93;
-        private System.Windows.Forms.Label label95;
-        private System.Windows.Forms.TextBox txtb_FSF;
-        private System.Windows.Forms.Label label96;
-        private System.Windows.Forms.TextBox txtb_FSTV;
-        private System.Windows.Forms.Label label98;
-        private System.Windows.Forms.TextBox txtb_RealCell9Volt;
-        private System.Windows.Forms.Label label97;
-        private System.Windows.Forms.Label label100;
-        private System.Windows.Forms.Label label99;
-        private System.Windows.Forms.TextBox txtb_ResTemp;
-        private System.Windows.Forms.Label label102;
-        private System.Windows.Forms.TextBox txtb_RealMAXCellVolt;
-        private System.Windows.Forms.Label label101;
-        private System.Windows.Forms.GroupBox groupBox5;
-        private System.Windows.Forms.GroupBox groupBox6;
-        private System.Windows.Forms.GroupBox groupBox7;
-        private System.Windows.Forms.GroupBox groupBox8;
-        private System.Windows.Forms.Label label103;
-        private System.Windows.Forms.Label lab_YearMonthDayWeek;
-        private System.Windows.Forms.Label lab_HourMinuteSecond;
-        private System.Windows.Forms.GroupBox groupBox9;
-        private System.Windows.Forms.Label label_CYTERIAProt;
-        private System.Windows.Forms.Label label_DsgMOS;
-        private System.Windows.Forms.Label label_PreChgMOS;
-        private System.Windows.Forms.Label label112;
-        private System.Windows.Forms.Label label_EffDsg;
-        private System.Windows.Forms.Label label_EffChg;
-        private System.Windows.Forms.Label label_FullChg;
-        private System.Windows.Forms.Button btn_ForcedChgMOS;
-        private System.Windows.Forms.Button btn_ForcedDsgMOS;
-        private System.Windows.Forms.Button btn_BMSRestart;
-        private System.Windows.Forms.Button btn_Login;
-        private System.Windows.Forms.TabPage tabPage3;
-        private System.Windows.Forms.TabPage tabPage4;
-        private System.Windows.Forms.TabPage tabPage5;
-        private System.Windows.Forms.TabControl tabControl2;
-        private System.Windows.Forms.TabPage tabPage6;
-        private System.Windows.Forms.TabPage tabPage8;
-        private System.Windows.Forms.TabPage tabPage9;
-        private System.Windows.Forms.GroupBox groupBox10;
-        private System.Windows.Forms.Label label104;
-        private System.Windows.Forms.TextBox txtb_Year;
-        private System.Windows.Forms.Button btnRead_Year;
-        private System.Windows.Forms.Button btnSet_Year;
-        private System.Windows.Forms.Button btnSet_Month;
-        private System.Windows.Forms.Button btnRead_Month;
-        private System.Windows.Forms.TextBox txtb_Month;
-        private System.Windows.Forms.Label label105;
-        private System.Windows.Forms.Button btnSet_Week;
-        private System.Windows.Forms.Button btnSet_Day;
-        private System.Windows.Forms.Button btnRead_Week;
-        private System.Windows.Forms.Button btnRead_Day;
-        private System.Windows.Forms.TextBox txtb_Week;
-        private System.Windows.Forms.TextBox txtb_Day;
-        private System.Windows.Forms.Label label109;
-        private System.Windows.Forms.Label label107;
-        private System.Windows.Forms.Button btnSet_Minute;
-        private System.Windows.Forms.Button btnSet_Second;
-        private System.Windows.Forms.Button btnSet_Hour;
-        private System.Windows.Forms.Button btnRead_Minute;
-        private System.Windows.Forms.Button btnRead_Second;
-        private System.Windows.Forms.Button btnRead_Hour;
-        private System.Windows.Forms.TextBox txtb_Minute;
-        private System.Windows.Forms.TextBox txtb_Second;
-        private System.Windows.Forms.TextBox txtb_Hour;
-        private System.Windows.Forms.Label label117;
-        private System.Windows.Forms.Label label114;
-        private System.Windows.Forms.Label label111;
-        private System.Windows.Forms.GroupBox groupBox11;
-        private System.Windows.Forms.Button btnSet_SysTotalDsgCapacity;
-        private System.Windows.Forms.TextBox txtb_SysNominalTotalCapacity;
-        private System.Windows.Forms.Label label118;
-        private System.Windows.Forms.Button btnSet_SysTotalCapacity;
-        private System.Windows.Forms.Label label119;
-        private System.Windows.Forms.Label label120;
-        private System.Windows.Forms.Button btnSet_SysSOC;
-        private System.Windows.Forms.Label label121;
-        private System.Windows.Forms.Button btnSet_SysTotalChgCapacity;
-        private System.Windows.Forms.Button btnSet_SysNominalTotalCapacity;
-        private System.Windows.Forms.Button btnRead_SysTotalDsgCapacity;
-        private System.Windows.Forms.TextBox txtb_SysTotalChgCapacity;
-        private System.Windows.Forms.Label label124;
-        private System.Windows.Forms.Button btnRead_SysTotalCapacity;
-        private System.Windows.Forms.TextBox txtb_SysSOC;
-        private System.Windows.Forms.Button btnRead_SysSOC;
-        private System.Windows.Forms.TextBox txtb_SysTotalCapacity;
-        private System.Windows.Forms.Button btnRead_SysTotalChgCapacity;
-        private System.Windows.Forms.Button btnRead_SysNominalTotalCapacity;
-        private System.Windows.Forms.TextBox txtb_SysTotalDsgCapacity;
-        private System.Windows.Forms.Label label125;
-        private System.Windows.Forms.Label label123;
-        private System.Windows.Forms.Label label127;
-        private System.Windows.Forms.Label label126;
-        private System.Windows.Forms.Label label122;
-        private System.Windows.Forms.GroupBox groupBox12;
-        private System.Windows.Forms.Label label128;
-        private System.Windows.Forms.Label label129;
-        private System.Windows.Forms.Label label130;
-        private System.Windows.Forms.Label label131;
-        private System.Windows.Forms.Label label132;
-        private System.Windows.Forms.Button btnSet_UndervoltSleepTime;
-        private System.Windows.Forms.TextBox txtb_StaticSleepVolt;
-        private System.Windows.Forms.Label label133;
-        private System.Windows.Forms.Button btnSet_RestingSleepDelayTime;
-        private System.Windows.Forms.Label label134;
-        private System.Windows.Forms.Label label135;
-        private System.Windows.Forms.Button btnSet_NormalSleepTime;
-        private System.Windows.Forms.Label label136;
-        private System.Windows.Forms.Button btnSet_ManualSleepTime;
-        private System.Windows.Forms.Button btnSet_StaticSleepVolt;
-        private System.Windows.Forms.Button btnRead_UndervoltSleepTime;
-        private System.Windows.Forms.TextBox txtb_ManualSleepTime;
-        private System.Windows.Forms.Label label137;
-        private System.Windows.Forms.Button btnRead_RestingSleepDelayTime;
-        private System.Windows.Forms.TextBox txtb_NormalSleepTime;
-        private System.Windows.Forms.Button btnRead_NormalSleepTime;
-        private System.Windows.Forms.TextBox txtb_RestingSleepDelayTime;
-        private System.Windows.Forms.Button btnRead_ManualSleepTime;
-        private System.Windows.Forms.Button btnRead_StaticSleepVolt;
-        private System.Windows.Forms.TextBox txtb_UndervoltSleepTime;
-        private System.Windows.Forms.Label label139;
-        private System.Windows.Forms.Label label138;
-        private System.Windows.Forms.Button btnSet_AwakMode;
-        private System.Windows.Forms.Button btnSet_SleepingMode;
-        private System.Windows.Forms.TextBox txtb_AwakMode;
-        private System.Windows.Forms.TextBox txtb_SleepingMode;
-        private System.Windows.Forms.Button btnRead_AwakMode;
-        private System.Windows.Forms.Button btnRead_SleepingMode;
-        private System.Windows.Forms.GroupBox groupBox13;
-        private System.Windows.Forms.Label label140;
-        private System.Windows.Forms.Button btnRead_CurrentCalibrationFactor;
-        private System.Windows.Forms.Label label142;
-        private System.Windows.Forms.Button btnRead_CurrentCalibrationOffset;
-        private System.Windows.Forms.TextBox txtb_CurrentCalibrationFactor;
-        private System.Windows.Forms.TextBox txtb_CurrentCalibrationOffset;
-        private System.Windows.Forms.Button btnSet_CurrentCalibrationFactor;
-        private System.Windows.Forms.Button btnSet_CurrentCalibrationOffset;
-        private System.Windows.Forms.Label label141;
-        private System.Windows.Forms.GroupBox groupBox14;
-        private System.Windows.Forms.Label label154;
-        private System.Windows.Forms.Label label149;
-        private System.Windows.Forms.Label label153;
-        private System.Windows.Forms.TextBox txtb_EqualCellVoltHighProtect;
-        private System.Windows.Forms.Label label152;
-        private System.Windows.Forms.Button btnRead_DynaEqualOpenVolt;
-        private System.Windows.Forms.Label label151;
-        private System.Windows.Forms.Button btnRead_EqualCellVoltLowProtect;
-        private System.Windows.Forms.Label label150;
-        private System.Windows.Forms.TextBox txtb_DynaEqualOpenDiffVolt;
-        private System.Windows.Forms.Button btnSet_EqualCellVoltHighProtect;
-        private System.Windows.Forms.Button btnRead_EqualCellDiffVoltHighProtect;
-        private System.Windows.Forms.TextBox txtb_DynaEqualOpenVolt;
-        private System.Windows.Forms.Button btnRead_EqualCloseDiffVolt;
-        private System.Windows.Forms.Button btnRead_EqualTempHighProtect;
-        private System.Windows.Forms.Button btnSet_DynaEqualOpenDiffVolt;
-        private System.Windows.Forms.TextBox txtb_EqualCloseDiffVolt;
-        private System.Windows.Forms.Label label148;
-        private System.Windows.Forms.Button btnRead_DynaEqualOpenDiffVolt;
-        private System.Windows.Forms.Label label147;
-        private System.Windows.Forms.Label label143;
-        private System.Windows.Forms.Label label146;
-        private System.Windows.Forms.TextBox txtb_EqualCellVoltLowProtect;
-        private System.Windows.Forms.Label label145;
-        private System.Windows.Forms.Button btnRead_EqualCellVoltHighProtect;
-        private System.Windows.Forms.Button btnSet_EqualTempHighProtect;
-        private System.Windows.Forms.TextBox txtb_EqualCellDiffVoltHighProtect;
-        private System.Windows.Forms.Button btnSet_EqualCloseDiffVolt;
-        private System.Windows.Forms.Button btnSet_DynaEqualOpenVolt;
-        private System.Windows.Forms.Button btnSet_EqualCellDiffVoltHighProtect;
-        private System.Windows.Forms.TextBox txtb_EqualTempHighProtect;
-        private System.Windows.Forms.Label label144;
-        private System.Windows.Forms.Button btnSet_EqualCellVoltLowProtect;
-        private System.Windows.Forms.Button btnRead_EqualEnableFlags;
-        private System.Windows.Forms.Button btnRead_ForceEquilFlags;
-        private System.Windows.Forms.Label label156;
-        private System.Windows.Forms.Label label155;
-        private System.Windows.Forms.Button btnSet_ForceEquilFlags;
-        private System.Windows.Forms.TextBox txtb_EqualEnableFlags;
-        private System.Windows.Forms.Button btnSet_EqualEnableFlags;
-        private System.Windows.Forms.TextBox txtb_ForceEquilFlags;
-        private System.Windows.Forms.Label label158;
-        private System.Windows.Forms.Label label157;
-        private System.Windows.Forms.Label label162;
-        private System.Windows.Forms.Label label161;
-        private System.Windows.Forms.Button btnSet_SysTotalDsgCapacity1;
-        private System.Windows.Forms.Label label160;
-        private System.Windows.Forms.Button btnSet_SysTotalChgCapacity1;
-        private System.Windows.Forms.Button btnRead_SysTotalDsgCapacity1;
-        private System.Windows.Forms.TextBox txtb_SysTotalChgCapacity1;
-        private System.Windows.Forms.Label label10000;
-        private System.Windows.Forms.Button btnRead_SysTotalChgCapacity1;
-        private System.Windows.Forms.TextBox txtb_SysTotalDsgCapacity1;
-        private System.Windows.Forms.TabPage tabPage7;
-        private System.Windows.Forms.GroupBox groupBox15;
-        private System.Windows.Forms.Button btnSet_BuzzerAlarmEnableSwitch;
-        private System.Windows.Forms.TextBox txtb_SysReStart;
-        private System.Windows.Forms.Label label167;
-        private System.Windows.Forms.Button btnSet_MOSStatu;
-        private System.Windows.Forms.Label label168;
-        private System.Windows.Forms.Label label169;
-        private System.Windows.Forms.Label label170;
-        private System.Windows.Forms.Label label171;
-        private System.Windows.Forms.Button btnSet_ExternalControl;
-        private System.Windows.Forms.Button btnSet_ThrottlingStatus;
-        private System.Windows.Forms.Button btnSet_ForceControl;
-        private System.Windows.Forms.Label label172;
-        private System.Windows.Forms.Button btnSet_EnterSleepingFunc;
-        private System.Windows.Forms.TextBox txtb_ExternalControl;
-        private System.Windows.Forms.Button btnSet_SysReStart;
-        private System.Windows.Forms.TextBox txtb_ForceControl;
-        private System.Windows.Forms.Button btnRead_BuzzerAlarmEnableSwitch;
-        private System.Windows.Forms.TextBox txtb_EnterSleepingFunc;
-        private System.Windows.Forms.Label label173;
-        private System.Windows.Forms.Button btnRead_MOSStatu;
-        private System.Windows.Forms.TextBox txtb_ThrottlingStatus;
-        private System.Windows.Forms.Button btnRead_ExternalControl;
-        private System.Windows.Forms.Button btnRead_ThrottlingStatus;
-        private System.Windows.Forms.Button btnRead_ForceControl;
-        private System.Windows.Forms.TextBox txtb_MOSStatu;
-        private System.Windows.Forms.Button btnRead_EnterSleepingFunc;
-        private System.Windows.Forms.Button btnRead_SysReStart;
-        private System.Windows.Forms.TextBox txtb_BuzzerAlarmEnableSwitch;
-        private System.Windows.Forms.Button btnSet_ClearLog;
-        private System.Windows.Forms.TextBox txtb_ParallelChgState;
-        private System.Windows.Forms.Label label175;
-        private System.Windows.Forms.Button btnSet_CommunicationTesting;
-        private System.Windows.Forms.Label label174;
-        private System.Windows.Forms.Label label166;
-        private System.Windows.Forms.Label label165;
-        private System.Windows.Forms.Label label164;
-        private System.Windows.Forms.Button btnSet_LEDType;
-        private System.Windows.Forms.Button btnSet_LEDTesting;
-        private System.Windows.Forms.Button btnSet_ParallelAddre;
-        private System.Windows.Forms.Label label163;
-        private System.Windows.Forms.Button btnSet_ForceEquil;
-        private System.Windows.Forms.TextBox txtb_LEDType;
-        private System.Windows.Forms.Button btnSet_ParallelChgState;
-        private System.Windows.Forms.TextBox txtb_ParallelAddre;
-        private System.Windows.Forms.Button btnRead_ClearLog;
-        private System.Windows.Forms.TextBox txtb_ForceEquil;
-        private System.Windows.Forms.Label label159;
-        private System.Windows.Forms.Button btnRead_CommunicationTesting;
-        private System.Windows.Forms.TextBox txtb_LEDTesting;
-        private System.Windows.Forms.Button btnRead_LEDType;
-        private System.Windows.Forms.Button btnRead_LEDTesting;
-        private System.Windows.Forms.Button btnRead_ParallelAddre;
-        private System.Windows.Forms.TextBox txtb_CommunicationTesting;
-        private System.Windows.Forms.Button btnRead_ForceEquil;
-        private System.Windows.Forms.Button btnRead_ParallelChgState;
-        private System.Windows.Forms.TextBox txtb_ClearLog;
-        private System.Windows.Forms.Button btnSet_ForceMOS;
-        private System.Windows.Forms.Label label180;
-        private System.Windows.Forms.Label label179;
-        private System.Windows.Forms.Label label178;
-        private System.Windows.Forms.Button btnSet_CommuniProtocolVer;
-        private System.Windows.Forms.Button btnSet_FSTDPV;
-        private System.Windows.Forms.Button btnSet_ForcedDryContact2;
-        private System.Windows.Forms.Label label177;
-        private System.Windows.Forms.Button btnSet_ForcedDryContact1;
-        private System.Windows.Forms.TextBox txtb_CommuniProtocolVer;
-        private System.Windows.Forms.TextBox txtb_ForcedDryContact2;
-        private System.Windows.Forms.Button btnRead_ForceMOS;
-        private System.Windows.Forms.TextBox txtb_ForcedDryContact1;
-        private System.Windows.Forms.Label label176;
-        private System.Windows.Forms.TextBox txtb_FSTDPV;
-        private System.Windows.Forms.Button btnRead_CommuniProtocolVer;
-        private System.Windows.Forms.Button btnRead_FSTDPV;
-        private System.Windows.Forms.Button btnRead_ForcedDryContact2;
-        private System.Windows.Forms.Button btnRead_ForcedDryContact1;
-        private System.Windows.Forms.TextBox txtb_ForceMOS;
-        private System.Windows.Forms.GroupBox groupBox16;
-        private System.Windows.Forms.Label label182;
-        private System.Windows.Forms.Label label187;
-        private System.Windows.Forms.Button btnSet_TempNum;
-        private System.Windows.Forms.Button btnSet_SysRunningMode;
-        private System.Windows.Forms.TextBox txtb_AlarmFunctionSwitch;
-        private System.Windows.Forms.Label label188;
-        private System.Windows.Forms.Button btnSet_ProtecFunctionSwitch;
-        private System.Windows.Forms.Label label189;
-        private System.Windows.Forms.Label label191;
-        private System.Windows.Forms.Button btnSet_ReEeprom;
-        private System.Windows.Forms.Label label192;
-        private System.Windows.Forms.Button btnSet_CellVoltNum;
-        private System.Windows.Forms.Button btnSet_AlarmFunctionSwitch;
-        private System.Windows.Forms.Button btnRead_TempNum;
-        private System.Windows.Forms.Button btnRead_SysRunningMode;
-        private System.Windows.Forms.TextBox txtb_CellVoltNum;
-        private System.Windows.Forms.Label label193;
-        private System.Windows.Forms.Label label194;
-        private System.Windows.Forms.Button btnRead_ProtecFunctionSwitch;
-        private System.Windows.Forms.TextBox txtb_ReEeprom;
-        private System.Windows.Forms.Button btnRead_ReEeprom;
-        private System.Windows.Forms.TextBox txtb_ProtecFunctionSwitch;
-        private System.Windows.Forms.Button btnRead_CellVoltNum;
-        private System.Windows.Forms.TextBox txtb_TempNum;
-        private System.Windows.Forms.Button btnRead_AlarmFunctionSwitch;
-        private System.Windows.Forms.TextBox txtb_SysRunningMode;
-        private System.Windows.Forms.GroupBox groupBox17;
-        private System.Windows.Forms.Label label181;
-        private System.Windows.Forms.TextBox txtb_ChgCLMode;
-        private System.Windows.Forms.Label label184;
-        private System.Windows.Forms.Button btnSet_YJXLZYMX;
-        private System.Windows.Forms.Label label185;
-        private System.Windows.Forms.Button btnSet_EJXLZYMX;
-        private System.Windows.Forms.Label label190;
-        private System.Windows.Forms.Button btnSet_ChgCLMode;
-        private System.Windows.Forms.Button btnRead_YJXLZYMX;
-        private System.Windows.Forms.TextBox txtb_EJXLZYMX;
-        private System.Windows.Forms.Button btnRead_EJXLZYMX;
-        private System.Windows.Forms.TextBox txtb_YJXLZYMX;
-        private System.Windows.Forms.Button btnRead_ChgCLMode;
-        private System.Windows.Forms.Label label183;
-        private System.Windows.Forms.GroupBox groupBox18;
-        private System.Windows.Forms.TextBox txtb_StorageTime;
-        private System.Windows.Forms.Label label196;
-        private System.Windows.Forms.Button btnSet_StorageTime;
-        private System.Windows.Forms.Button btnRead_StorageTime;
-        private System.Windows.Forms.Label label186;
-        private System.Windows.Forms.GroupBox groupBox19;
-        private System.Windows.Forms.Label label197;
-        private System.Windows.Forms.Label label198;
-        private System.Windows.Forms.Label label199;
-        private System.Windows.Forms.Label label200;
-        private System.Windows.Forms.Button btnSet_RTDSHCO;
-        private System.Windows.Forms.TextBox txtb_FullChgVolt;
-        private System.Windows.Forms.Label label201;
-        private System.Windows.Forms.Button btnSet_FullChgCurr;
-        private System.Windows.Forms.Label label202;
-        private System.Windows.Forms.Label label203;
-        private System.Windows.Forms.Label label204;
-        private System.Windows.Forms.Label label205;
-        private System.Windows.Forms.Button btnSet_ChgTimingRecoveryTime;
-        private System.Windows.Forms.Button btnSet_ChgOCRetryCount;
-        private System.Windows.Forms.Button btnSet_RTFSTDD;
-        private System.Windows.Forms.Label label206;
-        private System.Windows.Forms.Button btnSet_DsgOCRetryCount;
-        private System.Windows.Forms.TextBox txtb_ChgTimingRecoveryTime;
-        private System.Windows.Forms.Button btnSet_FullChgVolt;
-        private System.Windows.Forms.TextBox txtb_RTFSTDD;
-        private System.Windows.Forms.Button btnRead_RTDSHCO;
-        private System.Windows.Forms.TextBox txtb_DsgOCRetryCount;
-        private System.Windows.Forms.Label label207;
-        private System.Windows.Forms.Button btnRead_FullChgCurr;
-        private System.Windows.Forms.TextBox txtb_ChgOCRetryCount;
-        private System.Windows.Forms.Button btnRead_ChgTimingRecoveryTime;
-        private System.Windows.Forms.Button btnRead_ChgOCRetryCount;
-        private System.Windows.Forms.Button btnRead_RTFSTDD;
-        private System.Windows.Forms.TextBox txtb_FullChgCurr;
-        private System.Windows.Forms.Button btnRead_DsgOCRetryCount;
-        private System.Windows.Forms.Button btnRead_FullChgVolt;
-        private System.Windows.Forms.TextBox txtb_RTDSHCO;
-        private System.Windows.Forms.Label label219;
-        private System.Windows.Forms.Label label218;
-        private System.Windows.Forms.Label label217;
-        private System.Windows.Forms.Label label216;
-        private System.Windows.Forms.Button btnSet_SmallCurrentEnterNum;
-        private System.Windows.Forms.TextBox txtb_DsgTimingRecoveryTime;
-        private System.Windows.Forms.Label label214;
-        private System.Windows.Forms.Button btnSet_ChgCOVoltage;
-        private System.Windows.Forms.Label label213;
-        private System.Windows.Forms.Label label212;
-        private System.Windows.Forms.Label label211;
-        private System.Windows.Forms.Label label210;
-        private System.Windows.Forms.Button btnSet_ChgDownCurrentVolt;
-        private System.Windows.Forms.Button btnSet_SmallCurrentValue;
-        private System.Windows.Forms.Button btnSet_PCSType;
-        private System.Windows.Forms.Label label209;
-        private System.Windows.Forms.Button btnSet_DurSmallCurrent;
-        private System.Windows.Forms.TextBox txtb_ChgDownCurrentVolt;
-        private System.Windows.Forms.Button btnSet_DsgTimingRecoveryTime;
-        private System.Windows.Forms.TextBox txtb_PCSType;
-        private System.Windows.Forms.Button btnRead_SmallCurrentEnterNum;
-        private System.Windows.Forms.TextBox txtb_DurSmallCurrent;
-        private System.Windows.Forms.Label label208;
-        private System.Windows.Forms.Button btnRead_ChgCOVoltage;
-        private System.Windows.Forms.TextBox txtb_SmallCurrentValue;
-        private System.Windows.Forms.Button btnRead_ChgDownCurrentVolt;
-        private System.Windows.Forms.Button btnRead_SmallCurrentValue;
-        private System.Windows.Forms.Button btnRead_PCSType;
-        private System.Windows.Forms.TextBox txtb_ChgCOVoltage;
-        private System.Windows.Forms.Button btnRead_DurSmallCurrent;
-        private System.Windows.Forms.Button btnRead_DsgTimingRecoveryTime;
-        private System.Windows.Forms.TextBox txtb_SmallCurrentEnterNum;
-        private System.Windows.Forms.Label label215;
-        private System.Windows.Forms.Label label195;
-        private System.Windows.Forms.GroupBox groupBox20;
-        private System.Windows.Forms.Label label220;
-        private System.Windows.Forms.Label label221;
-        private System.Windows.Forms.Label label226;
-        private System.Windows.Forms.Button btnSet_HardwarePlatformVer;
-        private System.Windows.Forms.Button btnSet_ClearCalibrationPara;
-        private System.Windows.Forms.TextBox txtb_ShortCircuitProtectionDelay;
-        private System.Windows.Forms.Label label227;
-        private System.Windows.Forms.Button btnSet_RCProtectionDelay;
-        private System.Windows.Forms.Label label228;
-        private System.Windows.Forms.Label label229;
-        private System.Windows.Forms.Label label230;
-        private System.Windows.Forms.Button btnSet_CurrentZeroRange;
-        private System.Windows.Forms.Label label231;
-        private System.Windows.Forms.Button btnSet_HardwareMasterVer;
-        private System.Windows.Forms.Button btnSet_FactoryMode;
-        private System.Windows.Forms.Button btnSet_ShortCircuitProtectionDelay;
-        private System.Windows.Forms.Button btnRead_HardwarePlatformVer;
-        private System.Windows.Forms.Button btnRead_ClearCalibrationPara;
-        private System.Windows.Forms.TextBox txtb_HardwareMasterVer;
-        private System.Windows.Forms.TextBox txtb_FactoryMode;
-        private System.Windows.Forms.Label label232;
-        private System.Windows.Forms.Label label233;
-        private System.Windows.Forms.Button btnRead_RCProtectionDelay;
-        private System.Windows.Forms.TextBox txtb_CurrentZeroRange;
-        private System.Windows.Forms.Button btnRead_CurrentZeroRange;
-        private System.Windows.Forms.Button btnRead_HardwareMasterVer;
-        private System.Windows.Forms.TextBox txtb_RCProtectionDelay;
-        private System.Windows.Forms.Button btnRead_FactoryMode;
-        private System.Windows.Forms.TextBox txtb_HardwarePlatformVer;
-        private System.Windows.Forms.Button btnRead_ShortCircuitProtectionDelay;
-        private System.Windows.Forms.TextBox txtb_ClearCalibrationPara;
-        private System.Windows.Forms.Button btnSet_HardwareMinorVer;
-        private System.Windows.Forms.Label label235;
-        private System.Windows.Forms.Button btnSet_HardwareRepairVer;
-        private System.Windows.Forms.Button btnRead_HardwareMinorVer;
-        private System.Windows.Forms.TextBox txtb_HardwareRepairVer;
-        private System.Windows.Forms.Label label234;
-        private System.Windows.Forms.Button btnRead_HardwareRepairVer;
-        private System.Windows.Forms.TextBox txtb_HardwareMinorVer;
-        private System.Windows.Forms.TabPage tabPage10;
-        private System.Windows.Forms.GroupBox groupBox21;
-        private System.Windows.Forms.Button btnSet_Cell16OffsetFactor;
-        private System.Windows.Forms.Button btnSet_Cell11OffsetFactor;
-        private System.Windows.Forms.Button btnSet_Cell4OffsetFactor;
-        private System.Windows.Forms.TextBox txtb_Cell8OffsetFactor;
-        private System.Windows.Forms.TextBox txtb_Cell1OffsetFactor;
-        private System.Windows.Forms.Label label222;
-        private System.Windows.Forms.Button btnSet_Cell9OffsetFactor;
-        private System.Windows.Forms.Label label223;
-        private System.Windows.Forms.Label label224;
-        private System.Windows.Forms.Button btnSet_Cell2OffsetFactor;
-        private System.Windows.Forms.Label label236;
-        private System.Windows.Forms.Label label237;
-        private System.Windows.Forms.Label label239;
-        private System.Windows.Forms.Label label240;
-        private System.Windows.Forms.Label label242;
-        private System.Windows.Forms.Label label243;
-        private System.Windows.Forms.Button btnSet_Cell14OffsetFactor;
-        private System.Windows.Forms.Label label244;
-        private System.Windows.Forms.Button btnSet_Cell15OffsetFactor;
-        private System.Windows.Forms.Button btnSet_Cell10OffsetFactor;
-        private System.Windows.Forms.Button btnSet_Cell7OffsetFactor;
-        private System.Windows.Forms.Button btnSet_Cell13OffsetFactor;
-        private System.Windows.Forms.Button btnSet_Cell3OffsetFactor;
-        private System.Windows.Forms.Label label245;
-        private System.Windows.Forms.Label label246;
-        private System.Windows.Forms.Button btnSet_Cell6OffsetFactor;
-        private System.Windows.Forms.Button btnSet_Cell12OffsetFactor;
-        private System.Windows.Forms.Label label247;
-        private System.Windows.Forms.TextBox txtb_Cell14OffsetFactor;
-        private System.Windows.Forms.Button btnSet_Cell5OffsetFactor;
-        private System.Windows.Forms.Button btnSet_Cell8OffsetFactor;
-        private System.Windows.Forms.TextBox txtb_Cell7OffsetFactor;
-        private System.Windows.Forms.TextBox txtb_Cell13OffsetFactor;
-        private System.Windows.Forms.Button btnRead_Cell16OffsetFactor;
-        private System.Windows.Forms.Button btnSet_Cell1OffsetFactor;
-        private System.Windows.Forms.Button btnRead_Cell11OffsetFactor;
-        private System.Windows.Forms.TextBox txtb_Cell6OffsetFactor;
-        private System.Windows.Forms.TextBox txtb_Cell12OffsetFactor;
-        private System.Windows.Forms.Label label248;
-        private System.Windows.Forms.Button btnRead_Cell4OffsetFactor;
-        private System.Windows.Forms.Label label249;
-        private System.Windows.Forms.TextBox txtb_Cell5OffsetFactor;
-        private System.Windows.Forms.Button btnRead_Cell9OffsetFactor;
-        private System.Windows.Forms.TextBox txtb_Cell15OffsetFactor;
-        private System.Windows.Forms.Label label250;
-        private System.Windows.Forms.TextBox txtb_Cell10OffsetFactor;
-        private System.Windows.Forms.Button btnRead_Cell2OffsetFactor;
-        private System.Windows.Forms.Button btnRead_Cell14OffsetFactor;
-        private System.Windows.Forms.Button btnRead_Cell15OffsetFactor;
-        private System.Windows.Forms.TextBox txtb_Cell3OffsetFactor;
-        private System.Windows.Forms.Button btnRead_Cell10OffsetFactor;
-        private System.Windows.Forms.Button btnRead_Cell7OffsetFactor;
-        private System.Windows.Forms.Button btnRead_Cell13OffsetFactor;
-        private System.Windows.Forms.Button btnRead_Cell3OffsetFactor;
-        private System.Windows.Forms.TextBox txtb_Cell9OffsetFactor;
-        private System.Windows.Forms.Button btnRead_Cell6OffsetFactor;
-        private System.Windows.Forms.Button btnRead_Cell12OffsetFactor;
-        private System.Windows.Forms.TextBox txtb_Cell2OffsetFactor;
-        private System.Windows.Forms.Button btnRead_Cell8OffsetFactor;
-        private System.Windows.Forms.TextBox txtb_Cell16OffsetFactor;
-        private System.Windows.Forms.Button btnRead_Cell5OffsetFactor;
-        private System.Windows.Forms.TextBox txtb_Cell11OffsetFactor;
-        private System.Windows.Forms.Button btnRead_Cell1OffsetFactor;
-        private System.Windows.Forms.TextBox txtb_Cell4OffsetFactor;
-        private System.Windows.Forms.Button btnSet_Cell16VoltOffset;
-        private System.Windows.Forms.Button btnSet_Cell11VoltOffset;
-        private System.Windows.Forms.Button btnSet_Cell4VoltOffset;
-        private System.Windows.Forms.TextBox txtb_Cell8VoltOffset;
-        private System.Windows.Forms.TextBox txtb_Cell1VoltOffset;
-        private System.Windows.Forms.Label label263;
-        private System.Windows.Forms.Button btnSet_Cell9VoltOffset;
-        private System.Windows.Forms.Label label262;
-        private System.Windows.Forms.Label label261;
-        private System.Windows.Forms.Button btnSet_Cell2VoltOffset;
-        private System.Windows.Forms.Label label260;
-        private System.Windows.Forms.Label label259;
-        private System.Windows.Forms.Label label258;
-        private System.Windows.Forms.Label label257;
-        private System.Windows.Forms.Label label256;
-        private System.Windows.Forms.Label label255;
-        private System.Windows.Forms.Button btnSet_Cell14VoltOffset;
-        private System.Windows.Forms.Label label254;
-        private System.Windows.Forms.Button btnSet_Cell15VoltOffset;
-        private System.Windows.Forms.Button btnSet_Cell10VoltOffset;
-        private System.Windows.Forms.Button btnSet_Cell7VoltOffset;
-        private System.Windows.Forms.Button btnSet_Cell13VoltOffset;
-        private System.Windows.Forms.Button btnSet_Cell3VoltOffset;
-        private System.Windows.Forms.Label label253;
-        private System.Windows.Forms.Label label252;
-        private System.Windows.Forms.Button btnSet_Cell6VoltOffset;
-        private System.Windows.Forms.Button btnSet_Cell12VoltOffset;
-        private System.Windows.Forms.Label label251;
-        private System.Windows.Forms.TextBox txtb_Cell14VoltOffset;
-        private System.Windows.Forms.Button btnSet_Cell5VoltOffset;
-        private System.Windows.Forms.Button btnSet_Cell8VoltOffset;
-        private System.Windows.Forms.TextBox txtb_Cell7VoltOffset;
-        private System.Windows.Forms.TextBox txtb_Cell13VoltOffset;
-        private System.Windows.Forms.Button btnRead_Cell16VoltOffset;
-        private System.Windows.Forms.Button btnSet_Cell1VoltOffset;
-        private System.Windows.Forms.Button btnRead_Cell11VoltOffset;
-        private System.Windows.Forms.TextBox txtb_Cell6VoltOffset;
-        private System.Windows.Forms.TextBox txtb_Cell12VoltOffset;
-        private System.Windows.Forms.Label label241;
-        private System.Windows.Forms.Button btnRead_Cell4VoltOffset;
-        private System.Windows.Forms.Label label238;
-        private System.Windows.Forms.TextBox txtb_Cell5VoltOffset;
-        private System.Windows.Forms.Button btnRead_Cell9VoltOffset;
-        private System.Windows.Forms.TextBox txtb_Cell15VoltOffset;
-        private System.Windows.Forms.Label label225;
-        private System.Windows.Forms.TextBox txtb_Cell10VoltOffset;
-        private System.Windows.Forms.Button btnRead_Cell2VoltOffset;
-        private System.Windows.Forms.Button btnRead_Cell14VoltOffset;
-        private System.Windows.Forms.Button btnRead_Cell15VoltOffset;
-        private System.Windows.Forms.TextBox txtb_Cell3VoltOffset;
-        private System.Windows.Forms.Button btnRead_Cell10VoltOffset;
-        private System.Windows.Forms.Button btnRead_Cell7VoltOffset;
-        private System.Windows.Forms.Button btnRead_Cell13VoltOffset;
-        private System.Windows.Forms.Button btnRead_Cell3VoltOffset;
-        private System.Windows.Forms.TextBox txtb_Cell9VoltOffset;
-        private System.Windows.Forms.Button btnRead_Cell6VoltOffset;
-        private System.Windows.Forms.Button btnRead_Cell12VoltOffset;
-        private System.Windows.Forms.TextBox txtb_Cell2VoltOffset;
-        private System.Windows.Forms.Button btnRead_Cell8VoltOffset;
-        private System.Windows.Forms.TextBox txtb_Cell16VoltOffset;
-        private System.Windows.Forms.Button btnRead_Cell5VoltOffset;
-        private System.Windows.Forms.TextBox txtb_Cell11VoltOffset;
-        private System.Windows.Forms.Button btnRead_Cell1VoltOffset;
-        private System.Windows.Forms.TextBox txtb_Cell4VoltOffset;
-        private System.Windows.Forms.Label label279;
-        private System.Windows.Forms.Label label271;
-        private System.Windows.Forms.Label label278;
-        private System.Windows.Forms.Label label267;
-        private System.Windows.Forms.Label label277;
-        private System.Windows.Forms.Label label270;
-        private System.Windows.Forms.Label label276;
-        private System.Windows.Forms.Label label265;
-        private System.Windows.Forms.Label label275;
-        private System.Windows.Forms.Label label269;
-        private System.Windows.Forms.Label label274;
-        private System.Windows.Forms.Label label266;
-        private System.Windows.Forms.Label label273;
-        private System.Windows.Forms.Label label268;
-        private System.Windows.Forms.Label label272;
-        private System.Windows.Forms.Label label264;
-        private System.Windows.Forms.GroupBox groupBox22;
-        private System.Windows.Forms.Label label281;
-        private System.Windows.Forms.Label label283;
-        private System.Windows.Forms.Label label285;
-        private System.Windows.Forms.Label label287;
-        private System.Windows.Forms.Label label289;
-        private System.Windows.Forms.Label label291;
-        private System.Windows.Forms.Label label293;
-        private System.Windows.Forms.Label label295;
-        private System.Windows.Forms.Button btnSet_Temp4Offset;
-        private System.Windows.Forms.TextBox txtb_Temp8Offset;
-        private System.Windows.Forms.TextBox txtb_Temp1Offset;
-        private System.Windows.Forms.Label label296;
-        private System.Windows.Forms.Label label298;
-        private System.Windows.Forms.Button btnSet_Temp2Offset;
-        private System.Windows.Forms.Label label303;
-        private System.Windows.Forms.Label label307;
-        private System.Windows.Forms.Label label311;
-        private System.Windows.Forms.Label label314;
-        private System.Windows.Forms.Button btnSet_Temp7Offset;
-        private System.Windows.Forms.Button btnSet_Temp3Offset;
-        private System.Windows.Forms.Button btnSet_Temp6Offset;
-        private System.Windows.Forms.Label label320;
-        private System.Windows.Forms.Button btnSet_Temp5Offset;
-        private System.Windows.Forms.Button btnSet_Temp8Offset;
-        private System.Windows.Forms.TextBox txtb_Temp7Offset;
-        private System.Windows.Forms.Button btnSet_Temp1Offset;
-        private System.Windows.Forms.TextBox txtb_Temp6Offset;
-        private System.Windows.Forms.Button btnRead_Temp4Offset;
-        private System.Windows.Forms.TextBox txtb_Temp5Offset;
-        private System.Windows.Forms.Label label326;
-        private System.Windows.Forms.Button btnRead_Temp2Offset;
-        private System.Windows.Forms.TextBox txtb_Temp3Offset;
-        private System.Windows.Forms.Button btnRead_Temp7Offset;
-        private System.Windows.Forms.Button btnRead_Temp3Offset;
-        private System.Windows.Forms.Button btnRead_Temp6Offset;
-        private System.Windows.Forms.TextBox txtb_Temp2Offset;
-        private System.Windows.Forms.Button btnRead_Temp8Offset;
-        private System.Windows.Forms.Button btnRead_Temp5Offset;
-        private System.Windows.Forms.Button btnRead_Temp1Offset;
-        private System.Windows.Forms.TextBox txtb_Temp4Offset;
-        private System.Windows.Forms.GroupBox groupBox23;
-        private System.Windows.Forms.Label label297;
-        private System.Windows.Forms.Label label300;
-        private System.Windows.Forms.Label label301;
-        private System.Windows.Forms.Label label304;
-        private System.Windows.Forms.Label label306;
-        private System.Windows.Forms.Label label308;
-        private System.Windows.Forms.Label label310;
-        private System.Windows.Forms.Label label312;
-        private System.Windows.Forms.Label label313;
-        private System.Windows.Forms.Label label315;
-        private System.Windows.Forms.Label label318;
-        private System.Windows.Forms.Label label319;
-        private System.Windows.Forms.Label label321;
-        private System.Windows.Forms.Label label323;
-        private System.Windows.Forms.Label label325;
-        private System.Windows.Forms.Label label327;
-        private System.Windows.Forms.Button btnSet_Line16Offset;
-        private System.Windows.Forms.Button btnSet_Line11Offset;
-        private System.Windows.Forms.Button btnSet_Line4Offset;
-        private System.Windows.Forms.TextBox txtb_Line8Offset;
-        private System.Windows.Forms.TextBox txtb_Line1Offset;
-        private System.Windows.Forms.Label label328;
-        private System.Windows.Forms.Button btnSet_Line9Offset;
-        private System.Windows.Forms.Label label329;
-        private System.Windows.Forms.Label label330;
-        private System.Windows.Forms.Button btnSet_Line2Offset;
-        private System.Windows.Forms.Label label331;
-        private System.Windows.Forms.Label label332;
-        private System.Windows.Forms.Label label333;
-        private System.Windows.Forms.Label label334;
-        private System.Windows.Forms.Label label335;
-        private System.Windows.Forms.Label label336;
-        private System.Windows.Forms.Button btnSet_Line14Offset;
-        private System.Windows.Forms.Label label337;
-        private System.Windows.Forms.Button btnSet_Line15Offset;
-        private System.Windows.Forms.Button btnSet_Line10Offset;
-        private System.Windows.Forms.Button btnSet_Line7Offset;
-        private System.Windows.Forms.Button btnSet_Line13Offset;
-        private System.Windows.Forms.Button btnSet_Line3Offset;
-        private System.Windows.Forms.Label label338;
-        private System.Windows.Forms.Label label339;
-        private System.Windows.Forms.Button btnSet_Line6Offset;
-        private System.Windows.Forms.Button btnSet_Line12Offset;
-        private System.Windows.Forms.Label label340;
-        private System.Windows.Forms.TextBox txtb_Line14Offset;
-        private System.Windows.Forms.Button btnSet_Line5Offset;
-        private System.Windows.Forms.Button btnSet_Line8Offset;
-        private System.Windows.Forms.TextBox txtb_Line7Offset;
-        private System.Windows.Forms.TextBox txtb_Line13Offset;
-        private System.Windows.Forms.Button btnRead_Line16Offset;
-        private System.Windows.Forms.Button btnSet_Line1Offset;
-        private System.Windows.Forms.Button btnRead_Line11Offset;
-        private System.Windows.Forms.TextBox txtb_Line6Offset;
-        private System.Windows.Forms.TextBox txtb_Line12Offset;
-        private System.Windows.Forms.Label label341;
-        private System.Windows.Forms.Button btnRead_Line4Offset;
-        private System.Windows.Forms.Label label342;
-        private System.Windows.Forms.TextBox txtb_Line5Offset;
-        private System.Windows.Forms.Button btnRead_Line9Offset;
-        private System.Windows.Forms.TextBox txtb_Line15Offset;
-        private System.Windows.Forms.Label label343;
-        private System.Windows.Forms.TextBox txtb_Line10Offset;
-        private System.Windows.Forms.Button btnRead_Line2Offset;
-        private System.Windows.Forms.Button btnRead_Line14Offset;
-        private System.Windows.Forms.Button btnRead_Line15Offset;
-        private System.Windows.Forms.TextBox txtb_Line3Offset;
-        private System.Windows.Forms.Button btnRead_Line10Offset;
-        private System.Windows.Forms.Button btnRead_Line7Offset;
-        private System.Windows.Forms.Button btnRead_Line13Offset;
-        private System.Windows.Forms.Button btnRead_Line3Offset;
-        private System.Windows.Forms.TextBox txtb_Line9Offset;
-        private System.Windows.Forms.Button btnRead_Line6Offset;
-        private System.Windows.Forms.Button btnRead_Line12Offset;
-        private System.Windows.Forms.TextBox txtb_Line2Offset;
-        private System.Windows.Forms.Button btnRead_Line8Offset;
-        private System.Windows.Forms.TextBox txtb_Line16Offset;
-        private System.Windows.Forms.Button btnRead_Line5Offset;
-        private System.Windows.Forms.TextBox txtb_Line11Offset;
-        private System.Windows.Forms.Button btnRead_Line1Offset;
-        private System.Windows.Forms.TextBox txtb_Line4Offset;
-        private System.Windows.Forms.Label label280;
-        private System.Windows.Forms.Label label282;
-        private System.Windows.Forms.Label label284;
-        private System.Windows.Forms.Label label286;
-        private System.Windows.Forms.Label label288;
-        private System.Windows.Forms.Label label290;
-        private System.Windows.Forms.Label label292;
-        private System.Windows.Forms.Label label294;
-        private System.Windows.Forms.Button btnSet_Temp16Offset;
-        private System.Windows.Forms.Button btnSet_Temp11Offset;
-        private System.Windows.Forms.Button btnSet_Temp9Offset;
-        private System.Windows.Forms.Label label299;
-        private System.Windows.Forms.Label label302;
-        private System.Windows.Forms.Label label305;
-        private System.Windows.Forms.Label label309;
-        private System.Windows.Forms.Button btnSet_Temp14Offset;
-        private System.Windows.Forms.Button btnSet_Temp15Offset;
-        private System.Windows.Forms.Button btnSet_Temp10Offset;
-        private System.Windows.Forms.Button btnSet_Temp13Offset;
-        private System.Windows.Forms.Label label316;
-        private System.Windows.Forms.Label label317;
-        private System.Windows.Forms.Button btnSet_Temp12Offset;
-        private System.Windows.Forms.TextBox txtb_Temp14Offset;
-        private System.Windows.Forms.TextBox txtb_Temp13Offset;
-        private System.Windows.Forms.Button btnRead_Temp16Offset;
-        private System.Windows.Forms.Button btnRead_Temp11Offset;
-        private System.Windows.Forms.TextBox txtb_Temp12Offset;
-        private System.Windows.Forms.Label label322;
-        private System.Windows.Forms.Label label324;
-        private System.Windows.Forms.Button btnRead_Temp9Offset;
-        private System.Windows.Forms.TextBox txtb_Temp15Offset;
-        private System.Windows.Forms.TextBox txtb_Temp10Offset;
-        private System.Windows.Forms.Button btnRead_Temp14Offset;
-        private System.Windows.Forms.Button btnRead_Temp15Offset;
-        private System.Windows.Forms.Button btnRead_Temp10Offset;
-        private System.Windows.Forms.Button btnRead_Temp13Offset;
-        private System.Windows.Forms.TextBox txtb_Temp9Offset;
-        private System.Windows.Forms.Button btnRead_Temp12Offset;
-        private System.Windows.Forms.TextBox txtb_Temp16Offset;
-        private System.Windows.Forms.TextBox txtb_Temp11Offset;
-        private System.Windows.Forms.GroupBox groupBox40;
-        private System.Windows.Forms.Label label608;
-        private System.Windows.Forms.ComboBox comboBox1;
-        private System.Windows.Forms.GroupBox groupBox41;
-        private System.Windows.Forms.Label label609;
-        private System.Windows.Forms.CheckBox checkBox1;
-        private System.Windows.Forms.GroupBox groupBox42;
-        private System.Windows.Forms.Label label610;
-        private System.Windows.Forms.Button button501;
-        private System.Windows.Forms.TextBox textBox252;
-        private System.Windows.Forms.Label label611;
-        private System.Windows.Forms.TextBox textBox253;
-        private System.Windows.Forms.Label label612;
-        private System.Windows.Forms.GroupBox groupBox43;
-        private System.Windows.Forms.Button button502;
-        private System.Windows.Forms.Label label613;
-        private System.Windows.Forms.Button button503;
-        private System.Windows.Forms.ProgressBar progressBar1;
-        private System.Windows.Forms.Label label614;
-        private System.Windows.Forms.GroupBox groupBox44;
-        private System.Windows.Forms.Button button504;
-        private System.Windows.Forms.Label label615;
-        private System.Windows.Forms.Label label616;
-        private System.Windows.Forms.GroupBox groupBox45;
-        private System.Windows.Forms.Label label618;
-        private System.Windows.Forms.GroupBox groupBox46;
-        private System.Windows.Forms.Label label617;
-        private System.Windows.Forms.TextBox textBox254;
-        private System.Windows.Forms.TextBox textBox255;
-        private System.Windows.Forms.Label label619;
-        private System.Windows.Forms.Button button505;
-        private System.Windows.Forms.GroupBox groupBox47;
-        private System.Windows.Forms.RichTextBox RTB_help;
-        private System.Windows.Forms.Label label_ChgMos;
-        private System.Windows.Forms.Button btnRead_AllVoltOffset;
-        private System.Windows.Forms.Button btnRead_AllTempAndLineOffset;
-        private System.Windows.Forms.Label label106;
-        private System.Windows.Forms.Label label_RefreshTime;
-        private System.Windows.Forms.GroupBox groupBox48;
-        private System.Windows.Forms.PictureBox pictureBox1;
-        private System.Windows.Forms.StatusStrip statusStrip1;
-        private System.Windows.Forms.ToolStripStatusLabel toolStripStatusLabel1;
-        private System.Windows.Forms.ToolStripStatusLabel toolStripStatusLabel2;
-        private System.Windows.Forms.ToolStripProgressBar ProgressBar_Refresh;
-        private System.Windows.Forms.ToolStripStatusLabel label_Status;
-        private System.Windows.Forms.ProgressBar ProgressBar_SOC;
-        private System.Windows.Forms.TabControl tabControl3;
-        private System.Windows.Forms.TabPage tabPage11;
-        private System.Windows.Forms.GroupBox groupBox25;
-        private System.Windows.Forms.Label label360;
-        private System.Windows.Forms.Label label361;
-        private System.Windows.Forms.Label label362;
-        private System.Windows.Forms.Label label363;
-        private System.Windows.Forms.Label label364;
-        private System.Windows.Forms.Label label365;
-        private System.Windows.Forms.Label label366;
-        private System.Windows.Forms.Label label367;
-        private System.Windows.Forms.Button btnSet_CellUnderVoltAlarmReDelay;
-        private System.Windows.Forms.Button btnSet_CellUnderVoltProtectRe;
-        private System.Windows.Forms.TextBox txtb_CellUnderVoltAlarm;
-        private System.Windows.Forms.Label label368;
-        private System.Windows.Forms.Button btnSet_CellUnderVoltAlarmRe;
-        private System.Windows.Forms.Label label369;
-        private System.Windows.Forms.Label label370;
-        private System.Windows.Forms.Label label371;
-        private System.Windows.Forms.Label label372;
-        private System.Windows.Forms.Button btnSet_CellUnderVoltProtect;
-        private System.Windows.Forms.Label label373;
-        private System.Windows.Forms.Button btnSet_CellUnderVoltProtectReDelay;
-        private System.Windows.Forms.Button btnSet_CellUnderVoltProtectDelay;
-        private System.Windows.Forms.Button btnSet_CellUnderVoltAlarmDelay;
-        private System.Windows.Forms.Button btnSet_CellUnderVoltAlarm;
-        private System.Windows.Forms.Button btnRead_CellUnderVoltAlarmReDelay;
-        private System.Windows.Forms.Button btnRead_CellUnderVoltProtectRe;
-        private System.Windows.Forms.TextBox txtb_CellUnderVoltProtectReDelay;
-        private System.Windows.Forms.TextBox txtb_CellUnderVoltProtectDelay;
-        private System.Windows.Forms.TextBox txtb_CellUnderVoltAlarmDelay;
-        private System.Windows.Forms.Label label374;
-        private System.Windows.Forms.Label label375;
-        private System.Windows.Forms.Button btnRead_CellUnderVoltAlarmRe;
-        private System.Windows.Forms.TextBox txtb_CellUnderVoltProtect;
-        private System.Windows.Forms.Button btnRead_CellUnderVoltProtectReDelay;
-        private System.Windows.Forms.Button btnRead_CellUnderVoltProtect;
-        private System.Windows.Forms.Button btnRead_CellUnderVoltProtectDelay;
-        private System.Windows.Forms.TextBox txtb_CellUnderVoltAlarmRe;
-        private System.Windows.Forms.Button btnRead_CellUnderVoltAlarmDelay;
-        private System.Windows.Forms.TextBox txtb_CellUnderVoltAlarmReDelay;
-        private System.Windows.Forms.Button btnRead_CellUnderVoltAlarm;
-        private System.Windows.Forms.TextBox txtb_CellUnderVoltProtectRe;
-        private System.Windows.Forms.GroupBox groupBox28;
-        private System.Windows.Forms.Label label408;
-        private System.Windows.Forms.Label label409;
-        private System.Windows.Forms.Label label410;
-        private System.Windows.Forms.Label label411;
-        private System.Windows.Forms.Label label412;
-        private System.Windows.Forms.Label label413;
-        private System.Windows.Forms.Label label414;
-        private System.Windows.Forms.Label label415;
-        private System.Windows.Forms.Button btnSet_TotalUnderVoltAlarmReDelay;
-        private System.Windows.Forms.Button btnSet_TotalUnderVoltProtectRe;
-        private System.Windows.Forms.TextBox txtb_TotalUnderVoltAlarm;
-        private System.Windows.Forms.Label label416;
-        private System.Windows.Forms.Button btnSet_TotalUnderVoltAlarmRe;
-        private System.Windows.Forms.Label label417;
-        private System.Windows.Forms.Label label418;
-        private System.Windows.Forms.Label label419;
-        private System.Windows.Forms.Label label420;
-        private System.Windows.Forms.Button btnSet_TotalUnderVoltProtect;
-        private System.Windows.Forms.Label label421;
-        private System.Windows.Forms.Button btnSet_TotalUnderVoltProtectReDelay;
-        private System.Windows.Forms.Button btnSet_TotalUnderVoltProtectDelay;
-        private System.Windows.Forms.Button btnSet_TotalUnderVoltAlarmDelay;
-        private System.Windows.Forms.Button btnSet_TotalUnderVoltAlarm;
-        private System.Windows.Forms.Button btnRead_TotalUnderVoltAlarmReDelay;
-        private System.Windows.Forms.Button btnRead_TotalUnderVoltProtectRe;
-        private System.Windows.Forms.TextBox txtb_TotalUnderVoltProtectReDelay;
-        private System.Windows.Forms.TextBox txtb_TotalUnderVoltProtectDelay;
-        private System.Windows.Forms.TextBox txtb_TotalUnderVoltAlarmDelay;
-        private System.Windows.Forms.Label label422;
-        private System.Windows.Forms.Label label423;
-        private System.Windows.Forms.Button btnRead_TotalUnderVoltAlarmRe;
-        private System.Windows.Forms.TextBox txtb_TotalUnderVoltProtect;
-        private System.Windows.Forms.Button btnRead_TotalUnderVoltProtectReDelay;
-        private System.Windows.Forms.Button btnRead_TotalUnderVoltProtect;
-        private System.Windows.Forms.Button btnRead_TotalUnderVoltProtectDelay;
-        private System.Windows.Forms.TextBox txtb_TotalUnderVoltAlarmRe;
-        private System.Windows.Forms.Button btnRead_TotalUnderVoltAlarmDelay;
-        private System.Windows.Forms.TextBox txtb_TotalUnderVoltAlarmReDelay;
-        private System.Windows.Forms.Button btnRead_TotalUnderVoltAlarm;
-        private System.Windows.Forms.TextBox txtb_TotalUnderVoltProtectRe;
-        private System.Windows.Forms.GroupBox groupBox27;
-        private System.Windows.Forms.Label label392;
-        private System.Windows.Forms.Label label393;
-        private System.Windows.Forms.Label label394;
-        private System.Windows.Forms.Label label395;
-        private System.Windows.Forms.Label label396;
-        private System.Windows.Forms.Label label397;
-        private System.Windows.Forms.Label label398;
-        private System.Windows.Forms.Label label399;
-        private System.Windows.Forms.Button btnSet_TotalOverVoltAlarmReDelay;
-        private System.Windows.Forms.Button btnSet_TotalOverVoltProtectRe;
-        private System.Windows.Forms.TextBox txtb_TotalOverVoltAlarm;
-        private System.Windows.Forms.Label label400;
-        private System.Windows.Forms.Button btnSet_TotalOverVoltAlarmRe;
-        private System.Windows.Forms.Label label401;
-        private System.Windows.Forms.Label label402;
-        private System.Windows.Forms.Label label403;
-        private System.Windows.Forms.Label label404;
-        private System.Windows.Forms.Button btnSet_TotalOverVoltProtect;
-        private System.Windows.Forms.Label label405;
-        private System.Windows.Forms.Button btnSet_TotalOverVoltProtectReDelay;
-        private System.Windows.Forms.Button btnSet_TotalOverVoltProtectDelay;
-        private System.Windows.Forms.Button btnSet_TotalOverVoltAlarmDelay;
-        private System.Windows.Forms.Button btnSet_TotalOverVoltAlarm;
-        private System.Windows.Forms.Button btnRead_TotalOverVoltAlarmReDelay;
-        private System.Windows.Forms.Button btnRead_TotalOverVoltProtectRe;
-        private System.Windows.Forms.TextBox txtb_TotalOverVoltProtectReDelay;
-        private System.Windows.Forms.TextBox txtb_TotalOverVoltProtectDelay;
-        private System.Windows.Forms.TextBox txtb_TotalOverVoltAlarmDelay;
-        private System.Windows.Forms.Label label406;
-        private System.Windows.Forms.Label label407;
-        private System.Windows.Forms.Button btnRead_TotalOverVoltAlarmRe;
-        private System.Windows.Forms.TextBox txtb_TotalOverVoltProtect;
-        private System.Windows.Forms.Button btnRead_TotalOverVoltProtectReDelay;
-        private System.Windows.Forms.Button btnRead_TotalOverVoltProtect;
-        private System.Windows.Forms.Button btnRead_TotalOverVoltProtectDelay;
-        private System.Windows.Forms.TextBox txtb_TotalOverVoltAlarmRe;
-        private System.Windows.Forms.Button btnRead_TotalOverVoltAlarmDelay;
-        private System.Windows.Forms.TextBox txtb_TotalOverVoltAlarmReDelay;
-        private System.Windows.Forms.Button btnRead_TotalOverVoltAlarm;
-        private System.Windows.Forms.TextBox txtb_TotalOverVoltProtectRe;
-        private System.Windows.Forms.GroupBox groupBox26;
-        private System.Windows.Forms.Label label376;
-        private System.Windows.Forms.Label label377;
-        private System.Windows.Forms.Label label378;
-        private System.Windows.Forms.Label label379;
-        private System.Windows.Forms.Label label380;
-        private System.Windows.Forms.Label label381;
-        private System.Windows.Forms.Label label382;
-        private System.Windows.Forms.Label label383;
-        private System.Windows.Forms.Button button269;
-        private System.Windows.Forms.Button button270;
-        private System.Windows.Forms.TextBox textBox136;
-        private System.Windows.Forms.Label label384;
-        private System.Windows.Forms.Button button271;
-        private System.Windows.Forms.Label label385;
-        private System.Windows.Forms.Label label386;
-        private System.Windows.Forms.Label label387;
-        private System.Windows.Forms.Label label388;
-        private System.Windows.Forms.Button button272;
-        private System.Windows.Forms.Label label389;
-        private System.Windows.Forms.Button button273;
-        private System.Windows.Forms.Button button274;
-        private System.Windows.Forms.Button button275;
-        private System.Windows.Forms.Button button276;
-        private System.Windows.Forms.Button button277;
-        private System.Windows.Forms.Button button278;
-        private System.Windows.Forms.TextBox textBox137;
-        private System.Windows.Forms.TextBox textBox138;
-        private System.Windows.Forms.TextBox textBox139;
-        private System.Windows.Forms.Label label390;
-        private System.Windows.Forms.Label label391;
-        private System.Windows.Forms.Button button279;
-        private System.Windows.Forms.TextBox textBox140;
-        private System.Windows.Forms.Button button280;
-        private System.Windows.Forms.Button button281;
-        private System.Windows.Forms.Button button282;
-        private System.Windows.Forms.TextBox textBox141;
-        private System.Windows.Forms.Button button283;
-        private System.Windows.Forms.TextBox textBox142;
-        private System.Windows.Forms.Button button284;
-        private System.Windows.Forms.TextBox textBox143;
-        private System.Windows.Forms.GroupBox groupBox24;
-        private System.Windows.Forms.Label label344;
-        private System.Windows.Forms.Label label345;
-        private System.Windows.Forms.Label label359;
-        private System.Windows.Forms.Label label346;
-        private System.Windows.Forms.Label label347;
-        private System.Windows.Forms.Label label348;
-        private System.Windows.Forms.Label label349;
-        private System.Windows.Forms.Label label350;
-        private System.Windows.Forms.Button btnSet_CellOverVoltAlarmReDelay;
-        private System.Windows.Forms.Button btnSet_CellOverVoltProtectRe;
-        private System.Windows.Forms.TextBox txtb_CellOverVoltAlarm;
-        private System.Windows.Forms.Label label351;
-        private System.Windows.Forms.Button btnSet_CellOverVoltAlarmRe;
-        private System.Windows.Forms.Label label352;
-        private System.Windows.Forms.Label label358;
-        private System.Windows.Forms.Label label353;
-        private System.Windows.Forms.Label label354;
-        private System.Windows.Forms.Button btnSet_CellOverVoltProtect;
-        private System.Windows.Forms.Label label355;
-        private System.Windows.Forms.Button btnSet_CellOverVoltProtectReDelay;
-        private System.Windows.Forms.Button btnSet_CellOverVoltProtectDelay;
-        private System.Windows.Forms.Button btnSet_CellOverVoltAlarmDelay;
-        private System.Windows.Forms.Button btnSet_CellOverVoltAlarm;
-        private System.Windows.Forms.Button btnRead_CellOverVoltAlarmReDelay;
-        private System.Windows.Forms.Button btnRead_CellOverVoltProtectRe;
-        private System.Windows.Forms.TextBox txtb_CellOverVoltProtectReDelay;
-        private System.Windows.Forms.TextBox txtb_CellOverVoltProtectDelay;
-        private System.Windows.Forms.TextBox txtb_CellOverVoltAlarmDelay;
-        private System.Windows.Forms.Label label356;
-        private System.Windows.Forms.Label label357;
-        private System.Windows.Forms.Button btnRead_CellOverVoltAlarmRe;
-        private System.Windows.Forms.TextBox txtb_CellOverVoltProtect;
-        private System.Windows.Forms.Button btnRead_CellOverVoltProtectReDelay;
-        private System.Windows.Forms.Button btnRead_CellOverVoltProtect;
-        private System.Windows.Forms.Button btnRead_CellOverVoltProtectDelay;
-        private System.Windows.Forms.TextBox txtb_CellOverVoltAlarmRe;
-        private System.Windows.Forms.Button btnRead_CellOverVoltAlarmDelay;
-        private System.Windows.Forms.TextBox txtb_CellOverVoltAlarmReDelay;
-        private System.Windows.Forms.Button btnRead_CellOverVoltAlarm;
-        private System.Windows.Forms.TextBox txtb_CellOverVoltProtectRe;
-        private System.Windows.Forms.TabPage tabPage12;
-        private System.Windows.Forms.GroupBox groupBox30;
-        private System.Windows.Forms.Label label440;
-        private System.Windows.Forms.Label label441;
-        private System.Windows.Forms.Label label442;
-        private System.Windows.Forms.Label label443;
-        private System.Windows.Forms.Label label444;
-        private System.Windows.Forms.Label label445;
-        private System.Windows.Forms.Label label446;
-        private System.Windows.Forms.Label label447;
-        private System.Windows.Forms.Button btnSet_DsgHighTempAlarmReDelay;
-        private System.Windows.Forms.Button btnSet_DsgHighTempProtectRe;
-        private System.Windows.Forms.TextBox txtb_DsgHighTempAlarm;
-        private System.Windows.Forms.Label label448;
-        private System.Windows.Forms.Button btnSet_DsgHighTempAlarmRe;
-        private System.Windows.Forms.Label label449;
-        private System.Windows.Forms.Label label450;
-        private System.Windows.Forms.Label label451;
-        private System.Windows.Forms.Label label452;
-        private System.Windows.Forms.Button btnSet_DsgHighTempProtect;
-        private System.Windows.Forms.Label label453;
-        private System.Windows.Forms.Button btnSet_DsgHighTempProtectReDelay;
-        private System.Windows.Forms.Button btnSet_DsgHighTempProtectDelay;
-        private System.Windows.Forms.Button btnSet_DsgHighTempAlarmDelay;
-        private System.Windows.Forms.Button btnSet_DsgHighTempAlarm;
-        private System.Windows.Forms.Button btnRead_DsgHighTempAlarmReDelay;
-        private System.Windows.Forms.Button btnRead_DsgHighTempProtectRe;
-        private System.Windows.Forms.TextBox txtb_DsgHighTempProtectReDelay;
-        private System.Windows.Forms.TextBox txtb_DsgHighTempProtectDelay;
-        private System.Windows.Forms.TextBox txtb_DsgHighTempAlarmDelay;
-        private System.Windows.Forms.Label label454;
-        private System.Windows.Forms.Label label455;
-        private System.Windows.Forms.Button btnRead_DsgHighTempAlarmRe;
-        private System.Windows.Forms.TextBox txtb_DsgHighTempProtect;
-        private System.Windows.Forms.Button btnRead_DsgHighTempProtectReDelay;
-        private System.Windows.Forms.Button btnRead_DsgHighTempProtect;
-        private System.Windows.Forms.Button btnRead_DsgHighTempProtectDelay;
-        private System.Windows.Forms.TextBox txtb_DsgHighTempAlarmRe;
-        private System.Windows.Forms.Button btnRead_DsgHighTempAlarmDelay;
-        private System.Windows.Forms.TextBox txtb_DsgHighTempAlarmReDelay;
-        private System.Windows.Forms.Button btnRead_DsgHighTempAlarm;
-        private System.Windows.Forms.TextBox txtb_DsgHighTempProtectRe;
-        private System.Windows.Forms.GroupBox groupBox32;
-        private System.Windows.Forms.Label label472;
-        private System.Windows.Forms.Label label473;
-        private System.Windows.Forms.Label label474;
-        private System.Windows.Forms.Label label475;
-        private System.Windows.Forms.Label label476;
-        private System.Windows.Forms.Label label477;
-        private System.Windows.Forms.Label label478;
-        private System.Windows.Forms.Label label479;
-        private System.Windows.Forms.Button btnSet_DsgLowTempAlarmReDelay;
-        private System.Windows.Forms.Button btnSet_DsgLowTempProtectRe;
-        private System.Windows.Forms.TextBox txtb_DsgLowTempAlarm;
-        private System.Windows.Forms.Label label480;
-        private System.Windows.Forms.Button btnSet_DsgLowTempAlarmRe;
-        private System.Windows.Forms.Label label481;
-        private System.Windows.Forms.Label label482;
-        private System.Windows.Forms.Label label483;
-        private System.Windows.Forms.Label label484;
-        private System.Windows.Forms.Button btnSet_DsgLowTempProtect;
-        private System.Windows.Forms.Label label485;
-        private System.Windows.Forms.Button btnSet_DsgLowTempProtectReDelay;
-        private System.Windows.Forms.Button btnSet_DsgLowTempProtectDelay;
-        private System.Windows.Forms.Button btnSet_DsgLowTempAlarmDelay;
-        private System.Windows.Forms.Button btnSet_DsgLowTempAlarm;
-        private System.Windows.Forms.Button btnRead_DsgLowTempAlarmReDelay;
-        private System.Windows.Forms.Button btnRead_DsgLowTempProtectRe;
-        private System.Windows.Forms.TextBox txtb_DsgLowTempProtectReDelay;
-        private System.Windows.Forms.TextBox txtb_DsgLowTempProtectDelay;
-        private System.Windows.Forms.TextBox txtb_DsgLowTempAlarmDelay;
-        private System.Windows.Forms.Label label486;
-        private System.Windows.Forms.Label label487;
-        private System.Windows.Forms.Button btnRead_DsgLowTempAlarmRe;
-        private System.Windows.Forms.TextBox txtb_DsgLowTempProtect;
-        private System.Windows.Forms.Button btnRead_DsgLowTempProtectReDelay;
-        private System.Windows.Forms.Button btnRead_DsgLowTempProtect;
-        private System.Windows.Forms.Button btnRead_DsgLowTempProtectDelay;
-        private System.Windows.Forms.TextBox txtb_DsgLowTempAlarmRe;
-        private System.Windows.Forms.Button btnRead_DsgLowTempAlarmDelay;
-        private System.Windows.Forms.TextBox txtb_DsgLowTempAlarmReDelay;
-        private System.Windows.Forms.Button btnRead_DsgLowTempAlarm;
-        private System.Windows.Forms.TextBox txtb_DsgLowTempProtectRe;
-        private System.Windows.Forms.GroupBox groupBox31;
-        private System.Windows.Forms.Label label456;
-        private System.Windows.Forms.Label label457;
-        private System.Windows.Forms.Label label458;
-        private System.Windows.Forms.Label label459;
-        private System.Windows.Forms.Label label460;
-        private System.Windows.Forms.Label label461;
-        private System.Windows.Forms.Label label462;
-        private System.Windows.Forms.Label label463;
-        private System.Windows.Forms.Button btnSet_ChgLowTempAlarmReDelay;
-        private System.Windows.Forms.Button btnSet_ChgLowTempProtectRe;
-        private System.Windows.Forms.TextBox txtb_ChgLowTempAlarm;
-        private System.Windows.Forms.Label label464;
-        private System.Windows.Forms.Button btnSet_ChgLowTempAlarmRe;
-        private System.Windows.Forms.Label label465;
-        private System.Windows.Forms.Label label466;
-        private System.Windows.Forms.Label label467;
-        private System.Windows.Forms.Label label468;
-        private System.Windows.Forms.Button btnSet_ChgLowTempProtect;
-        private System.Windows.Forms.Label label469;
-        private System.Windows.Forms.Button btnSet_ChgLowTempProtectReDelay;
-        private System.Windows.Forms.Button btnSet_ChgLowTempProtectDelay;
-        private System.Windows.Forms.Button btnSet_ChgLowTempAlarmDelay;
-        private System.Windows.Forms.Button btnSet_ChgLowTempAlarm;
-        private System.Windows.Forms.Button btnRead_ChgLowTempAlarmReDelay;
-        private System.Windows.Forms.Button btnRead_ChgLowTempProtectRe;
-        private System.Windows.Forms.TextBox txtb_ChgLowTempProtectReDelay;
-        private System.Windows.Forms.TextBox txtb_ChgLowTempProtectDelay;
-        private System.Windows.Forms.TextBox txtb_ChgLowTempAlarmDelay;
-        private System.Windows.Forms.Label label470;
-        private System.Windows.Forms.Label label471;
-        private System.Windows.Forms.Button btnRead_ChgLowTempAlarmRe;
-        private System.Windows.Forms.TextBox txtb_ChgLowTempProtect;
-        private System.Windows.Forms.Button btnRead_ChgLowTempProtectReDelay;
-        private System.Windows.Forms.Button btnRead_ChgLowTempProtect;
-        private System.Windows.Forms.Button btnRead_ChgLowTempProtectDelay;
-        private System.Windows.Forms.TextBox txtb_ChgLowTempAlarmRe;
-        private System.Windows.Forms.Button btnRead_ChgLowTempAlarmDelay;
-        private System.Windows.Forms.TextBox txtb_ChgLowTempAlarmReDelay;
-        private System.Windows.Forms.Button btnRead_ChgLowTempAlarm;
-        private System.Windows.Forms.TextBox txtb_ChgLowTempProtectRe;
-        private System.Windows.Forms.GroupBox groupBox29;
-        private System.Windows.Forms.Label label424;
-        private System.Windows.Forms.Label label425;
-        private System.Windows.Forms.Label label426;
-        private System.Windows.Forms.Label label427;
-        private System.Windows.Forms.Label label428;
-        private System.Windows.Forms.Label label429;
-        private System.Windows.Forms.Label label430;
-        private System.Windows.Forms.Label label431;
-        private System.Windows.Forms.Button btnSet_ChgHighTempAlarmReDelay;
-        private System.Windows.Forms.Button btnSet_ChgHighTempProtectRe;
-        private System.Windows.Forms.TextBox txtb_ChgHighTempAlarm;
-        private System.Windows.Forms.Label label432;
-        private System.Windows.Forms.Button btnSet_ChgHighTempAlarmRe;
-        private System.Windows.Forms.Label label433;
-        private System.Windows.Forms.Label label434;
-        private System.Windows.Forms.Label label435;
-        private System.Windows.Forms.Label label436;
-        private System.Windows.Forms.Button btnSet_ChgHighTempProtect;
-        private System.Windows.Forms.Label label437;
-        private System.Windows.Forms.Button btnSet_ChgHighTempProtectReDelay;
-        private System.Windows.Forms.Button btnSet_ChgHighTempProtectDelay;
-        private System.Windows.Forms.Button btnSet_ChgHighTempAlarmDelay;
-        private System.Windows.Forms.Button btnSet_ChgHighTempAlarm;
-        private System.Windows.Forms.Button btnRead_ChgHighTempAlarmReDelay;
-        private System.Windows.Forms.Button btnRead_ChgHighTempProtectRe;
-        private System.Windows.Forms.TextBox txtb_ChgHighTempProtectReDelay;
-        private System.Windows.Forms.TextBox txtb_ChgHighTempProtectDelay;
-        private System.Windows.Forms.TextBox txtb_ChgHighTempAlarmDelay;
-        private System.Windows.Forms.Label label438;
-        private System.Windows.Forms.Label label439;
-        private System.Windows.Forms.Button btnRead_ChgHighTempAlarmRe;
-        private System.Windows.Forms.TextBox txtb_ChgHighTempProtect;
-        private System.Windows.Forms.Button btnRead_ChgHighTempProtectReDelay;
-        private System.Windows.Forms.Button btnRead_ChgHighTempProtect;
-        private System.Windows.Forms.Button btnRead_ChgHighTempProtectDelay;
-        private System.Windows.Forms.TextBox txtb_ChgHighTempAlarmRe;
-        private System.Windows.Forms.Button btnRead_ChgHighTempAlarmDelay;
-        private System.Windows.Forms.TextBox txtb_ChgHighTempAlarmReDelay;
-        private System.Windows.Forms.Button btnRead_ChgHighTempAlarm;
-        private System.Windows.Forms.TextBox txtb_ChgHighTempProtectRe;
-        private System.Windows.Forms.TabPage tabPage13;
-        private System.Windows.Forms.GroupBox groupBox36;
-        private System.Windows.Forms.Label label536;
-        private System.Windows.Forms.Label label537;
-        private System.Windows.Forms.Label label538;
-        private System.Windows.Forms.Label label539;
-        private System.Windows.Forms.Label label540;
-        private System.Windows.Forms.Label label541;
-        private System.Windows.Forms.Label label542;
-        private System.Windows.Forms.Label label543;
-        private System.Windows.Forms.Button btnSet_CLTempHighAlarmReDelay;
-        private System.Windows.Forms.Button btnSet_CLTempHighProtectRe;
-        private System.Windows.Forms.TextBox txtb_CLTempHighAlarm;
-        private System.Windows.Forms.Label label544;
-        private System.Windows.Forms.Button btnSet_CLTempHighAlarmRe;
-        private System.Windows.Forms.Label label545;
-        private System.Windows.Forms.Label label546;
-        private System.Windows.Forms.Label label547;
-        private System.Windows.Forms.Label label548;
-        private System.Windows.Forms.Button btnSet_CLTempHighProtect;
-        private System.Windows.Forms.Label label549;
-        private System.Windows.Forms.Button btnSet_CLTempHighProtectReDelay;
-        private System.Windows.Forms.Button btnSet_CLTempHighProtectDelay;
-        private System.Windows.Forms.Button btnSet_CLTempHighAlarmDelay;
-        private System.Windows.Forms.Button btnSet_CLTempHighAlarm;
-        private System.Windows.Forms.Button btnRead_CLTempHighAlarmReDelay;
-        private System.Windows.Forms.Button btnRead_CLTempHighProtectRe;
-        private System.Windows.Forms.TextBox txtb_CLTempHighProtectReDelay;
-        private System.Windows.Forms.TextBox txtb_CLTempHighProtectDelay;
-        private System.Windows.Forms.TextBox txtb_CLTempHighAlarmDelay;
-        private System.Windows.Forms.Label label550;
-        private System.Windows.Forms.Label label551;
-        private System.Windows.Forms.Button btnRead_CLTempHighAlarmRe;
-        private System.Windows.Forms.TextBox txtb_CLTempHighProtect;
-        private System.Windows.Forms.Button btnRead_CLTempHighProtectReDelay;
-        private System.Windows.Forms.Button btnRead_CLTempHighProtect;
-        private System.Windows.Forms.Button btnRead_CLTempHighProtectDelay;
-        private System.Windows.Forms.TextBox txtb_CLTempHighAlarmRe;
-        private System.Windows.Forms.Button btnRead_CLTempHighAlarmDelay;
-        private System.Windows.Forms.TextBox txtb_CLTempHighAlarmReDelay;
-        private System.Windows.Forms.Button btnRead_CLTempHighAlarm;
-        private System.Windows.Forms.TextBox txtb_CLTempHighProtectRe;
-        private System.Windows.Forms.GroupBox groupBox33;
-        private System.Windows.Forms.Label label488;
-        private System.Windows.Forms.Label label489;
-        private System.Windows.Forms.Label label490;
-        private System.Windows.Forms.Label label491;
-        private System.Windows.Forms.Label label492;
-        private System.Windows.Forms.Label label493;
-        private System.Windows.Forms.Label label494;
-        private System.Windows.Forms.Label label495;
-        private System.Windows.Forms.Button btnSet_CellDiffVoltAlarmReDelay;
-        private System.Windows.Forms.Button btnSet_CellDiffVoltProtectRe;
-        private System.Windows.Forms.TextBox txtb_CellDiffVoltAlarm;
-        private System.Windows.Forms.Label label496;
-        private System.Windows.Forms.Button btnSet_CellDiffVoltAlarmRe;
-        private System.Windows.Forms.Label label497;
-        private System.Windows.Forms.Label label498;
-        private System.Windows.Forms.Label label499;
-        private System.Windows.Forms.Label label500;
-        private System.Windows.Forms.Button btnSet_CellDiffVoltProtect;
-        private System.Windows.Forms.Label label501;
-        private System.Windows.Forms.Button btnSet_CellDiffVoltProtectReDelay;
-        private System.Windows.Forms.Button btnSet_CellDiffVoltProtectDelay;
-        private System.Windows.Forms.Button btnSet_CellDiffVoltAlarmDelay;
-        private System.Windows.Forms.Button btnSet_CellDiffVoltAlarm;
-        private System.Windows.Forms.Button btnRead_CellDiffVoltAlarmReDelay;
-        private System.Windows.Forms.Button btnRead_CellDiffVoltProtectRe;
-        private System.Windows.Forms.TextBox txtb_CellDiffVoltProtectReDelay;
-        private System.Windows.Forms.TextBox txtb_CellDiffVoltProtectDelay;
-        private System.Windows.Forms.TextBox txtb_CellDiffVoltAlarmDelay;
-        private System.Windows.Forms.Label label502;
-        private System.Windows.Forms.Label label503;
-        private System.Windows.Forms.Button btnRead_CellDiffVoltAlarmRe;
-        private System.Windows.Forms.TextBox txtb_CellDiffVoltProtect;
-        private System.Windows.Forms.Button btnRead_CellDiffVoltProtectReDelay;
-        private System.Windows.Forms.Button btnRead_CellDiffVoltProtect;
-        private System.Windows.Forms.Button btnRead_CellDiffVoltProtectDelay;
-        private System.Windows.Forms.TextBox txtb_CellDiffVoltAlarmRe;
-        private System.Windows.Forms.Button btnRead_CellDiffVoltAlarmDelay;
-        private System.Windows.Forms.TextBox txtb_CellDiffVoltAlarmReDelay;
-        private System.Windows.Forms.Button btnRead_CellDiffVoltAlarm;
-        private System.Windows.Forms.TextBox txtb_CellDiffVoltProtectRe;
-        private System.Windows.Forms.TabPage tabPage14;
-        private System.Windows.Forms.GroupBox groupBox34;
-        private System.Windows.Forms.Label label505;
-        private System.Windows.Forms.Label label508;
-        private System.Windows.Forms.Label label509;
-        private System.Windows.Forms.Label label511;
-        private System.Windows.Forms.Button btnSet_LowSOCAlmReDelay;
-        private System.Windows.Forms.TextBox txtb_LowSOCAlm;
-        private System.Windows.Forms.Label label512;
-        private System.Windows.Forms.Button btnSet_LowSOCAlmRe;
-        private System.Windows.Forms.Label label513;
-        private System.Windows.Forms.Label label516;
-        private System.Windows.Forms.Button btnSet_LowSOCAlmDelay;
-        private System.Windows.Forms.Button btnSet_LowSOCAlm;
-        private System.Windows.Forms.Button btnRead_LowSOCAlmReDelay;
-        private System.Windows.Forms.TextBox txtb_LowSOCAlmDelay;
-        private System.Windows.Forms.Label label518;
-        private System.Windows.Forms.Button btnRead_LowSOCAlmRe;
-        private System.Windows.Forms.TextBox txtb_LowSOCAlmRe;
-        private System.Windows.Forms.Button btnRead_LowSOCAlmDelay;
-        private System.Windows.Forms.TextBox txtb_LowSOCAlmReDelay;
-        private System.Windows.Forms.Button btnRead_LowSOCAlm;
-        private System.Windows.Forms.GroupBox groupBox38;
-        private System.Windows.Forms.Label label568;
-        private System.Windows.Forms.Label label569;
-        private System.Windows.Forms.Label label570;
-        private System.Windows.Forms.Label label571;
-        private System.Windows.Forms.Label label572;
-        private System.Windows.Forms.Label label573;
-        private System.Windows.Forms.Label label574;
-        private System.Windows.Forms.Label label575;
-        private System.Windows.Forms.Label label576;
-        private System.Windows.Forms.Label label577;
-        private System.Windows.Forms.Label label578;
-        private System.Windows.Forms.Label label579;
-        private System.Windows.Forms.Button btnSet_DsgOCAlarmReDelay;
-        private System.Windows.Forms.Button btnSet_DsgOCProtect2Re;
-        private System.Windows.Forms.Button btnSet_DsgOCProtect1Re;
-        private System.Windows.Forms.TextBox txtb_DsgOCAlarm;
-        private System.Windows.Forms.Label label580;
-        private System.Windows.Forms.Button btnSet_DsgOCAlarmRe;
-        private System.Windows.Forms.Label label581;
-        private System.Windows.Forms.Label label582;
-        private System.Windows.Forms.Label label583;
-        private System.Windows.Forms.Label label600;
-        private System.Windows.Forms.Label label601;
-        private System.Windows.Forms.Label label602;
-        private System.Windows.Forms.Button btnSet_DsgOCProtect2;
-        private System.Windows.Forms.Button btnSet_DsgOCProtect1;
-        private System.Windows.Forms.Label label603;
-        private System.Windows.Forms.Label label604;
-        private System.Windows.Forms.Button btnSet_DsgOCProtect2ReDelay;
-        private System.Windows.Forms.Button btnSet_DsgOCProtect1ReDelay;
-        private System.Windows.Forms.Button btnSet_DsgOCProtect2Delay;
-        private System.Windows.Forms.Button btnSet_DsgOCProtect1Delay;
-        private System.Windows.Forms.Button btnSet_DsgOCAlarmDelay;
-        private System.Windows.Forms.Button btnSet_DsgOCAlarm;
-        private System.Windows.Forms.Button btnRead_DsgOCAlarmReDelay;
-        private System.Windows.Forms.Button btnRead_DsgOCProtect2Re;
-        private System.Windows.Forms.Button btnRead_DsgOCProtect1Re;
-        private System.Windows.Forms.TextBox txtb_DsgOCProtect2ReDelay;
-        private System.Windows.Forms.TextBox txtb_DsgOCProtect1ReDelay;
-        private System.Windows.Forms.TextBox txtb_DsgOCProtect2Delay;
-        private System.Windows.Forms.TextBox txtb_DsgOCProtect1Delay;
-        private System.Windows.Forms.TextBox txtb_DsgOCAlarmDelay;
-        private System.Windows.Forms.Label label605;
-        private System.Windows.Forms.Label label606;
-        private System.Windows.Forms.Label label607;
-        private System.Windows.Forms.Button btnRead_DsgOCAlarmRe;
-        private System.Windows.Forms.TextBox txtb_DsgOCProtect2;
-        private System.Windows.Forms.TextBox txtb_DsgOCProtect1;
-        private System.Windows.Forms.Button btnRead_DsgOCProtect2ReDelay;
-        private System.Windows.Forms.Button btnRead_DsgOCProtect2;
-        private System.Windows.Forms.Button btnRead_DsgOCProtect1ReDelay;
-        private System.Windows.Forms.Button btnRead_DsgOCProtect2Delay;
-        private System.Windows.Forms.Button btnRead_DsgOCProtect1;
-        private System.Windows.Forms.Button btnRead_DsgOCProtect1Delay;
-        private System.Windows.Forms.TextBox txtb_DsgOCAlarmRe;
-        private System.Windows.Forms.Button btnRead_DsgOCAlarmDelay;
-        private System.Windows.Forms.TextBox txtb_DsgOCAlarmReDelay;
-        private System.Windows.Forms.TextBox txtb_DsgOCProtect2Re;
-        private System.Windows.Forms.Button btnRead_DsgOCAlarm;
-        private System.Windows.Forms.TextBox txtb_DsgOCProtect1Re;
-        private System.Windows.Forms.GroupBox groupBox37;
-        private System.Windows.Forms.Label label510;
-        private System.Windows.Forms.Label label552;
-        private System.Windows.Forms.Label label553;
-        private System.Windows.Forms.Label label519;
-        private System.Windows.Forms.Label label554;
-        private System.Windows.Forms.Label label517;
-        private System.Windows.Forms.Label label555;
-        private System.Windows.Forms.Label label556;
-        private System.Windows.Forms.Label label557;
-        private System.Windows.Forms.Label label507;
-        private System.Windows.Forms.Label label558;
-        private System.Windows.Forms.Label label559;
-        private System.Windows.Forms.Button btnSet_ChgOCAlarmReDelay;
-        private System.Windows.Forms.Button btnSet_ChgOCProtect2Re;
-        private System.Windows.Forms.Button btnSet_ChgOCProtect1Re;
-        private System.Windows.Forms.TextBox txtb_ChgOCAlarm;
-        private System.Windows.Forms.Label label560;
-        private System.Windows.Forms.Button btnSet_ChgOCAlarmRe;
-        private System.Windows.Forms.Label label561;
-        private System.Windows.Forms.Label label515;
-        private System.Windows.Forms.Label label562;
-        private System.Windows.Forms.Label label514;
-        private System.Windows.Forms.Label label563;
-        private System.Windows.Forms.Label label564;
-        private System.Windows.Forms.Button btnSet_ChgOCProtect2;
-        private System.Windows.Forms.Button btnSet_ChgOCProtect1;
-        private System.Windows.Forms.Label label506;
-        private System.Windows.Forms.Label label565;
-        private System.Windows.Forms.Button btnSet_ChgOCProtect2ReDelay;
-        private System.Windows.Forms.Button btnSet_ChgOCProtect1ReDelay;
-        private System.Windows.Forms.Button btnSet_ChgOCProtect2Delay;
-        private System.Windows.Forms.Button btnSet_ChgOCProtect1Delay;
-        private System.Windows.Forms.Button btnSet_ChgOCAlarmDelay;
-        private System.Windows.Forms.Button btnSet_ChgOCAlarm;
-        private System.Windows.Forms.Button btnRead_ChgOCAlarmReDelay;
-        private System.Windows.Forms.Button btnRead_ChgOCProtect2Re;
-        private System.Windows.Forms.Button btnRead_ChgOCProtect1Re;
-        private System.Windows.Forms.TextBox txtb_ChgOCProtect2ReDelay;
-        private System.Windows.Forms.TextBox txtb_ChgOCProtect1ReDelay;
-        private System.Windows.Forms.TextBox txtb_ChgOCProtect2Delay;
-        private System.Windows.Forms.TextBox txtb_ChgOCProtect1Delay;
-        private System.Windows.Forms.TextBox txtb_ChgOCAlarmDelay;
-        private System.Windows.Forms.Label label566;
-        private System.Windows.Forms.Label label504;
-        private System.Windows.Forms.Label label567;
-        private System.Windows.Forms.Button btnRead_ChgOCAlarmRe;
-        private System.Windows.Forms.TextBox txtb_ChgOCProtect2;
-        private System.Windows.Forms.TextBox txtb_ChgOCProtect1;
-        private System.Windows.Forms.Button btnRead_ChgOCProtect2ReDelay;
-        private System.Windows.Forms.Button btnRead_ChgOCProtect2;
-        private System.Windows.Forms.Button btnRead_ChgOCProtect1ReDelay;
-        private System.Windows.Forms.Button btnRead_ChgOCProtect2Delay;
-        private System.Windows.Forms.Button btnRead_ChgOCProtect1;
-        private System.Windows.Forms.Button btnRead_ChgOCProtect1Delay;
-        private System.Windows.Forms.TextBox txtb_ChgOCAlarmRe;
-        private System.Windows.Forms.Button btnRead_ChgOCAlarmDelay;
-        private System.Windows.Forms.TextBox txtb_ChgOCAlarmReDelay;
-        private System.Windows.Forms.TextBox txtb_ChgOCProtect2Re;
-        private System.Windows.Forms.Button btnRead_ChgOCAlarm;
-        private System.Windows.Forms.TextBox txtb_ChgOCProtect1Re;
-        private System.Windows.Forms.TabPage tabPage15;
-        private System.Windows.Forms.GroupBox groupBox35;
-        private System.Windows.Forms.Label label520;
-        private System.Windows.Forms.Label label521;
-        private System.Windows.Forms.Label label522;
-        private System.Windows.Forms.Label label523;
-        private System.Windows.Forms.Label label524;
-        private System.Windows.Forms.Label label525;
-        private System.Windows.Forms.Label label526;
-        private System.Windows.Forms.Label label527;
-        private System.Windows.Forms.Button btnSet_EnvirTempHighAlarmReDelay;
-        private System.Windows.Forms.Button btnSet_EnvirTempHighProtectRe;
-        private System.Windows.Forms.TextBox txtb_EnvirTempHighAlarm;
-        private System.Windows.Forms.Label label528;
-        private System.Windows.Forms.Button btnSet_EnvirTempHighAlarmRe;
-        private System.Windows.Forms.Label label529;
-        private System.Windows.Forms.Label label530;
-        private System.Windows.Forms.Label label531;
-        private System.Windows.Forms.Label label532;
-        private System.Windows.Forms.Button btnSet_EnvirTempHighProtect;
-        private System.Windows.Forms.Label label533;
-        private System.Windows.Forms.Button btnSet_EnvirTempHighProtectReDelay;
-        private System.Windows.Forms.Button btnSet_EnvirTempHighProtectDelay;
-        private System.Windows.Forms.Button btnSet_EnvirTempHighAlarmDelay;
-        private System.Windows.Forms.Button btnSet_EnvirTempHighAlarm;
-        private System.Windows.Forms.Button btnRead_EnvirTempHighAlarmReDelay;
-        private System.Windows.Forms.Button btnRead_EnvirTempHighProtectRe;
-        private System.Windows.Forms.TextBox txtb_EnvirTempHighProtectReDelay;
-        private System.Windows.Forms.TextBox txtb_EnvirTempHighProtectDelay;
-        private System.Windows.Forms.TextBox txtb_EnvirTempHighAlarmDelay;
-        private System.Windows.Forms.Label label534;
-        private System.Windows.Forms.Label label535;
-        private System.Windows.Forms.Button btnRead_EnvirTempHighAlarmRe;
-        private System.Windows.Forms.TextBox txtb_EnvirTempHighProtect;
-        private System.Windows.Forms.Button btnRead_EnvirTempHighProtectReDelay;
-        private System.Windows.Forms.Button btnRead_EnvirTempHighProtect;
-        private System.Windows.Forms.Button btnRead_EnvirTempHighProtectDelay;
-        private System.Windows.Forms.TextBox txtb_EnvirTempHighAlarmRe;
-        private System.Windows.Forms.Button btnRead_EnvirTempHighAlarmDelay;
-        private System.Windows.Forms.TextBox txtb_EnvirTempHighAlarmReDelay;
-        private System.Windows.Forms.Button btnRead_EnvirTempHighAlarm;
-        private System.Windows.Forms.TextBox txtb_EnvirTempHighProtectRe;
-        private System.Windows.Forms.GroupBox groupBox49;
-        private System.Windows.Forms.Label label108;
-        private System.Windows.Forms.Label label110;
-        private System.Windows.Forms.Label label113;
-        private System.Windows.Forms.Label label115;
-        private System.Windows.Forms.Label label116;
-        private System.Windows.Forms.Label label620;
-        private System.Windows.Forms.Label label621;
-        private System.Windows.Forms.Label label622;
-        private System.Windows.Forms.Button btnSet_EnvirTempLowAlarmReDelay;
-        private System.Windows.Forms.Button btnSet_EnvirTempLowProtectRe;
-        private System.Windows.Forms.TextBox txtb_EnvirTempLowAlarm;
-        private System.Windows.Forms.Label label623;
-        private System.Windows.Forms.Button btnSet_EnvirTempLowAlarmRe;
-        private System.Windows.Forms.Label label624;
-        private System.Windows.Forms.Label label625;
-        private System.Windows.Forms.Label label626;
-        private System.Windows.Forms.Label label627;
-        private System.Windows.Forms.Button btnSet_EnvirTempLowProtect;
-        private System.Windows.Forms.Label label628;
-        private System.Windows.Forms.Button btnSet_EnvirTempLowProtectReDelay;
-        private System.Windows.Forms.Button btnSet_EnvirTempLowProtectDelay;
-        private System.Windows.Forms.Button btnSet_EnvirTempLowAlarmDelay;
-        private System.Windows.Forms.Button btnSet_EnvirTempLowAlarm;
-        private System.Windows.Forms.Button btnRead_EnvirTempLowAlarmReDelay;
-        private System.Windows.Forms.Button btnRead_EnvirTempLowProtectRe;
-        private System.Windows.Forms.TextBox txtb_EnvirTempLowProtectReDelay;
-        private System.Windows.Forms.TextBox txtb_EnvirTempLowProtectDelay;
-        private System.Windows.Forms.TextBox txtb_EnvirTempLowAlarmDelay;
-        private System.Windows.Forms.Label label629;
-        private System.Windows.Forms.Label label630;
-        private System.Windows.Forms.Button btnRead_EnvirTempLowAlarmRe;
-        private System.Windows.Forms.TextBox txtb_EnvirTempLowProtect;
-        private System.Windows.Forms.Button btnRead_EnvirTempLowProtectReDelay;
-        private System.Windows.Forms.Button btnRead_EnvirTempLowProtect;
-        private System.Windows.Forms.Button btnRead_EnvirTempLowProtectDelay;
-        private System.Windows.Forms.TextBox txtb_EnvirTempLowAlarmRe;
-        private System.Windows.Forms.Button btnRead_EnvirTempLowAlarmDelay;
-        private System.Windows.Forms.TextBox txtb_EnvirTempLowAlarmReDelay;
-        private System.Windows.Forms.Button btnRead_EnvirTempLowAlarm;
-        private System.Windows.Forms.TextBox txtb_EnvirTempLowProtectRe;
-        private System.Windows.Forms.GroupBox groupBox39;
-        private System.Windows.Forms.Label label584;
-        private System.Windows.Forms.Label label585;
-        private System.Windows.Forms.Label label586;
-        private System.Windows.Forms.Label label587;
-        private System.Windows.Forms.Label label588;
-        private System.Windows.Forms.Label label589;
-        private System.Windows.Forms.Label label590;
-        private System.Windows.Forms.Label label591;
-        private System.Windows.Forms.Button btnSet_PowerTempHighAlarmReDelay;
-        private System.Windows.Forms.Button btnSet_PowerTempHighProtectRe;
-        private System.Windows.Forms.Label label592;
-        private System.Windows.Forms.Button btnSet_PowerTempHighAlarmRe;
-        private System.Windows.Forms.Label label593;
-        private System.Windows.Forms.Label label594;
-        private System.Windows.Forms.Label label595;
-        private System.Windows.Forms.Label label596;
-        private System.Windows.Forms.Button btnSet_PowerTempHighProtect;
-        private System.Windows.Forms.Label label597;
-        private System.Windows.Forms.Button btnSet_PowerTempHighProtectReDelay;
-        private System.Windows.Forms.Button btnSet_PowerTempHighProtectDelay;
-        private System.Windows.Forms.Button btnSet_PowerTempHighAlarmDelay;
-        private System.Windows.Forms.Button btnSet_PowerTempHighAlarm;
-        private System.Windows.Forms.Button btnRead_PowerTempHighAlarmReDelay;
-        private System.Windows.Forms.Button btnRead_PowerTempHighProtectRe;
-        private System.Windows.Forms.TextBox txtb_PowerTempHighProtectReDelay;
-        private System.Windows.Forms.TextBox txtb_PowerTempHighProtectDelay;
-        private System.Windows.Forms.TextBox txtb_PowerTempHighAlarmDelay;
-        private System.Windows.Forms.Label label598;
-        private System.Windows.Forms.Label label599;
-        private System.Windows.Forms.Button btnRead_PowerTempHighAlarmRe;
-        private System.Windows.Forms.TextBox txtb_PowerTempHighProtect;
-        private System.Windows.Forms.Button btnRead_PowerTempHighProtectReDelay;
-        private System.Windows.Forms.Button btnRead_PowerTempHighProtect;
-        private System.Windows.Forms.Button btnRead_PowerTempHighProtectDelay;
-        private System.Windows.Forms.TextBox txtb_PowerTempHighAlarmRe;
-        private System.Windows.Forms.Button btnRead_PowerTempHighAlarmDelay;
-        private System.Windows.Forms.TextBox txtb_PowerTempHighAlarmReDelay;
-        private System.Windows.Forms.Button btnRead_PowerTempHighAlarm;
-        private System.Windows.Forms.TextBox txtb_PowerTempHighProtectRe;
-        private System.Windows.Forms.GroupBox groupBox50;
-        private System.Windows.Forms.Label label631;
-        private System.Windows.Forms.Label label632;
-        private System.Windows.Forms.Label label633;
-        private System.Windows.Forms.Label label634;
-        private System.Windows.Forms.Label label635;
-        private System.Windows.Forms.Label label636;
-        private System.Windows.Forms.Label label637;
-        private System.Windows.Forms.Label label638;
-        private System.Windows.Forms.Button btnSet_PowerTempLowAlarmReDelay;
-        private System.Windows.Forms.Button btnSet_PowerTempLowProtectRe;
-        private System.Windows.Forms.TextBox txtb_PowerTempLowAlarm;
-        private System.Windows.Forms.Label label639;
-        private System.Windows.Forms.Button btnSet_PowerTempLowAlarmRe;
-        private System.Windows.Forms.Label label640;
-        private System.Windows.Forms.Label label641;
-        private System.Windows.Forms.Label label642;
-        private System.Windows.Forms.Label label643;
-        private System.Windows.Forms.Button btnSet_PowerTempLowProtect;
-        private System.Windows.Forms.Label label644;
-        private System.Windows.Forms.Button btnSet_PowerTempLowProtectReDelay;
-        private System.Windows.Forms.Button btnSet_PowerTempLowProtectDelay;
-        private System.Windows.Forms.Button btnSet_PowerTempLowAlarmDelay;
-        private System.Windows.Forms.Button btnSet_PowerTempLowAlarm;
-        private System.Windows.Forms.Button btnRead_PowerTempLowAlarmReDelay;
-        private System.Windows.Forms.Button btnRead_PowerTempLowProtectRe;
-        private System.Windows.Forms.TextBox txtb_PowerTempLowProtectReDelay;
-        private System.Windows.Forms.TextBox txtb_PowerTempLowProtectDelay;
-        private System.Windows.Forms.TextBox txtb_PowerTempLowAlarmDelay;
-        private System.Windows.Forms.Label label645;
-        private System.Windows.Forms.Label label646;
-        private System.Windows.Forms.Button btnRead_PowerTempLowAlarmRe;
-        private System.Windows.Forms.TextBox txtb_PowerTempLowProtect;
-        private System.Windows.Forms.Button btnRead_PowerTempLowProtectReDelay;
-        private System.Windows.Forms.Button btnRead_PowerTempLowProtect;
-        private System.Windows.Forms.Button btnRead_PowerTempLowProtectDelay;
-        private System.Windows.Forms.TextBox txtb_PowerTempLowAlarmRe;
-        private System.Windows.Forms.Button btnRead_PowerTempLowAlarmDelay;
-        private System.Windows.Forms.TextBox txtb_PowerTempLowAlarmReDelay;
-        private System.Windows.Forms.Button btnRead_PowerTempLowAlarm;
-        private System.Windows.Forms.TextBox txtb_PowerTempLowProtectRe;
-        private System.Windows.Forms.Button btnRead_AllAlarmAndProtectPara;
-        private System.Windows.Forms.Button btn_RestoreDefaultSettings;
-        private System.Windows.Forms.Button btnSet_AllAlarmAndProtectPara;
-        private System.Windows.Forms.Label label647;
-        private System.Windows.Forms.ComboBox cmb_ReadIntervalTime;
-        private System.Windows.Forms.Button btnRead_AllMasterConfig;
-        private System.Windows.Forms.Button btnSet_AllMasterConfig;
-        /// <summary>
-        /// From here down, fields use short type names such as `TextBox` and `Button` instead of
-        /// the full namespace. They rely on `using System.Windows.Forms` at the top of the file.
-        /// Removing that directive stops these lines from compiling, while the fully qualified
-        /// fields above would still compile.
-        /// </summary>
-        private TextBox txtb_AlarmBox;
-        private TextBox txtb_FaultBox;
-        private TextBox txtb_ProtectBox;
-        private Button btnSet_RTCSysTime;
-        private Button btn_ForcedChgDsgMOS;
-        private Button btn_DisForceChgDsgMOS;
-        /// <summary>
-        /// A single ToolTip component can hold tip text for many controls. One instance is enough
-        /// for the whole form.
-        /// </summary>
-        private ToolTip toolTip1;
-        private Label label648;
-        private Button btnSet_AllVoltOffset;
-        private Button btnSet_AllTempAndLineOffset;
-        /// <summary>
-        /// This text box belongs with the other PowerTempHigh controls in groupBox39, even though
-        /// it is declared here at the end. Where a field is declared has no effect on where the
-        /// control appears on the form or which group box it sits in.
-        /// </summary>
-        private TextBox txtb_PowerTempHighAlarm;
-        private Button btn_SaveLog;
+        private void ReadTimer_Tick(object sender, EventArgs e)
+        {
+            // Runs on the UI thread when ReadTimer is a Forms timer. Each Modbus read then blocks
+            // the UI until it returns, and a slow device can delay the next tick.
+            UpdateProgressBar(0, "开始执行...");
+            label_Status.Text = "开始执行...";
+            bool pollOk = false;
+
+            this.Invoke(new MethodInvoker(() =>
+            {
+                label_RefreshTime.Text = DateTime.Now.ToString("yyyy年MM月dd日-HH：mm：ss");
+            }));
+
+            if (ReadBasicPara())
+            {
+                UpdateProgressBar(14, "读取基础参数完成");
+                label_Status.Text = "读取基础参数完成";
+
+                if (ReadRTCTime())
+                {
+                    UpdateProgressBar(28, "读取RTC时间完成");
+                    label_Status.Text = "读取RTC时间完成";
+
+                    if (ReadCellVolt())
+                    {
+                        UpdateProgressBar(42, "读取单体电压完成");
+                        label_Status.Text = "读取单体电压完成";
+
+                        if (ReadCellTemp())
+                        {
+                            UpdateProgressBar(56, "读取温度完成");
+                            label_Status.Text = "读取温度完成";
+
+                            if (ReadVersion())
+                            {
+                                UpdateProgressBar(70, "读取版本号完成");
+                                label_Status.Text = "读取版本号完成";
+
+                                if (ReadMOSStatusAndProtocol())
+                                {
+                                    UpdateProgressBar(84, "MOS状态读取完成");
+                                    label_Status.Text = "MOS状态读取完成";
+
+                                    // 最后一步
+                                    bool alarmOk = ReadAlarmInfo();
+                                    bool protectOk = ReadProtectInfo();
+                                    bool faultOk = ReadFaultInfo();
+                                    // Non-short-circuit & is harmless here because all three reads
+                                    // have already run on the lines above. Each failure adds its
+                                    // own name to the message.
+                                    bool allSuccess = alarmOk & protectOk & faultOk;
+
+                                    if (allSuccess)
+                                    {
+                                        pollOk = true;
+                                        UpdateProgressBar(100, "所有状态读取完成");
+                                        label_Status.Text = "所有状态读取完成";
+                                    }
+                                    else
+                                    {
+                                        string errMsg = "";
+                                        if (!alarmOk) errMsg += "告警 ";
+                                        if (!protectOk) errMsg += "保护 ";
+                                        if (!faultOk) errMsg += "故障 ";
+                                        UpdateProgressBar(100, errMsg + "读取失败", Color.Orange);
+                                        label_Status.Text = errMsg + "读取失败";
+                                    }
+                                }
+                                else
+                                {
+                                    UpdateProgressBar(100, "MOS状态读取失败", Color.Orange);
+                                    label_Status.Text = "MOS状态读取失败";
+                                }
+                            }
+                            else
+                            {
+                                UpdateProgressBar(90, "版本号读取失败", Color.Orange);
+                                label_Status.Text = "版本号读取失败";
+                            }
+                        }
+                        else
+                        {
+                            UpdateProgressBar(80, "温度读取失败", Color.Orange);
+                            label_Status.Text = "温度读取失败";
+                        }
+                    }
+                    else
+                    {
+                        UpdateProgressBar(60, "单体电压读取失败", Color.Orange);
+                        label_Status.Text = "单体电压读取失败";
+                    }
+                }
+                else
+                {
+                    UpdateProgressBar(40, "RTC时间读取失败", Color.Orange);
+                    label_Status.Text = "RTC时间读取失败";
+                }
+            }
+            else
+            {
+                // A failed step stops the chain, and no later read is attempted in this tick. The
+                // bar values on failure (20, 40, ...) differ from the success values of the same
+                // step.
+                UpdateProgressBar(20, "基础参数读取失败", Color.Orange);
+                label_Status.Text = "基础参数读取失败";
+            }
+
+            // Only a poll whose reads all succeeded is logged, so a failed poll does not log the
+            // values left over from a previous one.
+            if (isLogging && pollOk)
+            {
+                SaveCurrentData();
+            }
+        }
+
+        private void btn_Start_Click(object sender, EventArgs e)
+        {
+            if (btn_Start.Text == "开始读取")
+            {
+                // Starting does not check that the port is open. Reads fail and report through the
+                // status label.
+                ReadTimer.Start();
+                btn_Start.Text = "停止读取";
+            }
+            else
+            {
+                ReadTimer.Stop();
+                btn_Start.Text = "开始读取";
+            }
+
+
+        }
+
+        private bool ReadVersion()
+        {
+            byte[] data = modbusRTU.ReadKeepRegisters(GetCurrentSlaveId(), 0x2189, 9); // 从0x2189开始读取9个寄存器
+            if (data != null && data.Length == 18)
+            {
+                txtb_SoftwareVer.Text = (Int16)(data[0] << 8 | data[1]) + "." + (Int16)(data[2] << 8 | data[3]) + "." +
+                    (Int16)(data[4] << 8 | data[5]) + "." + (Int16)(data[6] << 8 | data[7]);
+                txtb_HardwareVer.Text = (Int16)(data[8] << 8 | data[9]) + "." + (Int16)(data[10] << 8 | data[11]);
+                txtb_BootVer.Text = (Int16)(data[12] << 8 | data[13]) + "." + (Int16)(data[14] << 8 | data[15]) + "." + data[16] + "." + data[17];
+                return true;
+            }
+            return false;
+        }
+
+        private double ParseCurrent(byte[] data, int startIndex = 2)
+        {
+            // Sign-extends via the Int16 cast, so a negative raw value stays negative. For
+            // example, 0xFF9C is -100 raw and shows -10.0, where an unsigned reading would give
+            // 6553.5.
+            Int16 currentRaw = (Int16)(data[startIndex] << 8 | data[startIndex + 1]);
+            return currentRaw / 10.0;
+        }
+
+        private double ParseTemp(byte[] data, int startIndex = 0)
+        {
+            Int16 tempRaw = (Int16)(data[startIndex] << 8 | data[startIndex + 1]);
+            return tempRaw / 10.0;
+        }
+
+        private bool ReadBasicPara()
+        {
+            byte[] data = modbusRTU.ReadKeepRegisters(GetCurrentSlaveId(), 0x2100, 0x28); // 从0x2100开始读取40个寄存器
+            // 40 registers of two big-endian bytes each give exactly 80 bytes. Any other length,
+            // or null, reports failure and leaves every field showing its earlier value.
+            if (data != null && data.Length == 80)
+            {
+                txtb_Volt.Text = ((Int16)(data[0] << 8 | data[1]) / 10.0).ToString("F1");
+
+                double zongCurrent = ParseCurrent(data, 2);
+                this.Invoke(new MethodInvoker(() =>
+                {
+                    txtb_Current.Text = zongCurrent.ToString("F1");
+                }));
+
+                {
+
+                    // Values 0, 1 and 2 each set both indicator labels. Any other value changes
+                    // only the text, so the labels keep whatever colours the previous poll left.
+                    switch (data[4] * 256 + data[5])
+                    {
+                        case 0:
+                            txtb_ChgDsgIndicate.Text = "静置";
+                            label_EffChg.BackColor = Color.Transparent;
+                            label_EffDsg.BackColor = Color.Transparent;
+                            break;
+                        case 1:
+                            txtb_ChgDsgIndicate.Text = "放电";
+                            label_EffDsg.BackColor = Color.Green;
+                            label_EffChg.BackColor = Color.Transparent;
+                            break;
+                        case 2:
+                            txtb_ChgDsgIndicate.Text = "充电";
+                            label_EffChg.BackColor = Color.Green;
+                            label_EffDsg.BackColor = Color.Transparent;
+                            break;
+                        default:
+                            txtb_ChgDsgIndicate.Text = "NULL";
+                            break;
+                    }
+                }
+                
+                // Unsigned and scaled by 10, so raw 0x03E8 (1000) is 100.0. The bar below is
+                // updated only for 0..100, which keeps the ProgressBar from throwing on
+                // out-of-range values. When skipped, the bar keeps its previous value.
+                double actualSOC = (data[6] * 256 + data[7]) / 10.0;
+                txtb_SOC.Text = actualSOC.ToString("F1");
+                if (actualSOC >= 0 && actualSOC <= 100)
+                {
+                    this.Invoke(new MethodInvoker(() =>
+                    {
+                        // The cast truncates, so 57.9 shows as 57 on the bar while the text shows
+                        // 57.9.
+                        ProgressBar_SOC.Value = (int)actualSOC;
+                    }));
+                }
+
+                double soh = (data[8] * 256 + data[9]) / 10.0;
+                txtb_SOH.Text = soh.ToString("F1");
+                
+                txtb_MAXCellVoltNum.Text = (data[10] * 256 + data[11]).ToString();
+                txtb_MAXCellVolt.Text = (data[12] * 256 + data[13]).ToString();
+                txtb_MINCellVoltNum.Text = (data[14] * 256 + data[15]).ToString();
+                txtb_MINCellVolt.Text = (data[16] * 256 + data[17]).ToString();
+                txtb_MAXCellTempNum.Text = (data[18] * 256 + data[19]).ToString();
+                
+                // Temperatures and the second sampled current in this block are read signed, as in
+                // ParseCurrent, so values below zero stay negative.
+                double MAXCellTemp = (Int16)(data[20] << 8 | data[21]) / 10.0;
+                txtb_MAXCellTemp.Text = MAXCellTemp.ToString("F1");
+                
+                txtb_MINCellTempNum.Text = (data[22] * 256 + data[23]).ToString();
+
+                double MINCellTemp = (Int16)(data[24] << 8 | data[25]) / 10.0;
+                txtb_MINCellTemp.Text = MINCellTemp.ToString("F1");
+
+                txtb_ResetNum.Text = (data[26] * 256 + data[27]).ToString();
+
+                double MosTemp = (Int16)(data[28] << 8 | data[29]) / 10.0;
+                txtb_MosTemp.Text = MosTemp.ToString("F1");
+
+                double EnvTemp = (Int16)(data[30] << 8 | data[31]) / 10.0;
+                txtb_EnvTemp.Text = EnvTemp.ToString("F1");
+                double EquTemp = (Int16)(data[32] << 8 | data[33]) / 10.0;
+                txtb_EquTemp.Text = EquTemp.ToString("F1");
+                txtb_FSA.Text = (data[34] * 256 + data[35]).ToString();
+
+                double SampleCurrent2 = (Int16)(data[36] << 8 | data[37]) / 10.0;
+                txtb_SampleCurrent2.Text = SampleCurrent2.ToString("F1");
+
+                // Bytes 38-39, 42-45 and 48-63 are fetched but not shown. Offsets here are byte
+                // indices, so register n of the block is at 2n.
+                txtb_AveVolt.Text = (data[40] * 256 + data[41]).ToString();
+                txtb_MAXDiffVolt.Text = (data[46] * 256 + data[47]).ToString();
+
+                double MAXChgCurrent = (data[64] * 256 + data[65]) / 10.0;
+                txtb_MAXChgCurrent.Text = MAXChgCurrent.ToString("F1");
+
+                double MAXDsgCurrent = (data[66] * 256 + data[67]) / 10.0;
+                txtb_MAXDsgCurrent.Text = MAXDsgCurrent.ToString("F1");
+                
+
+                txtb_FSF.Text = (data[68] * 256 + data[69]).ToString();
+                txtb_FSTV.Text = (data[70] * 256 + data[71]).ToString();
+                txtb_RealCell9Volt.Text = (data[72] * 256 + data[73]).ToString();
+
+                double ResTemp = (Int16)(data[74] << 8 | data[75]) / 10.0;
+                txtb_ResTemp.Text = ResTemp.ToString("F1");
+                txtb_RealMAXCellVolt.Text = (data[76] * 256 + data[77]).ToString();
+
+                double DisplaySOC = (data[78] * 256 + data[79]) / 10.0;
+                txtb_DisplaySOC.Text = DisplaySOC.ToString("F1");
+
+
+                return true;
+
+            }
+            return false;
+        }
+
+        private bool ReadCellVolt()
+        {
+            // 16 registers, one per cell, 32 bytes. Values are shown raw, with no scaling.
+            byte[] data = modbusRTU.ReadKeepRegisters(GetCurrentSlaveId(), 0x2800, 0x10); // 从0x2800开始读取16个寄存器
+            if (data != null && data.Length == 32)
+            {
+                this.Invoke(new MethodInvoker(() =>
+                {
+                    // Only cell 1 is sign-extended. The other cells are unsigned, so only a raw
+                    // value above 0x7FFF would show differently between them.
+                    txtb_Cell1Volt.Text = ((Int16)(data[0] << 8 | data[1])).ToString();
+                    txtb_Cell2Volt.Text = (data[2] * 256 + data[3]).ToString();
+                    txtb_Cell3Volt.Text = (data[4] * 256 + data[5]).ToString();
+                    txtb_Cell4Volt.Text = (data[6] * 256 + data[7]).ToString();
+                    txtb_Cell5Volt.Text = (data[8] * 256 + data[9]).ToString();
+                    txtb_Cell6Volt.Text = (data[10] * 256 + data[11]).ToString();
+                    txtb_Cell7Volt.Text = (data[12] * 256 + data[13]).ToString();
+                    txtb_Cell8Volt.Text = (data[14] * 256 + data[15]).ToString();
+                    txtb_Cell9Volt.Text = (data[16] * 256 + data[17]).ToString();
+                    txtb_Cell10Volt.Text = (data[18] * 256 + data[19]).ToString();
+                    txtb_Cell11Volt.Text = (data[20] * 256 + data[21]).ToString();
+                    txtb_Cell12Volt.Text = (data[22] * 256 + data[23]).ToString();
+                    txtb_Cell13Volt.Text = (data[24] * 256 + data[25]).ToString();
+                    txtb_Cell14Volt.Text = (data[26] * 256 + data[27]).ToString();
+                    txtb_Cell15Volt.Text = (data[28] * 256 + data[29]).ToString();
+                    txtb_Cell16Volt.Text = (data[30] * 256 + data[31]).ToString();
+
+                }));
+                return true;
+            }
+            return false;
+        }
+
+        private bool ReadCellTemp()
+        {
+            byte[] data = modbusRTU.ReadKeepRegisters(GetCurrentSlaveId(), 0x2C00, 0x08); // 从0x2C00开始读取8个寄存器
+            if (data != null && data.Length == 16)
+            {
+                this.Invoke(new MethodInvoker(() =>
+                {
+                    // Every sensor is read signed, so a temperature below zero stays negative.
+                    txtb_Cell1Temp.Text = ((Int16)(data[0] << 8 | data[1]) / 10.0).ToString("F1");
+                    txtb_Cell2Temp.Text = ((Int16)(data[2] << 8 | data[3]) / 10.0).ToString("F1");
+                    txtb_Cell3Temp.Text = ((Int16)(data[4] << 8 | data[5]) / 10.0).ToString("F1");
+                    txtb_Cell4Temp.Text = ((Int16)(data[6] << 8 | data[7]) / 10.0).ToString("F1");
+                    txtb_Cell5Temp.Text = ((Int16)(data[8] << 8 | data[9]) / 10.0).ToString("F1");
+                    txtb_Cell6Temp.Text = ((Int16)(data[10] << 8 | data[11]) / 10.0).ToString("F1");
+                    txtb_Cell7Temp.Text = ((Int16)(data[12] << 8 | data[13]) / 10.0).ToString("F1");
+                    txtb_Cell8Temp.Text = ((Int16)(data[14] << 8 | data[15]) / 10.0).ToString("F1");
+                }));
+
+                return true;
+            }
+            return false;
+        }
+
+        private bool ReadRTCTime()
+        {
+            // Seven registers: year, month, day, weekday, hour, minute, second, in that order.
+            // "D2"/"D4" pad with zeros, so month 3 shows as "03".
+            byte[] data = modbusRTU.ReadKeepRegisters(GetCurrentSlaveId(), 0x20E8, 0x07); // 从0x20E8开始读取7个寄存器
+            if (data != null && data.Length == 14)
+            {
+                this.Invoke(new MethodInvoker(() =>
+                {
+                    lab_YearMonthDayWeek.Text = ((Int16)(data[0] << 8 | data[1])).ToString("D4") +
+                    "年" + (data[2] * 256 + data[3]).ToString("D2") +
+                    "月" + (data[4] * 256 + data[5]).ToString("D2") +
+                    "日-周" + (data[6] * 256 + data[7]).ToString("D2");
+
+                    lab_HourMinuteSecond.Text = (data[8] * 256 + data[9]).ToString("D2") +
+                     "：" + (data[10] * 256 + data[11]).ToString("D2") +
+                     "：" + (data[12] * 256 + data[13]).ToString("D2");
+                }));
+
+                return true;
+            }
+            return false;
+
+        }
+
+        private bool ReadMOSStatusAndProtocol()
+        {
+            // Uses the same 0x28 register count as ReadBasicPara, so the 80-byte check matches.
+            // Changing the count means changing the length check and the data[79] index together.
+            byte[] data = modbusRTU.ReadKeepRegisters(GetCurrentSlaveId(), 0x2000, 0x28);
+            if (data != null && data.Length == 80)
+            {
+                // Only the low byte of the second register (register 0x2001) carries the switch
+                // bits. Bit 0 is charge, bit 1 discharge and bit 2 precharge.
+                byte mosStatus = data[3];
+
+                // 解析并显示MOS状态
+                bool isChargeOn = (mosStatus & 0x01) != 0;     // 0000 0001
+                bool isDischargeOn = (mosStatus & 0x02) != 0;  // 0000 0010
+                bool isPrechargeOn = (mosStatus & 0x04) != 0;  // 0000 0100
+
+                this.Invoke(new MethodInvoker(() =>
+                {
+                    label_ChgMos.BackColor = isChargeOn ? Color.Green : Color.Transparent;
+                    label_DsgMOS.BackColor = isDischargeOn ? Color.Green : Color.Transparent;
+                    label_PreChgMOS.BackColor = isPrechargeOn ? Color.Green : Color.Transparent;
+                }));
+
+
+                // Last byte of the 80, which is the low byte of the final register in the block.
+                // Only 0x01 turns the label green; 0x03 and every other value give black.
+                byte protocolVer = data[79];
+                this.Invoke(new MethodInvoker(() =>
+                {
+                    label_CYTERIAProt.ForeColor = (protocolVer == 0x03) ? Color.Black :
+                                                                    (protocolVer == 0x01) ? Color.Green :
+                                                                    Color.Black;
+                }));
+
+                return true;
+            }
+
+            return false;
+        }
+
+        private void btn_Clear_Click(object sender, EventArgs e)
+        {
+            // The versions, clock and settings keep their values.
+            txtb_Cell1Volt.Text = "";
+            txtb_Cell2Volt.Text = "";
+            txtb_Cell3Volt.Text = "";
+            txtb_Cell4Volt.Text = "";
+            txtb_Cell5Volt.Text = "";
+            txtb_Cell6Volt.Text = "";
+            txtb_Cell7Volt.Text = "";
+            txtb_Cell8Volt.Text = "";
+            txtb_Cell9Volt.Text = "";
+            txtb_Cell10Volt.Text = "";
+            txtb_Cell11Volt.Text = "";
+            txtb_Cell12Volt.Text = "";
+            txtb_Cell13Volt.Text = "";
+            txtb_Cell14Volt.Text = "";
+            txtb_Cell15Volt.Text = "";
+            txtb_Cell16Volt.Text = "";
+            txtb_AveVolt.Text = "";
+
+            txtb_MAXCellTemp.Text = "";
+            txtb_MINCellTemp.Text = "";
+            txtb_MAXCellVolt.Text = "";
+            txtb_MINCellVolt.Text = "";
+            txtb_MAXCellTempNum.Text = "";
+            txtb_MINCellTempNum.Text = "";
+            txtb_MAXCellVoltNum.Text = "";
+            txtb_MINCellVoltNum.Text = "";
+
+            txtb_SOC.Text = "";
+            txtb_DisplaySOC.Text = "";
+            txtb_SOH.Text = "";
+
+            txtb_Current.Text = "";
+            txtb_Volt.Text = "";
+
+            txtb_ResetNum.Text = "";
+
+            txtb_Cell1Temp.Text = "";
+            txtb_Cell2Temp.Text = "";
+            txtb_Cell3Temp.Text = "";
+            txtb_Cell4Temp.Text = "";
+            txtb_Cell5Temp.Text = "";
+            txtb_Cell6Temp.Text = "";
+            txtb_Cell7Temp.Text = "";
+            txtb_Cell8Temp.Text = "";
+        }
+
+
+        private void btn_BMSRestart_Click(object sender, EventArgs e)
+        {
+            // Sends the ASCII text itself through SendCustomCommand, not a Modbus register write.
+            // The result only reports whether the send succeeded.
+            byte[] cmdBytes = Encoding.ASCII.GetBytes("0x1300 reset");
+            bool success = modbusRTU.SendCustomCommand(cmdBytes);
+            if (success)
+            {
+                MessageBox.Show("已重启！");
+            }
+            else
+            {
+                MessageBox.Show("重启失败！");
+            }
+        }
+
+        private void btnRead_StaticSleepVolt_Click(object sender, EventArgs e)
+        {
+            // The single-setting reads below all follow one pattern: one register, two bytes,
+            // shown as a signed raw value. On failure the textbox is left unchanged with no
+            // message.
+            byte[] data = modbusRTU.ReadKeepRegisters(GetCurrentSlaveId(), 0x20F1, 0x01);
+            if (data != null && data.Length == 2)
+            {
+                this.Invoke(new MethodInvoker(() =>
+                {
+                    txtb_StaticSleepVolt.Text = ((Int16)(data[0] << 8 | data[1])).ToString();
+                }));
+            }
+        }
+
+        private void btnRead_RestingSleepDelayTime_Click(object sender, EventArgs e)
+        {
+            byte[] data = modbusRTU.ReadKeepRegisters(GetCurrentSlaveId(), 0x20F8, 0x01);
+            if (data != null && data.Length == 2)
+            {
+                this.Invoke(new MethodInvoker(() =>
+                {
+                    txtb_RestingSleepDelayTime.Text = ((Int16)(data[0] << 8 | data[1])).ToString();
+                }));
+            }
+        }
+
+        private void btnRead_NormalSleepTime_Click(object sender, EventArgs e)
+        {
+            byte[] data = modbusRTU.ReadKeepRegisters(GetCurrentSlaveId(), 0x20F9, 0x01);
+            if (data != null && data.Length == 2)
+            {
+                this.Invoke(new MethodInvoker(() =>
+                {
+                    txtb_NormalSleepTime.Text = ((Int16)(data[0] << 8 | data[1])).ToString();
+                }));
+            }
+        }
+
+        private void btnRead_UndervoltSleepTime_Click(object sender, EventArgs e)
+        {
+            byte[] data = modbusRTU.ReadKeepRegisters(GetCurrentSlaveId(), 0x20FA, 0x01);
+            if (data != null && data.Length == 2)
+            {
+                this.Invoke(new MethodInvoker(() =>
+                {
+                    txtb_UndervoltSleepTime.Text = ((Int16)(data[0] << 8 | data[1])).ToString();
+                }));
+            }
+        }
+
+        private void btnRead_ManualSleepTime_Click(object sender, EventArgs e)
+        {
+            byte[] data = modbusRTU.ReadKeepRegisters(GetCurrentSlaveId(), 0x20FB, 0x01);
+            if (data != null && data.Length == 2)
+            {
+                this.Invoke(new MethodInvoker(() =>
+                {
+                    txtb_ManualSleepTime.Text = ((Int16)(data[0] << 8 | data[1])).ToString();
+                }));
+            }
+        }
+
+        private void btnRead_SleepingMode_Click(object sender, EventArgs e)
+        {
+            byte[] data = modbusRTU.ReadKeepRegisters(GetCurrentSlaveId(), 0x21B4, 1); // 从0x21B4开始读取1个寄存器
+            if (data != null && data.Length == 2)
+            {
+                this.Invoke(new MethodInvoker(() =>
+                {
+                    txtb_SleepingMode.Text = ((Int16)(data[0] << 8 | data[1])).ToString();
+                }));
+            }
+        }
+
+        private void btnRead_AwakMode_Click(object sender, EventArgs e)
+        {
+            byte[] data = modbusRTU.ReadKeepRegisters(GetCurrentSlaveId(), 0x21B5, 1); // 从0x21B5开始读取1个寄存器
+            if (data != null && data.Length == 2)
+            {
+                this.Invoke(new MethodInvoker(() =>
+                {
+                    txtb_AwakMode.Text = ((Int16)(data[0] << 8 | data[1])).ToString();
+                }));
+            }
+        }
+
+        private void btnRead_DynaEqualOpenVolt_Click(object sender, EventArgs e)
+        {
+            byte[] data = modbusRTU.ReadKeepRegisters(GetCurrentSlaveId(), 0x20D9, 1); // 从0x20D9开始读取1个寄存器
+            if (data != null && data.Length == 2)
+            {
+                this.Invoke(new MethodInvoker(() =>
+                {
+                    txtb_DynaEqualOpenVolt.Text = ((Int16)(data[0] << 8 | data[1])).ToString();
+                }));
+            }
+
+        }
+
+        private void btnRead_DynaEqualOpenDiffVolt_Click(object sender, EventArgs e)
+        {
+            byte[] data = modbusRTU.ReadKeepRegisters(GetCurrentSlaveId(), 0x20DA, 1); // 从0x20DA开始读取1个寄存器
+            if (data != null && data.Length == 2)
+            {
+                this.Invoke(new MethodInvoker(() =>
+                {
+                    txtb_DynaEqualOpenDiffVolt.Text = ((Int16)(data[0] << 8 | data[1])).ToString();
+                }));
+            }
+
+        }
+
+        private void btnRead_EqualCloseDiffVolt_Click(object sender, EventArgs e)
+        {
+            byte[] data = modbusRTU.ReadKeepRegisters(GetCurrentSlaveId(), 0x20DC, 1); // 从0x20DC开始读取1个寄存器
+            if (data != null && data.Length == 2)
+            {
+                this.Invoke(new MethodInvoker(() =>
+                {
+                    txtb_EqualCloseDiffVolt.Text = ((Int16)(data[0] << 8 | data[1])).ToString();
+                }));
+            }
+        }
+
+        private void btnRead_EqualCellVoltHighProtect_Click(object sender, EventArgs e)
+        {
+            byte[] data = modbusRTU.ReadKeepRegisters(GetCurrentSlaveId(), 0x2048, 1); // 从0x2048开始读取1个寄存器
+            if (data != null && data.Length == 2)
+            {
+                this.Invoke(new MethodInvoker(() =>
+                {
+                    txtb_EqualCellVoltHighProtect.Text = ((Int16)(data[0] << 8 | data[1])).ToString();
+                }));
+            }
+        }
+
+        private void btnRead_EqualCellVoltLowProtect_Click(object sender, EventArgs e)
+        {
+            byte[] data = modbusRTU.ReadKeepRegisters(GetCurrentSlaveId(), 0x2049, 1); // 从0x2049开始读取1个寄存器
+            if (data != null && data.Length == 2)
+            {
+                this.Invoke(new MethodInvoker(() =>
+                {
+                    txtb_EqualCellVoltLowProtect.Text = ((Int16)(data[0] << 8 | data[1])).ToString();
+                }));
+            }
+        }
+
+        private void btnRead_EqualCellDiffVoltHighProtect_Click(object sender, EventArgs e)
+        {
+            byte[] data = modbusRTU.ReadKeepRegisters(GetCurrentSlaveId(), 0x204A, 1); // 从0x204A开始读取1个寄存器
+            if (data != null && data.Length == 2)
+            {
+                this.Invoke(new MethodInvoker(() =>
+                {
+                    txtb_EqualCellDiffVoltHighProtect.Text = ((Int16)(data[0] << 8 | data[1])).ToString();
+                }));
+            }
+        }
+
+        private void btnRead_EqualTempHighProtect_Click(object sender, EventArgs e)
+        {
+            byte[] data = modbusRTU.ReadKeepRegisters(GetCurrentSlaveId(), 0x204B, 1); // 从0x204B开始读取1个寄存器
+            if (data != null && data.Length == 2)
+            {
+                this.Invoke(new MethodInvoker(() =>
+                {
+                    txtb_EqualTempHighProtect.Text = ((Int16)(data[0] << 8 | data[1])).ToString();
+                }));
+            }
+        }
+
+        private void btnRead_EqualEnableFlags_Click(object sender, EventArgs e)
+        {
+            byte[] data = modbusRTU.ReadKeepRegisters(GetCurrentSlaveId(), 0x204F, 1); // 从0x204F开始读取1个寄存器
+            if (data != null && data.Length == 2)
+            {
+                this.Invoke(new MethodInvoker(() =>
+                {
+                    txtb_EqualEnableFlags.Text = ((Int16)(data[0] << 8 | data[1])).ToString();
+                }));
+            }
+        }
+
+        private void btnRead_ForceEquilFlags_Click(object sender, EventArgs e)
+        {
+            byte[] data = modbusRTU.ReadKeepRegisters(GetCurrentSlaveId(), 0x2060, 1); // 从0x2060开始读取1个寄存器
+            if (data != null && data.Length == 2)
+            {
+                this.Invoke(new MethodInvoker(() =>
+                {
+                    txtb_ForceEquilFlags.Text = ((Int16)(data[0] << 8 | data[1])).ToString();
+                }));
+            }
+        }
+
+        private void btnRead_SysNominalTotalCapacity_Click(object sender, EventArgs e)
+        {
+            byte[] data = modbusRTU.ReadKeepRegisters(GetCurrentSlaveId(), 0x20CC, 1); // 从0x20CC开始读取1个寄存器
+            if (data != null && data.Length == 2)
+            {
+                this.Invoke(new MethodInvoker(() =>
+                {
+                    txtb_SysNominalTotalCapacity.Text = ((Int16)(data[0] << 8 | data[1])).ToString();
+                }));
+            }
+        }
+
+        private void btnRead_SysTotalCapacity_Click(object sender, EventArgs e)
+        {
+            byte[] data = modbusRTU.ReadKeepRegisters(GetCurrentSlaveId(), 0x20DE, 1); // 从0x20DE开始读取1个寄存器
+            if (data != null && data.Length == 2)
+            {
+                this.Invoke(new MethodInvoker(() =>
+                {
+                    txtb_SysTotalCapacity.Text = ((Int16)(data[0] << 8 | data[1])).ToString();
+                }));
+            }
+        }
+
+        private void btnRead_SysSOC_Click(object sender, EventArgs e)
+        {
+            byte[] data = modbusRTU.ReadKeepRegisters(GetCurrentSlaveId(), 0x20E7, 1); // 从0x20E7开始读取1个寄存器
+            if (data != null && data.Length == 2)
+            {
+                this.Invoke(new MethodInvoker(() =>
+                {
+                    txtb_SysSOC.Text = ((Int16)(data[0] << 8 | data[1])).ToString();
+                }));
+            }
+        }
+
+        private void btnRead_SysTotalDsgCapacity_Click(object sender, EventArgs e)
+        {
+            byte[] data = modbusRTU.ReadKeepRegisters(GetCurrentSlaveId(), 0x20FC, 1); // 从0x20FC开始读取1个寄存器
+            if (data != null && data.Length == 2)
+            {
+                this.Invoke(new MethodInvoker(() =>
+                {
+                    txtb_SysTotalDsgCapacity.Text = ((Int16)(data[0] << 8 | data[1])).ToString();
+                }));
+            }
+        }
+
+        private void btnRead_SysTotalDsgCapacity1_Click(object sender, EventArgs e)
+        {
+            byte[] data = modbusRTU.ReadKeepRegisters(GetCurrentSlaveId(), 0x20FD, 1); // 从0x20FD开始读取1个寄存器
+            if (data != null && data.Length == 2)
+            {
+                this.Invoke(new MethodInvoker(() =>
+                {
+                    txtb_SysTotalDsgCapacity1.Text = ((Int16)(data[0] << 8 | data[1])).ToString();
+                }));
+            }
+        }
     }
 }
