@@ -11,9 +11,9 @@ namespace ModbusTXandTx.Tests
     public class ParameterTests
     {
         /// <summary>Round trip of one parameter, and the set handler's success message.</summary>
-        private static void Check(App app, string key, string value, string set = null, string read = null)
+        private static void Check(App app, string key, string value)
         {
-            Assert.Equal(key + "=" + value, key + "=" + app.RoundTrip(key, value, set, read));
+            Assert.Equal(key + "=" + value, key + "=" + app.RoundTrip(key, value));
             Assert.StartsWith($"值 {value} 已发送到BMU 1", app.Messages.Last());
         }
 
@@ -24,9 +24,9 @@ namespace ModbusTXandTx.Tests
             using (var app = new App(device))
             {
                 Check(app, "Year", "2031");
-                Check(app, "Day", "17", set: "btnSet_Day");
-                Check(app, "Week", "3", read: "btnRead_Week");
-                Check(app, "Hour", "8", "btnSet_Hour", "btnRead_Hour");
+                Check(app, "Day", "17");
+                Check(app, "Week", "3");
+                Check(app, "Hour", "8");
                 Check(app, "Second", "42");
 
                 app.Click("btnSet_RTCSysTime");
@@ -50,7 +50,7 @@ namespace ModbusTXandTx.Tests
             {
                 Check(app, "SysNominalTotalCapacity", "100");
                 Check(app, "SysTotalCapacity", "95");
-                Check(app, "SysSOC", "555", set: "btnSet_SysSOC");
+                Check(app, "SysSOC", "555");
                 Assert.EndsWith("请重启电池以保证SOC=显示SOC！", app.Messages.Last());
                 Check(app, "SysTotalDsgCapacity", "1234");
                 Check(app, "SysTotalChgCapacity", "2345");
@@ -105,7 +105,7 @@ namespace ModbusTXandTx.Tests
                 Check(app, "FSTDPV", "250");
                 Check(app, "ForceMOS", "16");
                 Check(app, "ForcedDryContact1", "1");
-                Check(app, "CommuniProtocolVer", "2", set: "btnSet_CommuniProtocolVer");
+                Check(app, "CommuniProtocolVer", "2");
             }
         }
 

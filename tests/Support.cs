@@ -139,12 +139,12 @@ namespace ModbusTXandTx.Tests
         }
 
         /// <summary>Clicks a set button, clears the box, clicks the read button: the read value.</summary>
-        public string RoundTrip(string key, string value, string set = null, string read = null)
+        public string RoundTrip(string key, string value)
         {
             this["txtb_" + key] = value;
-            Click(set ?? "btnSet_" + key);
+            Click("btnSet_" + key);
             this["txtb_" + key] = "";
-            Click(read ?? "btnRead_" + key);
+            Click("btnRead_" + key);
             return this["txtb_" + key];
         }
 
